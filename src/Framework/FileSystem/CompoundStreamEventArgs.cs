@@ -1,0 +1,23 @@
+using System;
+
+namespace NORLETEC.Framework.FileSystem
+{
+	/// <summary>
+	/// Summary description for CompoundStreamEventArgs.
+	/// </summary>
+	public class CompoundStreamEventArgs : EventArgs
+	{
+		/// <summary>
+		/// The name of the stream being deleted.
+		/// </summary>
+		public readonly string StreamName;
+
+		/// <summary>
+		/// The name is stored as given; null is not rejected.
+		/// </summary>
+		public CompoundStreamEventArgs(string streamName)
+		{
+			StreamName = streamName;
+		}
+	}
+}

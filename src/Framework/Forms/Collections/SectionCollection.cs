@@ -1,0 +1,19 @@
+using System.Collections.ObjectModel;
+using System.Diagnostics.CodeAnalysis;
+
+namespace NORLETEC.Framework.Forms.Collections
+{
+	/// <summary>
+	/// Ordered collection of sections.
+	/// </summary>
+	public class SectionCollection : Collection<ISection>
+	{
+		#region CodeAnalysis exclusions
+		[SuppressMessage("Microsoft.Naming", "CA1720:IdentifiersShouldNotContainTypeNames", MessageId = "object", Justification="Sadly this is the .Net 2.0 API Guidelines name")]
+		#endregion
+		public SectionCollection()
+		{
+		}
+	}
+
+}

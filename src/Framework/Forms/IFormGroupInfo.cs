@@ -1,0 +1,10 @@
+namespace NORLETEC.Framework.Forms {
+    /// <summary>
+    /// Bounds of the iteration range of a repeated group on a form.
+    /// </summary>
+    public interface IFormGroupInfo {
+        NORLETEC.Framework.Forms.Sky.FormGroup FormGroup { get; set; }
+        int MinimumIteration { get; set; }
+        int MaximumIteration { get; set; }
+    }
+}

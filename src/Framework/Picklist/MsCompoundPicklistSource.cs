@@ -1,0 +1,74 @@
+using NORLETEC.Framework.PInvoke;
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+
+namespace NORLETEC.Framework.Picklist
+{
+	/// <summary>
+	/// Reads global picklists from a compound storage file; form-level reads are not supported.
+	/// </summary>
+	internal class MsCompoundPicklistSource : PicklistSource
+	{
+		private IStorage _root;
+
+		private IStorage _globalTags;
+
+
+		/// <summary>
+		/// Opens PICKLIST and then GLOBALTAGS on first use and caches the result; either open
+		/// throws if missing.
+		/// </summary>
+		private IStorage GlobalTags
+		{
+			get
+			{
+				if (this._globalTags == null)
+				{
+					IStorage storage = this._root.OpenStorage("PICKLIST");
+					this._globalTags = storage.OpenStorage("GLOBALTAGS");
+				}
+				return this._globalTags;
+			}
+		}
+
+		public MsCompoundPicklistSource(string filename)
+		{
+			this._root = StructuredStorage.OpenStorage(filename);
+		}
+
+		/// <summary>
+		/// Releases only the root; the cached GLOBALTAGS storage is left as is.
+		/// </summary>
+		public override void Dispose(bool disposing)
+		{
+			if (this._root != null)
+			{
+				Marshal.FinalReleaseComObject(this._root);
+				this._root = null;
+			}
+		}
+
+		public override IEnumerable<String> GetForms()
+		{
+			throw new NotImplementedException();
+		}
+
+		public override IEnumerable<PicklistData> ReadFormTags(String formId)
+		{
+			throw new InvalidOperationException();
+		}
+
+		public override IEnumerable<String> GetGlobalTags()
+		{
+			return global::NORLETEC.Framework.PInvoke.IStorageExtensions.GetChildStreams(this.GlobalTags);
+		}
+
+		public override Byte[] ReadGlobalTag(String globalTag)
+		{
+			// The stream is opened with exclusive sharing.
+			var istream = this.GlobalTags.OpenStream(globalTag);
+			return global::NORLETEC.Framework.PInvoke.IStreamExtensions.ReadAllBytes(istream);
+		}
+	}
+}

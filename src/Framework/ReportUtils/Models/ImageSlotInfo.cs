@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+
+namespace NORLETEC.Framework.ReportUtils.Models
+{
+	[KnownType(typeof(MappedTagInfo))]
+    internal class ImageSlotInfo
+	{
+		public ImageSlotInfo()
+		{
+			RedirectorPath = new MappedTagInfo();
+		}
+
+		public string Label { get; set; }
+		/// <summary>
+		/// Created here so it is never null by default. MetaDataTags is not created, so it starts
+		/// out null.
+		/// </summary>
+		public MappedTagInfo RedirectorPath { get; set; }
+		/// <summary>
+		/// May be replaced while writing a redirector.
+		/// </summary>
+		public string RedirectorValue { get; set; }
+		public List<MappedTagInfo> MetaDataTags { get; set; }
+		public int PageIndex { get; set; }
+	}
+}

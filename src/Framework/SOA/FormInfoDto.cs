@@ -1,0 +1,11 @@
+using NORLETEC.Framework.Forms.Sky;
+using NORLETEC.Framework.SOA;
+
+namespace NORLETEC.Framework.SOA
+{
+    internal class FormInfoDto
+    {
+        public string FormName { get; set; }
+        public FormDefinitionInfo Info { get; set; }
+    }
+}
