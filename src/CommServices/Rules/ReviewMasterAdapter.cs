@@ -24,7 +24,7 @@ namespace NORLETEC.CommServices.Rules
 				}
 
                 Logger.Info("Verifying RapidFile class is licensed.");
-                NORLETEC.Framework.FileSystem.LicenseUtilities.Validate();
+                if (!NORLETEC.Framework.FileSystem.LicenseValidator.Validate()) throw new NORLETEC.Framework.FileSystem.LicenseException();
 			}
 			catch (Exception ex)
 			{

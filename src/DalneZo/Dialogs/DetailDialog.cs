@@ -225,8 +225,8 @@ namespace DalneZo.Dialogs
             // 
             this.TheCompanyLogoPictureBox.BackColor = System.Drawing.Color.White;
             this.TheCompanyLogoPictureBox.Cursor = System.Windows.Forms.Cursors.Hand;
-            this.TheCompanyLogoPictureBox.Image = global::DalneZo.Properties.Resources.MelneRio_Mark;
-            this.TheCompanyLogoPictureBox.InitialImage = global::DalneZo.Properties.Resources.MelneRio_Mark;
+            this.TheCompanyLogoPictureBox.Image = global::DalneZo.Properties.Resources.NORLETECSky_Mark;
+            this.TheCompanyLogoPictureBox.InitialImage = global::DalneZo.Properties.Resources.NORLETECSky_Mark;
             this.TheCompanyLogoPictureBox.Location = new System.Drawing.Point(7, 15);
             this.TheCompanyLogoPictureBox.Name = "TheCompanyLogoPictureBox";
             this.TheCompanyLogoPictureBox.Size = new System.Drawing.Size(148, 42);

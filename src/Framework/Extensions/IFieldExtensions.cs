@@ -2,7 +2,6 @@ namespace NORLETEC.Framework.Extensions {
   using System;
   using System.Linq;
   using NORLETEC.Framework.Forms;
-  using NORLETEC.Framework.Forms.FormEngines;
 
   static class IFieldExtensions {
     public static bool IsText(this IField field)                   { return field.Flags.IsText(); }

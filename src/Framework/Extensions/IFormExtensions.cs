@@ -3,7 +3,6 @@ namespace NORLETEC.Framework.Extensions {
   using System.Collections.Generic;
   using System.Linq;
   using NORLETEC.Framework.Forms;
-  using NORLETEC.Framework.Forms.FormEngines;
   using NORLETEC.Framework.Forms.Collections;
 
   static class IFormExtensions {

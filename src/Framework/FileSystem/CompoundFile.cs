@@ -258,7 +258,8 @@ namespace NORLETEC.Framework.FileSystem
         /// </summary>
         public virtual void Close()
         {
-            if (_RapidFileClass != null)
+            // _IniDict is null when the constructor failed (licence refused); the finalizer still runs Close.
+            if (_RapidFileClass != null && _IniDict != null)
             {
                 foreach (IniFile ini in _IniDict.Values)
                 {
@@ -554,15 +555,12 @@ namespace NORLETEC.Framework.FileSystem
             string cwd = string.Empty;
             try
             {
-                // Example: "\\A\\B\\C" is split into the path "A\\B" and the name "C". A name with
+                // Example: "\\A\\B\\C" is split into the path "\\A\\B" and the name "C". A name with
                 // no backslash is looked up in the current folder, with no folder change.
-                if ('\\' == folder[0])
-                    folder = folder.Substring(1);
-
                 int index = folder.LastIndexOf('\\');
                 if (-1 != index)
                 {
-                    string path = folder.Substring(0, index);
+                    string path = (0 == index) ? "\\" : folder.Substring(0, index);
                     folder = folder.Substring(index + 1);
                     // The current folder is captured before ChDir, so the finally block can return
                     // to it even if FindFirst throws.
@@ -759,9 +757,9 @@ namespace NORLETEC.Framework.FileSystem
             return bHave;
         }
 
-        protected void AddToIniDict(string iniFilename, IniFile iniFile)
+        protected void AddToIniDict(string iniFilename, IIniFile iniFile)
         {
-            _IniDict[iniFilename] = iniFile;
+            _IniDict[iniFilename] = (IniFile)iniFile;
         }
 
         protected IniFile GetIniInDict(string iniFilename)

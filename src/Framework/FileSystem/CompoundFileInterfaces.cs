@@ -68,6 +68,10 @@ namespace NORLETEC.Framework.FileSystem {
         /// <summary>
         /// Flags that may be combined with each other.
         /// </summary>
+        /// <summary>
+        /// Opens what exists without creating it (no create bit).
+        /// </summary>
+        ReadOnly        = 0,
         OpenReadWrite   = 1 << 0,
         CreateReadWrite = 1 << 1,
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 
 namespace NORLETEC.Framework.FileSystem
 {
@@ -20,4 +21,11 @@ namespace NORLETEC.Framework.FileSystem
 			StreamName = streamName;
 		}
 	}
+
+	/// <summary>
+	/// Manage eventargs for the ICompoundFile
+	/// </summary>
+	[Serializable]
+	[ComVisible(true)]
+	public delegate void CompoundStreamEventHandler(object sender, CompoundStreamEventArgs e);
 }

@@ -32,7 +32,7 @@ namespace NORLETEC.Framework.FileSystem {
 
 		#region IIniFile Members
 
-		public bool Dirty {
+		public virtual bool Dirty {
 			get { return _dirty; }
 		}
 		public void Open(ICompoundFile rapidFile, string iniFilename) {
@@ -49,7 +49,7 @@ namespace NORLETEC.Framework.FileSystem {
 
 		}
 
-		public void Save() {
+		public virtual void Save() {
 			// Serializes all sections, with a fresh timestamp line, for writing back into the
 			// compound file.
 			var iniMemoryStream = this.ToString();
@@ -80,7 +80,7 @@ namespace NORLETEC.Framework.FileSystem {
 			return keys;
 		}
 
-		public bool GetValue(string sectionName, string key, bool defaultValue) {
+		public virtual bool GetValue(string sectionName, string key, bool defaultValue) {
 			bool retVal = defaultValue;
 			// Falls back to the default when the key is missing or the stored text is not
 			// "True"/"False" in any case.
@@ -91,7 +91,7 @@ namespace NORLETEC.Framework.FileSystem {
 			return retVal;
 		}
 
-		public int GetValue(string sectionName, string key, int defaultValue) {
+		public virtual int GetValue(string sectionName, string key, int defaultValue) {
 			int retVal = defaultValue;
 			if (!Int32.TryParse(GetValue(sectionName, key, defaultValue.ToString()), out retVal)) {
 				retVal = defaultValue;
@@ -100,11 +100,11 @@ namespace NORLETEC.Framework.FileSystem {
 			return retVal;
 		}
 
-		public string GetValue(string sectionName, string key) {
+		public virtual string GetValue(string sectionName, string key) {
 			return GetValue(sectionName, key, string.Empty);
 		}
 
-		public string GetValue(string sectionName, string key, string defaultValue) {
+		public virtual string GetValue(string sectionName, string key, string defaultValue) {
 			string retVal = defaultValue;
 			if (_sections.ContainsKey(sectionName)) {
 				IniFileSection section = _sections[sectionName];
@@ -116,16 +116,16 @@ namespace NORLETEC.Framework.FileSystem {
 			}
 			return retVal;
 		}
-		public void WriteValue(string sectionName, string key, bool value) {
+		public virtual void WriteValue(string sectionName, string key, bool value) {
 			WriteValue(sectionName, key, value.ToString());
 
 		}
 
-		public void WriteValue(string sectionName, string key, int value) {
+		public virtual void WriteValue(string sectionName, string key, int value) {
 			WriteValue(sectionName, key, value.ToString());
 		}
 
-		public void WriteValue(string sectionName, string key, string value) {
+		public virtual void WriteValue(string sectionName, string key, string value) {
 			IniFileSection section = null;
 
 			if (_sections.ContainsKey(sectionName)) {
@@ -149,6 +149,16 @@ namespace NORLETEC.Framework.FileSystem {
 		public void EraseSection(string sectionName) {
 			if (_sections.ContainsKey(sectionName)) {
 				_sections.Remove(sectionName);
+				_dirty = true;
+			}
+		}
+
+		/// <summary>
+		/// Erases the entries of a section and keeps the section; a missing section is a no-op.
+		/// </summary>
+		public void EraseEntry(string sectionName) {
+			if (_sections.ContainsKey(sectionName)) {
+				_sections[sectionName] = new IniFileSection(_sections[sectionName].Name);
 				_dirty = true;
 			}
 		}

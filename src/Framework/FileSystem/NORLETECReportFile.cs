@@ -599,14 +599,14 @@ namespace NORLETEC.Framework.FileSystem
             ITagInfo returnValue = new TagInfo();
 
             // do they want the data stream?
-            if ((TagOptions.Data == (options & TagOptions.Data)) ||
+            if ((TagOptions.TagStream == (options & TagOptions.TagStream)) ||
                 (TagOptions.RedirectedData == (options & TagOptions.RedirectedData)))
             {
                 returnValue.DataStream = this.ReadStream(tagInfo.FullTagDataPath);
             }
 
             // do they want the addendum?
-            if (TagOptions.Addendum == (options & TagOptions.Addendum))
+            if (TagOptions.AddendumData == (options & TagOptions.AddendumData))
             {
                 string addendumPath = tagInfo.FullTagAddenumPath;
                 // AddendumData is set only when the descriptor has an addendum path and the stream
@@ -623,7 +623,7 @@ namespace NORLETEC.Framework.FileSystem
             }
 
             // do they want the rm results?
-            if (TagOptions.RMResults == (options & TagOptions.RMResults))
+            if (TagOptions.ReviewMasterResult == (options & TagOptions.ReviewMasterResult))
             {
                 returnValue.RMResultList = RMResultReader.BuildRmResultList(this, tagInfo);
             }
@@ -733,7 +733,7 @@ namespace NORLETEC.Framework.FileSystem
 
             ITagNameDescriptor tagInfo2 = TagIndicator2TagNameInfo(tagIndicator);
 
-            if ((TagOptions.Data == (options & TagOptions.Data))
+            if ((TagOptions.TagStream == (options & TagOptions.TagStream))
                 && (null != tagInfo.DataStream))
             {
                 // A name already set on the stream wins over the tag's path, so the stream is
@@ -746,7 +746,7 @@ namespace NORLETEC.Framework.FileSystem
                 this.WriteStream(tagInfo.DataStream);
             }
 
-            if (TagOptions.Addendum == (options & TagOptions.Addendum))
+            if (TagOptions.AddendumData == (options & TagOptions.AddendumData))
             {
                 if (null != tagInfo.AddendumData)
                 {
@@ -763,7 +763,7 @@ namespace NORLETEC.Framework.FileSystem
 
             // These checks run after the data and addendum writes, so a throw here leaves those
             // writes in the file. A null RMResultList or RedirectedData is skipped without error.
-            if (TagOptions.RMResults == (options & TagOptions.RMResults))
+            if (TagOptions.ReviewMasterResult == (options & TagOptions.ReviewMasterResult))
             {
                 if (null != tagInfo.RMResultList)
                 {
@@ -1115,7 +1115,7 @@ namespace NORLETEC.Framework.FileSystem
 
                 writer.Write(data);
 
-                writer.Write(info.Color.ToArgb());
+                writer.Write(System.Drawing.ColorTranslator.ToWin32(info.Color));
             }
         }
 

@@ -1,6 +1,5 @@
 using System;
 using NORLETEC.Framework.FileSystem;
-using PDSReview_Mgr_Lib;
 
 namespace NORLETEC.Framework.FileSystem
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Diagnostics;
-using PDSReview_Mgr_Lib;
 
 namespace NORLETEC.Framework.FileSystem
 {

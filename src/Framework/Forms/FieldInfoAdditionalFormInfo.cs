@@ -41,8 +41,9 @@ namespace NORLETEC.Framework.Forms
 			IBytePairEncoder encoder = new BytePairEncoder();
 			encoder.Expand(inStream, outStream);
 			// Must match the encoding used by SaveDescriptions, since both use the system default
-			// code page.
-			return Encoding.Default.GetString(outStream.ToArray());
+			// code page. Where that is UTF-8 the writer puts a byte order mark first, which the
+			// XML parser refuses as text.
+			return Encoding.Default.GetString(outStream.ToArray()).TrimStart('\uFEFF');
 		}
 
 		/// <summary>

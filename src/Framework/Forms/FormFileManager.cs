@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Web;
+using NORLETEC.Framework.External;
 
 namespace NORLETEC.Framework.Forms
 {

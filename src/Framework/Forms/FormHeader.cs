@@ -156,16 +156,16 @@ namespace NORLETEC.Framework.Forms
 		[Category("Header")]
 		public bool IsBusinessManagement
 		{
-			get { return (FormClassifications.BusinessMgmt == (_classifications & FormClassifications.BusinessMgmt)); }
+			get { return (FormClassifications.BusinessManagement == (_classifications & FormClassifications.BusinessManagement)); }
 			set
 			{
 				if (value)
 				{
-					_classifications |= FormClassifications.BusinessMgmt;
+					_classifications |= FormClassifications.BusinessManagement;
 				}
 				else
 				{
-					_classifications &= ~FormClassifications.BusinessMgmt;
+					_classifications &= ~FormClassifications.BusinessManagement;
 				}
 			}
 		}

@@ -79,9 +79,11 @@ namespace NORLETEC.Framework.Forms
                 field.Read(stream, out path);
 
                 // The field's path index selects its tag path, which becomes a prefix. For
-                // example, path "Invoice" and name "Total" give "Invoice\Total". An index past the
-                // list throws ArgumentOutOfRangeException.
-                field.TagName = tagPaths[path] + "\\" + field.TagName;
+                // example, path "Invoice" and name "Total" give "Invoice\Total". An index of -1
+                // means the stored name is already the full tag, as in Form.LoadFields; an index
+                // past the list throws ArgumentOutOfRangeException.
+                if (-1 != path)
+                    field.TagName = tagPaths[path] + "\\" + field.TagName;
 
                 fields.Add(field);
             }

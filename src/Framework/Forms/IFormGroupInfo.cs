@@ -3,7 +3,7 @@ namespace NORLETEC.Framework.Forms {
     /// Bounds of the iteration range of a repeated group on a form.
     /// </summary>
     public interface IFormGroupInfo {
-        NORLETEC.Framework.Forms.Sky.FormGroup FormGroup { get; set; }
+        NORLETEC.Framework.FormGroup FormGroup { get; set; }
         int MinimumIteration { get; set; }
         int MaximumIteration { get; set; }
     }

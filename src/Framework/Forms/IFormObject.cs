@@ -1,4 +1,3 @@
-using NORLETEC.Framework.Collections;
 using NORLETEC.Framework.Forms.Collections;
 
 namespace NORLETEC.Framework.Forms {

@@ -1,8 +1,5 @@
 using System;
 
-using ModelMapping.Extensions;
-using ModelMapping.Proc;
-
 namespace NORLETEC.Framework.ModelMapping {
     /// <summary>
     /// None is the default value, zero.

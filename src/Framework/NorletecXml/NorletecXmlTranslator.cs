@@ -111,9 +111,8 @@ namespace NORLETEC.Framework.NorletecXml
             {
                 var ticksStart = Environment.TickCount;
 
-                // A document assigned earlier through Document, or left over from a previous call,
-                // is reused and the file argument is then ignored. Clear Document first to force a
-                // reload.
+                // A document assigned earlier through Document is used and the file argument is
+                // then ignored. It is dropped when the import ends, so the next call reads its file.
                 if (this._document == null)
                 {
                     _document = NorletecXmlDocumentFactory.FromNorletecXmlFile(norletecXmlFilename);
@@ -204,6 +203,7 @@ namespace NORLETEC.Framework.NorletecXml
                 AddMessage(StatusSeverity.Error, ex, "Unhandled exception occured translating Xml to Norletec. Message: '{0}', Stack: {1}", ex.Message, ex.StackTrace);
             }
 
+            _document = null;
             return new NorletecXmlTranslatorResult(success, Messages, elapsedTime);
         }
 
@@ -798,10 +798,12 @@ namespace NORLETEC.Framework.NorletecXml
 
             string format = string.Empty;
 
+            string imageBase64;
             string thumbnailBase64 = string.Empty;
-            // The IMAGE read is overwritten by the THUMBNAIL read, so only the thumbnail is used.
             // The format is always empty.
-            ReadImagesData(string.Format(@"\IMAGES\{0}\IMAGE", baseName), out format, out thumbnailBase64);
+            ReadImagesData(string.Format(@"\IMAGES\{0}\IMAGE", baseName), out format, out imageBase64);
+            if (imageBase64.Length > 0)
+                attachment.AddImage(format, imageBase64);
 
             ReadImagesData(string.Format(@"\IMAGES\{0}\THUMBNAIL", baseName), out format, out thumbnailBase64);
 

@@ -173,7 +173,7 @@ namespace NORLETEC.Framework.NorletecXml {
         commandLine = commandLine.Replace("%PRIMARY%", Translator._reportFile.DefaultConfigIniFile.MainForm);
 
         //bail if this form and commandline are added already
-        foreach (var entry in Translator._reportFile.DefaultConfigIniFile.PakEntryList) {
+        foreach (IPakEntry entry in Translator._reportFile.DefaultConfigIniFile.PakEntryList) {
           var idsMatch   = 0 == String.Compare(entry.Moniker, formId, StringComparison.InvariantCultureIgnoreCase);
           var cmdsMatch  = 0 == String.Compare(entry.CommandLineText, commandLine, StringComparison.InvariantCultureIgnoreCase);
           if (idsMatch) {

@@ -8,11 +8,11 @@ namespace NORLETEC.Framework.PInvoke
 	/// </summary>
 	internal static class StructuredStorage
 	{
-		[DllImport("ole32.dll")]
-		private static extern int StgIsStorageFile([MarshalAs(UnmanagedType.LPWStr)] string pwcsName);
+		// ole32.dll: the managed stand-in in stubs/Ole32
+		private static int StgIsStorageFile([MarshalAs(UnmanagedType.LPWStr)] string pwcsName) { return Ole32.StgIsStorageFile(pwcsName); }
 
-		[DllImport("ole32.dll")]
-		private static extern int StgOpenStorage([MarshalAs(UnmanagedType.LPWStr)] string pwcsName, IStorage pstgPriority, STGM grfMode, IntPtr snbExclude, UInt32 reserved, out IStorage ppstgOpen);
+		// ole32.dll: the managed stand-in in stubs/Ole32
+		private static int StgOpenStorage([MarshalAs(UnmanagedType.LPWStr)] string pwcsName, IStorage pstgPriority, STGM grfMode, IntPtr snbExclude, UInt32 reserved, out IStorage ppstgOpen) { return Ole32.StgOpenStorage(pwcsName, pstgPriority, grfMode, snbExclude, reserved, out ppstgOpen); }
 
 		public static bool IsStorageFile(string filename)
 		{

@@ -1,4 +1,3 @@
-using NORLETEC.Framework.Enums;
 using System.IO;
 using System.Text;
 using System;

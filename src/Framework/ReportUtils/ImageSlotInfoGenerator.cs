@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using NORLETEC.Framework.Forms.Sky;
-using NORLETEC.Framework.TagBuilders;
 using NORLETEC.Framework.ReportUtils.Models;
 using NORLETEC.Framework.Forms;
 

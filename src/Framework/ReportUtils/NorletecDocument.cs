@@ -154,7 +154,7 @@ namespace NORLETEC.Framework.ReportUtils
 
         public ITagInfo GetTagInfo(FieldEle field, TagOptions options, bool allowFlagsFormatting)
         {
-            return ReportFile.ReadTagInfo((object)field, options, allowFlagsFormatting);
+            return ReportFile.ReadTagInfo(field, options, allowFlagsFormatting);
         }
 
         [Obsolete("This overload potentially returns zero'd Flags and/or Formatting if the report file has them set to zero. The overload that takes a FieldEle is preferred.", true)]

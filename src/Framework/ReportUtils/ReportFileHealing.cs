@@ -201,7 +201,7 @@ namespace NORLETEC.Framework.ReportUtils
             if (test)
             {
                 Report.WriteTagData(@"FLOORPLANPAGE1\DRAW_FILE.1",
-                     Redirector1Value, FieldFlags.TextWarpType6 | FieldFlags.Bit4, FieldFormat.Center);
+                     Redirector1Value, FieldFlags.Drawing, FieldFormat.Center);
             }
 
 
@@ -322,7 +322,7 @@ namespace NORLETEC.Framework.ReportUtils
             // Positions start at 1 and follow the order of PakEntryList, so they match the Pack
             // key numbers.
             var position = 1;
-            foreach (var e in Report.DefaultConfigIniFile.PakEntryList)
+            foreach (IPakEntry e in Report.DefaultConfigIniFile.PakEntryList)
             {
                 var entryInfo = new PakEntryInfo 
                 {

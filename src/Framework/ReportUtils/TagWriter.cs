@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using NORLETEC.Framework.FileSystem;
-using NORLETEC.Framework.Forms.GraphicHandling;
 using NORLETEC.Framework.Forms.Sky;
 using NORLETEC.Framework.Tags;
 

@@ -129,11 +129,11 @@ namespace NORLETEC.Framework.Utilities
             {
                 var smtpClient = new SmtpClient();
                 smtpClient.Host = messageContext.SmtpHost;
+                if (messageContext.Port != 0) smtpClient.Port = messageContext.Port;
 
                 // Do they want to use authentication?
                 if (!string.IsNullOrEmpty(messageContext.Username) && !string.IsNullOrEmpty(messageContext.Password))
                 {
-                    smtpClient.Port = messageContext.Port;
                     smtpClient.UseDefaultCredentials = false;
                     smtpClient.Credentials = new NetworkCredential(messageContext.Username, messageContext.Password);
                     smtpClient.EnableSsl = true;
@@ -162,7 +162,7 @@ namespace NORLETEC.Framework.Utilities
                     message.ReplyTo = new MailAddress(messageContext.ReplyTo);
                 }
 
-                smtpClient.ServicePoint.ConnectionLeaseTimeout = 0;
+                try { smtpClient.ServicePoint.ConnectionLeaseTimeout = 0; } catch (System.NotImplementedException) { } // Mono has no SmtpClient.ServicePoint
                 smtpClient.Send(message);
             }
         }

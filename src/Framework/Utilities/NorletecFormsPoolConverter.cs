@@ -53,7 +53,7 @@ namespace NORLETEC.Framework.Utilities
                 // remaining forms still load.
                 try
                 {
-                    var norletecForm = new Form();
+                    var norletecForm = new Models.Form();
                     norletecForm.Id = form.Attribute("name").Value; //hmm leave this as is, returning a string right now?
                     norletecForm.Classification = MapGlennsClassificationToFormClarifcationEnum(form.Attribute("type").Value);
                     norletecForm.ShortName = form.Element("shortName").Value;

@@ -113,11 +113,11 @@ namespace NORLETEC.Framework.Utilities
 			this.Record = new SecurityRecord();
 			Record.Load( stream );
 
-			// The security record is taken to fill the first 172 bytes, and everything after it is
-			// image data. A 10,172-byte stream gives 10,000 image bytes. A stream shorter than 172
-			// bytes gives a negative size, and the array allocation throws. The stream must
-			// support Length.
-			int capacity = (int)(stream.Length - 172);
+			// The security record fills the first 204 bytes (4 + 1 + 7 + 32 + 5 passwords of 32, as
+			// SecurityRecord writes it), and everything after it is image data. A 10,204-byte stream
+			// gives 10,000 image bytes. A stream shorter than 204 bytes gives a negative size, and the
+			// array allocation throws. The stream must support Length.
+			int capacity = (int)(stream.Length - 204);
 			_bytes = new byte[capacity];
 
 			stream.Read(_bytes, 0, capacity);

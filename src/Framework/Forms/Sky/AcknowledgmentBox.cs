@@ -3,7 +3,7 @@ namespace NORLETEC.Framework.Forms.Sky
     /// <summary>
     /// Adds an acknowledged flag to a line box.
     /// </summary>
-    class AcknowledgmentBox : LineBoxEle
+    public class AcknowledgmentBox : LineBoxEle
     {
         public override string Name
         {

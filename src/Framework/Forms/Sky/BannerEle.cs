@@ -6,7 +6,7 @@ namespace NORLETEC.Framework.Forms.Sky
     /// <summary>
     /// Inherits the text properties and adds banner geometry; Attributes stays the text.
     /// </summary>
-    class BannerEle : TextEle
+    public class BannerEle : TextEle
     {
         public override string Name
         {

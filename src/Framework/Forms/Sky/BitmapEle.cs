@@ -8,7 +8,7 @@ namespace NORLETEC.Framework.Forms.Sky
     /// <summary>
     /// The image is held as encoded bytes, and the Bitmap property converts to and from them.
     /// </summary>
-    class BitmapEle : Element
+    public class BitmapEle : Element
     {
         public override string Name
         {

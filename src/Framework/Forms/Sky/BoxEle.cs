@@ -6,7 +6,7 @@ namespace NORLETEC.Framework.Forms.Sky
     /// <summary>
     /// Records a box type at a position; a box has no size of its own here.
     /// </summary>
-    class BoxEle : Element
+    public class BoxEle : Element
     {
         public override string Name
         {

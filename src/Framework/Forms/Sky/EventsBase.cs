@@ -6,7 +6,7 @@ namespace NORLETEC.Framework.Forms.Sky
     /// Scripted events are found by name: the base name plus the method id, for example "OnDisplay"
     /// with id 3 gives "OnDisplay3".
     /// </summary>
-    internal class EventsBase
+    public class EventsBase
     {
         public const string OnDisplayName = "OnDisplay";
         public const string OnLocationName = "OnLocation";

@@ -55,7 +55,7 @@ namespace NORLETEC.Framework.Forms.Sky
       foreach( IPage page in form.Pages ) {
         Messages.AddRange( pageRenderer.Render( page, canvas ) );
         canvas.PageDefinition.Parent = formDefinition;
-        canvas.PageDefinition.PageType = (PageType)page.PageType;
+        canvas.PageDefinition.PageType = (PageType)(ushort)page.PageType;
         // Page numbers are 1-based and follow the order of form.Pages.
         canvas.PageDefinition.PageNumber = pageNumber++;
         formDefinition.Add( canvas.PageDefinition );

@@ -72,8 +72,6 @@ namespace NORLETEC.Framework.Forms.Sky
       parameters.ReferencedAssemblies.Add( Path.GetFileName( assembly.Location ) );
       parameters.ReferencedAssemblies.Add( "System.dll" );
       parameters.ReferencedAssemblies.Add( "System.Drawing.dll" );
-      parameters.ReferencedAssemblies.Add( "NORLETEC.Framework40.dll" );
-      parameters.ReferencedAssemblies.Add( "NORLETEC.Framework40.Forms.dll" );
 
       return provider.CompileAssemblyFromSource( parameters, new[] { scriptSource } );
     }

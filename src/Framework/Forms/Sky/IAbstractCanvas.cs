@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Drawing;
 
-using NORLETEC.Framework.Collections;
 using NORLETEC.Framework.Forms.Collections;
 using NORLETEC.Framework.Forms.Designer;
 using NORLETEC.Framework.InteropServices;

@@ -1,4 +1,3 @@
-using NORLETEC.Framework.Collections;
 using NORLETEC.Framework.Forms.Collections;
 using NORLETEC.Framework.InteropServices;
 

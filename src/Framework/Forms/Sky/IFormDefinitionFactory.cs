@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using NORLETEC.Framework.Collections;
 
 namespace NORLETEC.Framework.Forms.Sky {
     /// <summary>

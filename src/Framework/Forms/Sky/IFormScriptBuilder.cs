@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Linq;
 
-using NORLETEC.Framework.Collections;
 using NORLETEC.Framework.Forms.Sky;
 using NORLETEC.Framework.Forms.Collections;
 

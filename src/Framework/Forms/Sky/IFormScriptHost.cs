@@ -2,7 +2,6 @@ using System.CodeDom.Compiler;
 using System.ComponentModel;
 using System.Drawing;
 
-using NORLETEC.Framework.Collections;
 using NORLETEC.Framework.Forms.Sky;
 using NORLETEC.Framework.Forms.Collections;
 
@@ -30,7 +29,7 @@ namespace NORLETEC.Framework.Forms.Sky {
 	}
 
 	/// <summary>Supplies option values to form scripts.</summary>
-	internal interface IScriptDataSource {
+	public interface IScriptDataSource {
 
 		/// <summary>
 		/// Each overload returns the default when the named option is not set.

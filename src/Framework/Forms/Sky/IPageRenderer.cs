@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 
-using NORLETEC.Framework.Collections;
-using NORLETEC.Framework.Drawing.Converter;
 using NORLETEC.Framework.Forms.Designer;
 using NORLETEC.Framework.Forms.Sky;
 using NORLETEC.Framework.InteropServices;

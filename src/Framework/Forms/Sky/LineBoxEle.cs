@@ -5,7 +5,7 @@ namespace NORLETEC.Framework.Forms.Sky
     /// <summary>
     /// An outlined rectangle with a stroke width; AcknowledgmentBox extends it.
     /// </summary>
-    class LineBoxEle : Element
+    public class LineBoxEle : Element
     {
         public override string Name
         {

@@ -7,7 +7,7 @@ namespace NORLETEC.Framework.Forms.Sky
     /// Horizontal and vertical lines share length, width and style and differ only in name and text
     /// form.
     /// </summary>
-    abstract class LineEle : Element
+    public abstract class LineEle : Element
     {
         [Category("Line")]
         [ReadOnly(true)]
@@ -22,7 +22,7 @@ namespace NORLETEC.Framework.Forms.Sky
         public LineType LineType { get; set; }
     }
 
-    class HLineEle : LineEle
+    public class HLineEle : LineEle
     {
         /// <summary>
         /// The horizontal line adds no attribute text; ToString gives its position, length and
@@ -44,7 +44,7 @@ namespace NORLETEC.Framework.Forms.Sky
         }
     }
 
-    class VLineEle : LineEle
+    public class VLineEle : LineEle
     {
         public override string Name
         {

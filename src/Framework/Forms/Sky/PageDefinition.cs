@@ -28,6 +28,7 @@ namespace NORLETEC.Framework.Forms.Sky
     [KnownType(typeof(BitmapEle))]
     [KnownType(typeof(Bitmap))]
     [KnownType(typeof(ReviewMasterBulletEle))]
+    [KnownType(typeof(AcknowledgmentBox))]
     public class PageDefinition
     {
         /// <summary>

@@ -3,7 +3,7 @@ namespace NORLETEC.Framework.Forms.Sky
     /// <summary>
     /// Holds only position and diameter.
     /// </summary>
-    class ReviewMasterBulletEle : Element
+    public class ReviewMasterBulletEle : Element
     {
         public override string Name
         {

@@ -5,7 +5,7 @@ namespace NORLETEC.Framework.Forms.Sky
     /// <summary>
     /// A shaded rectangle; Shading is kept as the raw value that was passed in.
     /// </summary>
-    class ShadeEle : Element
+    public class ShadeEle : Element
     {
         public override string Name
         {

@@ -5,6 +5,7 @@ namespace NORLETEC.Framework.Forms.Sky
 
     using NORLETEC.Framework.Utilities.CSV;
     using NORLETEC.Framework.Utilities.Factories;
+    using NORLETEC.Framework.External;
 
     /// <summary>
     /// Attaches PDSDB descriptions to form fields.

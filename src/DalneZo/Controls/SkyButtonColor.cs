@@ -1,0 +1,8 @@
+namespace DalneZo.Controls
+{
+    public enum SkyButtonColor
+    {
+        White,
+        Orange
+    }
+}

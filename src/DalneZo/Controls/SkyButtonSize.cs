@@ -1,0 +1,9 @@
+namespace DalneZo.Controls
+{
+    public enum SkyButtonSize
+    {
+        Small,
+        Medium,
+        Large
+    }
+}

@@ -1,0 +1,46 @@
+namespace NORLETEC.Framework.Extensions {
+  using System;
+  using System.Collections.Generic;
+  using System.Xml.Linq;
+
+  /// <summary>
+  /// Reads the XML exchange document (root, appraisal, data, form@name, tag@name, attachments with
+  /// image and thumbnail binaries) without the model classes.
+  /// </summary>
+  static class XmlExtensions {
+    /// <summary>
+    /// The appraisal's data element, which holds the forms.
+    /// </summary>
+    public static XElement DataElement(this XDocument document)                 { return document.Root.Element("appraisal").Element("data"); }
+    public static IEnumerable<XElement> FormDescendants(this XElement element)   { return element.Descendants("form"); }
+    /// <summary>
+    /// The form's own tag elements, not those of its sections.
+    /// </summary>
+    public static IEnumerable<XElement> TagElements(this XElement formElement)   { return formElement.Elements("tag"); }
+    public static string FormName(this XElement formElement)                     { return (string)formElement.Attribute("name") ?? string.Empty; }
+    public static string TagName(this XElement tagElement)                       { return (string)tagElement.Attribute("name") ?? string.Empty; }
+
+    /// <summary>
+    /// The bytes of an attachment's first image, or null when it has none.
+    /// </summary>
+    public static byte[] ImageBinaryValue(this XElement attachmentElement) {
+      var image = attachmentElement.Element("image");
+      return image == null ? null : BinaryValue(image.Element("binary"));
+    }
+
+    /// <summary>
+    /// The bytes of an attachment's thumbnail, or null when it has none.
+    /// </summary>
+    public static byte[] ThumbnailBinaryValue(this XElement attachmentElement) {
+      var thumbnail = attachmentElement.Element("thumbnail");
+      return thumbnail == null ? null : BinaryValue(thumbnail.Element("binary"));
+    }
+
+    private static byte[] BinaryValue(XElement binaryElement) {
+      if (binaryElement == null || string.IsNullOrWhiteSpace(binaryElement.Value)) {
+        return null;
+      }
+      return Convert.FromBase64String(binaryElement.Value.Trim());
+    }
+  }
+}

@@ -1,0 +1,10 @@
+namespace NORLETEC.Framework.ModelMapping {
+    /// <summary>What a mapping condition is asked about: the report data being accessed.</summary>
+    internal class DataAccessArgs {
+        public DataAccessArgs(IDataSource dataSource) {
+            DataSource = dataSource;
+        }
+
+        public IDataSource DataSource { get; private set; }
+    }
+}

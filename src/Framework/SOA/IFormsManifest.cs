@@ -1,0 +1,7 @@
+namespace NORLETEC.Framework.SOA
+{
+    internal interface IFormsManifest
+    {
+        string[] FormNames { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace NORLETEC.Framework.SOA
+{
+    internal enum StatusSeverity
+    {
+        Error,
+        Warning,
+        Information,
+        Info = Information
+    }
+}
