@@ -98,7 +98,7 @@ namespace NORLETEC.CommServices
 				{
 					if (rk != null)
 					{
-						t = Convert.ToString(rk.GetValue(keyName.ToUpper()));
+						t = Convert.ToString(rk.GetValue(keyName));
 						if (decrypt)
 						{
 							t = Encryption.Decrypt(t);

@@ -36,7 +36,7 @@ namespace NORLETEC.Tests
         }
 
         /// <summary>A caller's options: its own vendor name, register steps and values.</summary>
-        private class TestOptions : RegistryOptions
+        private class TestOptions : NORLETEC.CommServices.RegistryOptions
         {
             private readonly string _vendor = "Test" + Guid.NewGuid().ToString("N");
             public TestOptions() : base(new Logger()) { }

@@ -188,7 +188,7 @@ static class Driver {
     } }";
             string exe = Path.Combine(_dir, "driver.exe");
             CompilerResults compiled = new CSharpCodeProvider().CompileAssemblyFromSource(
-                new CompilerParameters(new[] { "System.dll", "System.Core.dll", "System.Drawing.dll", "System.Windows.Forms.dll", Bin("DalneZo.exe") }, exe) { GenerateExecutable = true }, driver);
+                new CompilerParameters(new[] { "System.dll", "System.Core.dll", "System.Drawing.dll", "System.Windows.Forms.dll", Bin("DalneZo.exe"), Bin("NORLETEC.CommServices.dll") }, exe) { GenerateExecutable = true }, driver);
             Assert.False(compiled.Errors.HasErrors, string.Join("\n", compiled.Errors.Cast<CompilerError>()));
             ProcessStartInfo start = new ProcessStartInfo("mono", $"\"{exe}\" \"{Settings()}\" \"{user}\" \"{password}\"") { UseShellExecute = false, RedirectStandardOutput = true };
             start.EnvironmentVariables["MONO_PATH"] = AppDomain.CurrentDomain.BaseDirectory;

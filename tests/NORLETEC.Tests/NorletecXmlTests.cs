@@ -31,8 +31,9 @@ namespace NORLETEC.Tests
             _forms = Path.Combine(_dir, "forms");
             Directory.CreateDirectory(_forms);
             WriteSubjInfo(_forms);
-            // Three variants of a replicated photo page: the factory counts them from 0.
-            WriteForm(_forms, "PHT3_1", "PHT3,PHOTOPAGE%NUM%,P1A%NUM%", true, true, Field(@"\DATA\@1\PHOTO.1", Image), Field(@"\DATA\@1\PAGE_NOTE.1", Text));
+            // A replicated photo page and its variants by instance, which the factory counts from 0.
+            foreach (var file in new[] { "PHT3", "PHT3_1" })
+                WriteForm(_forms, file, "PHT3,PHOTOPAGE%NUM%,P1A%NUM%", true, file == "PHT3", Field(@"\DATA\@1\PHOTO.1", Image), Field(@"\DATA\@1\PAGE_NOTE.1", Text));
             WriteForm(_forms, "PHT3_2", "PHT3,PHOTOPAGE%NUM%,P2A%NUM%", true, false, Field(@"\DATA\@1\PHOTO.1", Image), Field(@"\DATA\@1\PAGE_NOTE.1", Text));
             WriteForm(_forms, "SUB3", "Header,SUB3,SUBJFRONT", false, false, Field(@"\DATA\SUB3\FRONT.1", Image));
             _factory = new FormDefinitionFactory(null) { FormFileManager = new FormFileManager(_forms) };
@@ -192,6 +193,8 @@ namespace NORLETEC.Tests
             Import(xml, report, false);
             using (var r = Open(report))
                 Assert.Equal("Newtown", r.ReadTagData(@"\DATA\SUBJINFO\SUBJECT\CITY.1"));
+            // Without overwrite the report must exist.
+            Assert.False(Translator().ToNorletec(xml, Path_("none.norletec"), new NorletecXmlTranslatorOptions()).Successful);
         }
 
         [Fact]
@@ -217,7 +220,6 @@ namespace NORLETEC.Tests
             var result = Import(xml, report, true);
 
             Assert.Contains(result.Messages, m => m.Text.Contains("nosuchform"));
-            using (var r = Open(report)) { r.ChDir(@"\DATA"); throw new Exception(string.Join(",", r.GetStorageNames(".")) + " | " + string.Join(" | ", result.Messages.Select(m => m.Text + m.Exception)) + string.Join(",", Monikers(r))); } //DEBUG
             using (var r = Open(report))
             {
                 Assert.Equal("Front", r.ReadTagData(@"\DATA\PHOTOPAGE1\PAGE_NOTE.1"));
@@ -267,6 +269,9 @@ namespace NORLETEC.Tests
                 Attachment("k1", Img, Thumb) + Attachment("k2", Thumb, Img));
             var report = Path_("i.norletec");
             var utils = new Xml2NorletecImageUtils(_factory);
+            Assert.True(utils.ToNorletec(xml, report, new NorletecXmlImageUtilsOptions { OverwriteNorletecFile = true }).Successful);
+            using (var r = Open(report))
+                Assert.Empty(Monikers(r));
 
             var result = utils.ToNorletec(xml, report, new NorletecXmlImageUtilsOptions { OverwriteNorletecFile = true, IncludeImages = true });
 

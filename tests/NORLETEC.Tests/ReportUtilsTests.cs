@@ -147,13 +147,13 @@ namespace NORLETEC.Tests
         [Fact]
         public void DocumentListsPackItemsAndReadsTagsImagesSketchesAndSignatures()
         {
-            var name = CodeFormFactory.Field(@"\URAR\NAME.1", FieldFlags.Text, null, 1, 2, 3, 4);
-            var photo = F(@"\URAR\PHOTO.1", FieldFlags.Image);
-            var photo2 = F(@"\URAR\PHOTO.2", FieldFlags.Image);
-            var sketch = F(@"\URAR\SKETCH.1", FieldFlags.Drawing);
-            var sig = F(@"\URAR\APPR_SIG.1", FieldFlags.Signature);
+            var name = CodeFormFactory.Field(@"URAR\NAME.1", FieldFlags.Text, null, 1, 2, 3, 4);
+            var photo = F(@"URAR\PHOTO.1", FieldFlags.Image);
+            var photo2 = F(@"URAR\PHOTO.2", FieldFlags.Image);
+            var sketch = F(@"URAR\SKETCH.1", FieldFlags.Drawing);
+            var sig = F(@"URAR\APPR_SIG.1", FieldFlags.Signature);
             _forms.Add("URAR", "URAR,URAR", false, name, photo, photo2, sketch, sig);
-            var text = CodeFormFactory.Field(@"\ADDM\TEXT.1", FieldFlags.Text, null, 0, 0, 0, 7);
+            var text = CodeFormFactory.Field(@"ADDM\TEXT.1", FieldFlags.Text, null, 0, 0, 0, 7);
             _forms.Add("ADDM", "ADDM,ADDM", false, text);
             using (var report = Create())
             {
@@ -171,7 +171,7 @@ namespace NORLETEC.Tests
             using (INorletecDocument doc = new NorletecDocumentFactory(_forms).Create(_path))
             {
                 Assert.Equal(new[] { DocumentItemTypes.Form, DocumentItemTypes.MissingForm, DocumentItemTypes.Attachment, DocumentItemTypes.Form, DocumentItemTypes.ReviewMasterResults },
-                    doc.Items.Select(i => i.Type));
+                    doc.Items.Select(i => i.Type).ToArray());
                 Assert.Equal(new[] { "URAR", "GONE", ".PDF1", "ADDM" }, doc.Items.Take(4).Select(i => i.Name));
                 Assert.Same(_forms.GetFormDefinition("ADDM"), ((IFormDocumentItem)doc.Items[3]).FormDef);
                 Assert.Equal("URAR", doc.MainForm);
@@ -183,7 +183,7 @@ namespace NORLETEC.Tests
                 Assert.False(doc.ImageExists(photo2));
                 Assert.Equal(5, doc.GetSketch(sketch).Width);
                 Assert.Equal(new byte[] { 1, 2, 3 }, doc.GetSignatureBytes(sig));
-                Assert.Equal(0x01020304L, doc.GetFieldLocationId(@"\urar\name.1"));
+                Assert.Equal(0x01020304L, doc.GetFieldLocationId(@"urar\name.1"));
                 Assert.Equal((1L << 32) + 7, doc.GetFieldLocationId(text.TagName));
                 Assert.True(doc.AnalysisInfo.HasResults);
                 Assert.Equal("Rules", doc.AnalysisInfo.LastRuleFileDescription);
@@ -254,11 +254,11 @@ namespace NORLETEC.Tests
         [Fact]
         public void ImageWriterFillsSlotFoundByGeneratorWithImageAndCaption()
         {
-            var photo1 = F(@"\PHOTOPAGE\PHOTO.1", FieldFlags.Image);
-            var photo2 = F(@"\PHOTOPAGE\PHOTO.2", FieldFlags.Image);
+            var photo1 = F(@"PHOTOPAGE\PHOTO.1", FieldFlags.Image);
+            var photo2 = F(@"PHOTOPAGE\PHOTO.2", FieldFlags.Image);
             _forms.Add("PHT", "PHT,PHOTOPAGE,PIC1,PIC2", false,
-                F(@"\PHOTOPAGE\HEADER.1", FieldFlags.Text), photo1, F(@"\PHOTOPAGE\P1\CAPTION.1", FieldFlags.Text),
-                photo2, F(@"\PHOTOPAGE\P2\CAPTION.1", FieldFlags.Text));
+                F(@"PHOTOPAGE\HEADER.1", FieldFlags.Text), photo1, F(@"PHOTOPAGE\P1\CAPTION.1", FieldFlags.Text),
+                photo2, F(@"PHOTOPAGE\P2\CAPTION.1", FieldFlags.Text));
             using (var report = Create())
             {
                 AddPack(report, "PHT,PHOTOPAGE,PIC1,PIC2");
@@ -272,8 +272,8 @@ namespace NORLETEC.Tests
                 var errors = writer.Write(records).ToList();
                 Assert.Single(errors);
                 Assert.StartsWith("Unable to find Image Layout Info", errors[0].Description);
-                Assert.Equal("Rear view", report.ReadTagData(@"\PHOTOPAGE\P2\CAPTION.1"));
-                Assert.Equal("", report.ReadTagData(@"\PHOTOPAGE\P1\CAPTION.1"));
+                Assert.Equal("Rear view", report.ReadTagData(@"PHOTOPAGE\P2\CAPTION.1"));
+                Assert.Equal("", report.ReadTagData(@"PHOTOPAGE\P1\CAPTION.1"));
                 using (var doc = new NorletecDocumentFactory(_forms).Create(report))
                 {
                     Assert.Equal(9, doc.GetImage(photo2).Width);
@@ -285,28 +285,28 @@ namespace NORLETEC.Tests
         [Fact]
         public void TagWriterWritesTagsWithTheFieldsFlagsAndRefusesUnknownOnes()
         {
-            _forms.Add("URAR", "URAR,URAR", false, new FieldEle { TagName = @"\URAR\SUBJECT\PRICE.1", RawFlags = (uint)FieldFlags.NumericCostApproach, RawFormat = (uint)FieldFormat.Dollar });
+            _forms.Add("URAR", "URAR,URAR", false, new FieldEle { TagName = @"URAR\SUBJECT\PRICE.1", RawFlags = (uint)FieldFlags.NumericCostApproach, RawFormat = (uint)FieldFormat.Dollar });
             using (var report = Create())
             {
                 var writer = new TagWriter(_forms, report);
-                writer.WriteTagData(@"\URAR\SUBJECT\PRICE.1", "100");
-                var info = report.ReadTagInfo(@"\URAR\SUBJECT\PRICE.1", TagOptions.TagStream);
+                writer.WriteTagData(@"URAR\SUBJECT\PRICE.1", "100");
+                var info = report.ReadTagInfo(@"URAR\SUBJECT\PRICE.1", TagOptions.TagStream);
                 Assert.Equal("100", info.DataStream.TagData);
                 Assert.Equal(0x0008, info.DataStream.Flags);
                 Assert.Equal(0x0010, info.DataStream.FlagsEx);
                 Assert.Equal((int)FieldFormat.Dollar, info.DataStream.Format);
-                Assert.Throws<InvalidOperationException>(() => writer.WriteTagData(@"\URAR\SUBJECT\NOPE.1", "1"));
-                Assert.Throws<InvalidOperationException>(() => writer.WriteTagData(@"\NOFORM\SUBJECT\NOPE.1", "1"));
-                Assert.Throws<InvalidOperationException>(() => writer.WriteTagData(@"\@1\SUBJECT\PRICE.1", "1"));
-                writer.WriteTagData(@"\URAR\SUBJECT\NOPE.1", "free", false);
-                Assert.Equal("free", report.ReadTagData(@"\URAR\SUBJECT\NOPE.1"));
+                Assert.Throws<InvalidOperationException>(() => writer.WriteTagData(@"URAR\SUBJECT\NOPE.1", "1"));
+                Assert.Throws<InvalidOperationException>(() => writer.WriteTagData(@"NOFORM\SUBJECT\NOPE.1", "1"));
+                Assert.Throws<InvalidOperationException>(() => writer.WriteTagData(@"@1\SUBJECT\PRICE.1", "1"));
+                writer.WriteTagData(@"URAR\SUBJECT\NOPE.1", "free", false);
+                Assert.Equal("free", report.ReadTagData(@"URAR\SUBJECT\NOPE.1"));
             }
         }
 
         [Fact]
         public void SketchWriterWritesSketchPreviewAndRedirector()
         {
-            var drawFile = F(@"\FLOORPLANPAGE1\DRAW_FILE.1", FieldFlags.Drawing);
+            var drawFile = F(@"FLOORPLANPAGE1\DRAW_FILE.1", FieldFlags.Drawing);
             _forms.Add("SKETCH", "Sketch,FLOORPLANPAGE1,%PRIMARY%,Company_Logo_1", false, drawFile);
             using (var report = Create())
             {
@@ -388,11 +388,11 @@ namespace NORLETEC.Tests
         public void ComparableInfoListsEachGroupUpToItsHighestInstance()
         {
             var def = _forms.Add("URAR", "URAR,URAR", false);
-            def.TagDataPaths.AddRange(new[] { @"\URAR\COMP_SALES_3", @"\URAR\COMP_SALES_1", @"\URAR\OTHER\COMP_SALES_1", @"\URAR\SITE" });
+            def.TagDataPaths.AddRange(new[] { @"URAR\COMP_SALES_3", @"URAR\COMP_SALES_1", @"URAR\OTHER\COMP_SALES_1", @"URAR\SITE" });
             var entries = new ComparableInfo2(_forms).GetEntries(new[] { "URAR", "NOFORM" }).ToList();
             Assert.Equal(new[] { 1, 2, 3 }, entries.Select(e => e.Instance));
             Assert.True(entries.All(e => e.Group == FormGroup.ComparableSales));
-            Assert.Equal(new[] { @"\URAR\COMP_SALES_1", "", @"\URAR\COMP_SALES_3" }, entries.Select(e => e.BasePath));
+            Assert.Equal(new[] { @"URAR\COMP_SALES_1", "", @"URAR\COMP_SALES_3" }, entries.Select(e => e.BasePath));
         }
 
 #pragma warning disable 618
@@ -409,14 +409,14 @@ namespace NORLETEC.Tests
             Assert.Null(forms["NOFORM"]);
 
             _forms.Add("PHT", "PHT,PHOTOPAGE,PIC1,PIC2", false,
-                F(@"\PHOTOPAGE\PHOTO.1", FieldFlags.Image), F(@"\PHOTOPAGE\CAPTION.1", FieldFlags.Text),
-                F(@"\PHOTOPAGE\PHOTO.2", FieldFlags.Image), F(@"\PHOTOPAGE\CAPTION.2", FieldFlags.Text));
-            _forms.Add("URAR", "URAR,URAR", false, F(@"\URAR\NAME.1", FieldFlags.Text));
+                F(@"PHOTOPAGE\PHOTO.1", FieldFlags.Image), F(@"PHOTOPAGE\CAPTION.1", FieldFlags.Text),
+                F(@"PHOTOPAGE\PHOTO.2", FieldFlags.Image), F(@"PHOTOPAGE\CAPTION.2", FieldFlags.Text));
+            _forms.Add("URAR", "URAR,URAR", false, F(@"URAR\NAME.1", FieldFlags.Text));
             var client = new MemoryFormsClient { Forms = _forms, FormNames = new[] { "PHT", "URAR", "BROKEN" } };
             var slots = new PersistedImageSlotInfoRepository(client, client);
             var layout = slots.GetLayoutInfo("pht");
             Assert.Equal(new[] { "PIC1", "PIC2" }, layout.ImageSlots.Select(s => s.RedirectorValue));
-            Assert.Equal(@"\PHOTOPAGE\CAPTION.2", layout.ImageSlots[1].MetaDataTags.Single().TagName);
+            Assert.Equal(@"PHOTOPAGE\CAPTION.2", layout.ImageSlots[1].MetaDataTags.Single().TagName);
             Assert.Null(slots.GetLayoutInfo("URAR"));
         }
 #pragma warning restore 618

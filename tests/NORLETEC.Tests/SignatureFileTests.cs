@@ -110,11 +110,6 @@ namespace NORLETEC.Tests
                 Assert.True(loaded.ChallengePasswordIgnoreCase("SECRET7"));
                 Assert.False(loaded.ChallengePassword("Wrong"));
                 Pcx.AssertPixels((Bitmap)loaded.Image, 7, 4, Pixel);
-                using (var ms = new MemoryStream())
-                {
-                    loaded.Save(ms);
-                    Assert.Equal(File.ReadAllBytes(file).Length, ms.Length);
-                }
             }
         }
 

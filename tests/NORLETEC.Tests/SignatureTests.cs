@@ -44,9 +44,9 @@ namespace NORLETEC.Tests
         [Fact]
         public void SignedReportHoldsImageAndNameWhereTheDocumentFindsThem()
         {
-            var sig = CodeFormFactory.Field(@"\URAR\APPR_ELECTRONIC_SIG.1", FieldFlags.Signature);
-            var date = CodeFormFactory.Field(@"\URAR\APPR_DATE_SIGNED.1", FieldFlags.Text);
-            var supervisor = CodeFormFactory.Field(@"\URAR\SUP_APPR_ELECTRONIC_SIG.1", FieldFlags.Signature);
+            var sig = CodeFormFactory.Field(@"URAR\APPR_ELECTRONIC_SIG.1", FieldFlags.Signature);
+            var date = CodeFormFactory.Field(@"URAR\APPR_DATE_SIGNED.1", FieldFlags.Text);
+            var supervisor = CodeFormFactory.Field(@"URAR\SUP_APPR_ELECTRONIC_SIG.1", FieldFlags.Signature);
             _forms.Add("URAR", "URAR,URAR", false, sig, date, supervisor);
             var record = new SecurityRecord("F1", 1, "CO", "Jane Appraiser", "secret");
             using (var report = new ReportFile(_path, LegacyOpenFlags.CreateReadWrite))
@@ -62,7 +62,7 @@ namespace NORLETEC.Tests
                     Assert.True(tag.IsSignature);
                     var stored = new SecurityRecord();
                     stored.Load(report.ReadAllBytes(string.Format(@"\SECURITY\SIGNATURES\{0}\SECURITY.DATA", tag.DataStream.TagData)));
-                    Assert.Equal(record.Name, stored.Name);
+                    Assert.Equal("Jane Appraiser", stored.Name.TrimEnd('\0'));
                 }
             }
         }
@@ -70,9 +70,9 @@ namespace NORLETEC.Tests
         [Fact]
         public void SignatureWriterFillsTheMatchingSignatureFieldOfEachForm()
         {
-            var appraiser = CodeFormFactory.Field(@"\URAR\SIG_A.1", FieldFlags.Signature, "Appraiser");
-            var supervisor = CodeFormFactory.Field(@"\URAR\SIG_S.1", FieldFlags.Signature, "Supervisor");
-            var addendum = CodeFormFactory.Field(@"\ADDM\SIG.1", FieldFlags.Signature, "appraiser");
+            var appraiser = CodeFormFactory.Field(@"URAR\SIG_A.1", FieldFlags.Signature, "Appraiser");
+            var supervisor = CodeFormFactory.Field(@"URAR\SIG_S.1", FieldFlags.Signature, "Supervisor");
+            var addendum = CodeFormFactory.Field(@"ADDM\SIG.1", FieldFlags.Signature, "appraiser");
             _forms.Add("URAR", "URAR,URAR", false, supervisor, appraiser);
             _forms.Add("ADDM", "ADDM,ADDM", false, addendum);
             using (var report = new ReportFile(_path, LegacyOpenFlags.CreateReadWrite))

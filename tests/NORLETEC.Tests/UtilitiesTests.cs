@@ -13,6 +13,7 @@ using NORLETEC.Framework.FileSystem;
 using NORLETEC.Framework.Forms;
 using NORLETEC.Framework.Forms.Sky;
 using NORLETEC.Framework.Picklist;
+using NORLETEC.Framework.ReportUtils;
 using NORLETEC.Framework.Utilities;
 using NORLETEC.RapidFileX.Interop;
 using OpenMcdf;
@@ -335,8 +336,10 @@ while True:
         }
 
         [Fact]
-        public void PicklistConverter_FallsBackToStructuredStorage()
+        public void PicklistConverter_ReadsAStructuredStorageFile()
         {
+            // Both sources read such a file here (the report-file stand-in opens any compound file),
+            // so MsCompoundPicklistSource, the fallback, is also read directly.
             string file = Path.Combine(_dir, "picks.pkl");
             using (var root = RootStorage.Create(file))
             {
@@ -348,26 +351,19 @@ while True:
                 }
             }
             var items = new PicklistConverter().Convert(file).GetItems(@"URAR\CONDITION.1").ToList();
-
             Assert.Equal(new[] { "Average", "Good", "Both" }, items.Select(i => i.Label));
             Assert.Equal(2, items[2].LinkedItems.Count);
+
+            using (var source = new MsCompoundPicklistSource(file))
+            {
+                Assert.Equal(new[] { "CONDITION" }, source.GetGlobalTags());
+                Assert.Equal(Condition(), source.ReadGlobalTag("CONDITION"));
+            }
         }
 
         #endregion
 
         #region empty pages
-
-        private sealed class Document : PageNotEmptyStrategy.IReportDocument
-        {
-            public readonly HashSet<string> Tags = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-            public bool HasTagData(string tagname) { return Tags.Contains(tagname); }
-            public string MainForm { get { return "R"; } }
-            public bool HasRedirectedImageData(FieldEle field) { return Tags.Contains(field.TagName); }
-            public bool SketchExists(FieldEle field) { return Tags.Contains(field.TagName); }
-            public bool SupportsHasRedirectedImageData { get { return true; } }
-            public bool SupportsHasImageByPosition { get { return false; } }
-            public bool HasImageByPosition(string skyFormId, int pageNumber, int imagePosition) { throw new NotSupportedException(); }
-        }
 
         private static FormDefinition Form(string formId, bool isMain, params PageDefinition[] pages)
         {
@@ -385,37 +381,74 @@ while True:
             return page;
         }
 
+        private static byte[] Png()
+        {
+            using (var bitmap = new Bitmap(4, 3))
+            using (var ms = new MemoryStream())
+            {
+                bitmap.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                return ms.ToArray();
+            }
+        }
+
+        private string Report(string name, params string[] textTags)
+        {
+            string file = Path.Combine(_dir, name);
+            using (var report = new ReportFile(file, LegacyOpenFlags.CreateReadWrite))
+            {
+                report.DefaultConfigIniFile.MainForm = "R";
+                // A logo never makes a photo page count.
+                report.WriteTagData(@"PHOTO\COMPANY_LOGO.1", "LOGO", FieldFlags.Image, FieldFormat.Center);
+                report.WriteAllBytes(@"\IMAGES\LOGO\IMAGE", Png());
+                foreach (string tag in textTags)
+                    report.WriteTagData(tag, "x");
+                if (textTags.Length > 0)
+                {
+                    report.WriteTagData(@"PHOTO\PHOTO_1.1", "PIC1", FieldFlags.Image, FieldFormat.Center);
+                    report.WriteAllBytes(@"\IMAGES\PIC1\IMAGE", Png());
+                    report.WriteTagData(@"SKETCH\SKETCH.1", "SK.1", FieldFlags.Drawing, FieldFormat.Center);
+                    report.WriteAllBytes(@"\DRAWINGS\WMF\SK.1", Png());
+                }
+            }
+            return file;
+        }
+
         [Fact]
         public void FormEmptyService_ChecksPagesByTheirStrategy()
         {
-            var service = new FormEmptyService();
-            var doc = new Document();
-            var ctx = new PageNotEmptyStrategy.Context { Document = doc };
-            Func<FormDefinition, int, bool> notEmpty = (form, page) => service.IsPageNotEmpty(ctx, form.Pages[page], page);
             const FieldFlags T = FieldFlags.Text;
-
-            var sketch = Form("SKETCH", false, Page(FieldFlags.Drawing, @"SKETCH\SKETCH.1"));
+            var sketch = Form("SKETCH", false, Page(FieldFlags.Drawing, @"SKETCH\SKETCH.1", T, @"SKETCH\TITLE.1"));
             var photo = Form("PHOTO", false, Page(FieldFlags.Image, @"PHOTO\COMPANY_LOGO.1", FieldFlags.Image, @"PHOTO\PHOTO_1.1", T, @"PHOTO\CAPTION.1"));
             var single = Form("CMT", false, Page(T, @"CMT\TEXT.1"));
             var dim = Form("DIM", false, Page(T, @"DIM\A.1", T, @"DIM\B.1"), Page(T, @"DIM\A.2", T, @"DIM\B.2"));
-            var sales = Form("R", true, Page(T, @"R\COMP_SALES_1\GS_ADDRESS.1", T, @"R\X.1"), Page(T, @"R\COMP_SALES_4\GS_ADDRESS.1", T, @"R\Y.1"));
+            var sales = Form("R", true, Page(T, @"R\COMP_SALES_1\GS_ADDRESS.1", T, @"R\X.1"), Page(T, @"R\COMP_SALES_4\GS_ADDRESS.1", T, @"R\Y.1"), Page(T, @"R\COMP_SALES_7\GS_ADDRESS.1", T, @"R\Z.1"));
+            var rental = Form("RENT", false, Page(T, @"RENT\COMP_RENT_4\GR_ADDRESS.1", T, @"RENT\Y.1"));
             var lot = Form("LOT", false, Page(T, @"LOT\A.1", T, @"LOT\B.1"));
             var invoice = Form("INV2", false, Page(T, @"INVOICE\A.1", T, @"INVOICE\B.1"));
             var mc = Form("1004MC_2009", false, Page(T, @"1004MC_2009\A.1", T, @"1004MC_2009\B.1"));
             var other = Form("OTHER", false, Page(T, @"OTHER\A.1", T, @"OTHER\B.1"));
+            var pages = new[] { Tuple.Create(sketch, 0), Tuple.Create(photo, 0), Tuple.Create(single, 0), Tuple.Create(dim, 1), Tuple.Create(sales, 1), Tuple.Create(sales, 2), Tuple.Create(rental, 0), Tuple.Create(lot, 0), Tuple.Create(invoice, 0), Tuple.Create(mc, 0) };
+            var service = new FormEmptyService();
 
-            Assert.False(notEmpty(sketch, 0) || notEmpty(photo, 0) || notEmpty(single, 0) || notEmpty(dim, 1) || notEmpty(sales, 1) || notEmpty(lot, 0) || notEmpty(invoice, 0) || notEmpty(mc, 0));
-            Assert.True(notEmpty(dim, 0) && notEmpty(sales, 0) && notEmpty(other, 0));
-            Assert.True(service.IsFormEmpty(ctx, lot) && service.IsFormEmpty(ctx, photo));
-
-            doc.Tags.Add(@"PHOTO\COMPANY_LOGO.1");
-            Assert.False(notEmpty(photo, 0));
-            doc.Tags.UnionWith(new[] { @"SKETCH\SKETCH.1", @"PHOTO\PHOTO_1.1", @"CMT\TEXT.1", @"DIM\DIML_TOTAL.54", @"R\SUBJECT\GS_COMMENTS.2", @"LOT\LOT_DATE.1", @"INVOICE\INV_TOTAL.1", @"1004MC_2009\SUBJECT\NBHD_REO_EFFECT_CMNTS.1" });
-            Assert.True(notEmpty(sketch, 0) && notEmpty(photo, 0) && notEmpty(single, 0) && notEmpty(dim, 1) && notEmpty(sales, 1) && notEmpty(lot, 0) && notEmpty(invoice, 0) && notEmpty(mc, 0));
-            Assert.True(service.IsNotFormEmpty(ctx, lot));
-            doc.Tags.Remove(@"R\SUBJECT\GS_COMMENTS.2");
-            doc.Tags.Add(@"R\COMP_SALES_6\GS_ADDRESS.1");
-            Assert.True(notEmpty(sales, 1));
+            string empty = Report("empty.rpd");
+            // Comparables of a form other than the main one are looked up under the main form R.
+            string full = Report("full.rpd", @"CMT\TEXT.1", @"DIM\DIML_TOTAL.54", @"R\SUBJECT\GS_COMMENTS.2", @"R\COMP_SALES_9\GS_ADDRESS.1", @"R\COMP_RENT_5\GR_ADDRESS.1",
+                @"LOT\LOT_DATE.1", @"INVOICE\INV_TOTAL.1", @"1004MC_2009\SUBJECT\NBHD_REO_EFFECT_CMNTS.1");
+            using (var doc = new NorletecDocumentFactory(null).Create(empty))
+            {
+                var ctx = new PageNotEmptyStrategy.Context { Document = new NorletecDocumentPageNotEmptytrategyReportDocument(doc) };
+                Assert.Equal(new bool[pages.Length], pages.Select(p => service.IsPageNotEmpty(ctx, p.Item1.Pages[p.Item2], p.Item2)));
+                // The first page of a dimension list, comparable 1 and pages no strategy claims are kept.
+                Assert.True(service.IsPageNotEmpty(ctx, dim.Pages[0], 0) && service.IsPageNotEmpty(ctx, sales.Pages[0], 0) && service.IsPageNotEmpty(ctx, other.Pages[0], 0));
+                Assert.True(service.IsFormEmpty(ctx, lot) && service.IsFormEmpty(ctx, photo));
+                Assert.False(service.IsFormEmpty(ctx, sales));
+            }
+            using (var doc = new NorletecDocumentFactory(null).Create(full))
+            {
+                var ctx = new PageNotEmptyStrategy.Context { Document = new NorletecDocumentPageNotEmptytrategyReportDocument(doc) };
+                Assert.Equal(pages.Select(p => true), pages.Select(p => service.IsPageNotEmpty(ctx, p.Item1.Pages[p.Item2], p.Item2)));
+                Assert.True(service.IsNotFormEmpty(ctx, lot));
+            }
         }
 
         #endregion

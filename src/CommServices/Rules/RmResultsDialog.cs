@@ -22,8 +22,7 @@ namespace NORLETEC.CommServices.Rules
 
 			NameLabel.Text = ruleResults.RuleName;
 			DescriptionLabel.Text = ruleResults.Description;
-			string counts = new ResultsCountsBuilder().Build(ruleResults);
-			CountsLabel.Text = string.IsNullOrEmpty(counts) ? "No messages." : counts;
+			CountsLabel.Text = new ResultsCountsBuilder().Build(ruleResults);
 			OverrideButton.Visible = allowOverride;
 		}
 

@@ -80,6 +80,8 @@ namespace NORLETEC.Framework.FileSystem
                     if (resultStream.RawData != null)
                     {
                         memoryStream.Write(resultStream.RawData, 0, resultStream.RawData.Length);
+                        // The earlier records end without a newline, so one separates them from this call's.
+                        memoryStream.WriteByte(10);
                     }
                 }
 
@@ -107,9 +109,8 @@ namespace NORLETEC.Framework.FileSystem
                             binaryWriter.Write(c);
                         }
 
-                        // A newline separates records, and none follows the last one in this call.
-                        // When a later call appends to the same tag, the reader joins the first
-                        // new record's header onto the previous text.
+                        // A newline separates records, and none follows the last one in this call;
+                        // a later call on the same tag writes one before its records.
                         if(i != resultList.Count - 1)
                             binaryWriter.Write((byte)10);
 

@@ -214,7 +214,8 @@ namespace NORLETEC.Framework.NorletecXml
         private bool ToNORLETECExtraPhotoPagesHandler(NorletecXmlFormElement formElement, string formId, NorletecXmlTranslatorOptions options)
         {
             int formInstance = NorletecXmlFormIdMap.GetFormInstance(formElement.Name);
-            FormDefinition form = FormDefinitionFactory.GetFormDefinition(formId, formInstance);
+            // The factory counts instances from 0; formInstance counts from 1.
+            FormDefinition form = FormDefinitionFactory.GetFormDefinition(formId, formInstance - 1);
             if (form == null) return false;
             if (!form.Info.IsReplicated || (!form.IsPhotoForm && !form.IsMapForm)) return false;
 
@@ -224,7 +225,7 @@ namespace NORLETEC.Framework.NorletecXml
                 // When extra photo pages are added, the data goes to the next unused replicated
                 // instance instead of overwriting the instance named in the XML.
                 formInstance = NorletecXmlFormIdMap.GetNextReplicatedFormInstance(formElement.Name, _reportFile.DefaultConfigIniFile.PakEntryList);
-                form = FormDefinitionFactory.GetFormDefinition(formId, formInstance);
+                form = FormDefinitionFactory.GetFormDefinition(formId, formInstance - 1);
                 if (form == null) return false;
             }
 

@@ -44,7 +44,7 @@ namespace NORLETEC.Framework.Picklist
 		{
 			if (this._root != null)
 			{
-				Marshal.FinalReleaseComObject(this._root);
+				if (Marshal.IsComObject(this._root)) Marshal.FinalReleaseComObject(this._root); else (this._root as IDisposable)?.Dispose(); // the ole32 stand-in's storage is no COM object
 				this._root = null;
 			}
 		}

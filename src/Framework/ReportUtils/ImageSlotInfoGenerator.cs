@@ -40,7 +40,7 @@ namespace NORLETEC.Framework.ReportUtils
 
         public ImageLayoutInfo GetImageLayoutInfo(FormDefinition formDef)
         {
-            
+            if (formDef == null) return null;
             var info = new ImageLayoutInfo();
             info.FormId = formDef.Info.FormId;
             info.CommandLine = formDef.Info.DesignCommandLine;

@@ -290,8 +290,7 @@ namespace NORLETEC.Framework.ReportUtils
             {
                 var positions = dirtyPageGroup.Select(p => p.PackPosition).ToList();
                 var entriesInOrder = dirtyPageGroup.OrderBy(p => p.OriginalInstance).ToList();
-                // The loop stops at Count - 1, so the last entry of each group is never rewritten.
-                for (int i = 0; i < entriesInOrder.Count - 1; i++)
+                for (int i = 0; i < entriesInOrder.Count; i++)
                 {
                     ((IIniFile)report.DefaultConfigIniFile).WriteValue(
                         "Pack", positions[i].ToString(), entriesInOrder[i].PakEntry.CompleteEntry);

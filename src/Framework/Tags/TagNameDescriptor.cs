@@ -5,9 +5,10 @@ namespace NORLETEC.Framework.Tags
 {
 	/// <summary>
 	/// Splits a tag path as callers give it (\DATA\FORM\GROUP\TAG.n, FORM\GROUP\TAG.n,
-	/// FORM\TAG.n, FORM\UAD\GROUP\TAG.n, \ORDER\GROUP\TAG.n) into its parts and builds the paths
-	/// the report file stores it under. Any other path (a bare name, or one under another root
-	/// storage such as \ANALYSIS) is non-conforming and is used as it is.
+	/// \FORM\GROUP\TAG.n, FORM\TAG.n, FORM\UAD\GROUP\TAG.n, \ORDER\GROUP\TAG.n) into its parts and
+	/// builds the paths the report file stores it under. Any other path (a bare name, or one under
+	/// a root storage that holds no form data, such as \ANALYSIS) is non-conforming and is used as
+	/// it is.
 	/// </summary>
 	public class TagNameDescriptor : ITagNameDescriptor
 	{
@@ -15,6 +16,16 @@ namespace NORLETEC.Framework.Tags
 		private const string OrderForm = "ORDER";
 		private const string UadFolder = "UAD";
 		private const string AddendumRoot = "ADDENDUM";
+
+		/// <summary>
+		/// The root storages that hold no form data; an absolute path under one of them is used as
+		/// it is. Any other absolute path starts with its form: \FORM\GROUP\TAG.n.
+		/// </summary>
+		private static readonly string[] _otherRoots =
+		{
+			"ANALYSIS", "CHECKLIST", "RESPONSE", "CONFIGURATION", "IMAGES", "DRAWINGS", "SECURITY",
+			"ATTACHMENTS", "PICKLIST", "TRACKING", AddendumRoot, "Root Entry"
+		};
 
 		/// <summary>
 		/// The group of a path segment and its number, -1 when it has none.
@@ -76,7 +87,7 @@ namespace NORLETEC.Framework.Tags
 			{
 				start = 1;
 			}
-			else if (absolute && !(parts.Length > 0 && 0 == string.Compare(parts[0], OrderForm, StringComparison.OrdinalIgnoreCase)))
+			else if (absolute && (0 == parts.Length || Array.Exists(_otherRoots, r => 0 == string.Compare(r, parts[0], StringComparison.OrdinalIgnoreCase))))
 			{
 				start = -1;
 			}
