@@ -164,7 +164,7 @@ namespace NORLETEC.Tests
         /// <summary>
         /// Runs DalneZo.exe's start in a child process (the program may end itself with Environment.Exit)
         /// through a small driver compiled here that signs in with user/password (Cancel when user is empty)
-        /// and prints every message box's text; returns the exit code and the printed text.
+        /// and prints every message box's text (the log also goes to the console); returns the exit code and the printed text.
         /// </summary>
         private Tuple<int, string> RunProgram(string user, string password)
         {
@@ -181,7 +181,7 @@ static class Driver {
                 p.ThePasswordTextBox_Enter(null, null); p.ThePasswordTextBox.Text = a[2];
                 ((DalneZo.Dialogs.LoginDialog)f).TheOKButton_Click(null, null);
             } else if (""MessageBoxForm"" == f.GetType().Name) {
-                Console.WriteLine(f.GetType().GetField(""msgbox_text"", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f)); f.Close();
+                Console.WriteLine(""MESSAGE "" + f.GetType().GetField(""msgbox_text"", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f)); f.Close();
             } } };
         t.Start();
         return (int)typeof(DalneZo.Services.DalneZoService).Assembly.EntryPoint.Invoke(null, new object[] { new[] { a[0] } });
@@ -196,7 +196,7 @@ static class Driver {
             {
                 string output = process.StandardOutput.ReadToEnd();
                 Assert.True(process.WaitForExit(60000));
-                return Tuple.Create(process.ExitCode, output);
+                return Tuple.Create(process.ExitCode, string.Join("\n", output.Split('\n').Where(l => l.StartsWith("MESSAGE ")).Select(l => l.Substring(8).Trim())));
             }
         }
 
@@ -253,7 +253,7 @@ static class Driver {
         {
             Tuple<int, string> run = RunProgram("jane@example.com", "wrong");
             Assert.Equal((int)DalneZoServiceResult.DalneZoLoginFailed, run.Item1);
-            Assert.Equal("Invalid email or password for jane@example.com.", run.Item2.Trim());
+            Assert.Equal("Invalid email or password for jane@example.com.", run.Item2);
         }
 
         [Fact]

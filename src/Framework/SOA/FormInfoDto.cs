@@ -3,7 +3,7 @@ using NORLETEC.Framework.SOA;
 
 namespace NORLETEC.Framework.SOA
 {
-    internal class FormInfoDto
+    public class FormInfoDto
     {
         public string FormName { get; set; }
         public FormDefinitionInfo Info { get; set; }
