@@ -57,7 +57,7 @@ namespace NORLETEC.Framework.PInvoke
 	/// <summary>
 	/// IStorage over an OpenMcdf storage.
 	/// </summary>
-	internal class McdfStorage : IStorage
+	internal class McdfStorage : IStorage, IDisposable
 	{
 		private readonly Storage _storage;
 
@@ -92,6 +92,14 @@ namespace NORLETEC.Framework.PInvoke
 		public void Stat(out STATSTG pstatstg, UInt32 grfStatFlag)
 		{
 			pstatstg = McdfEnumSTATSTG.ToStatStg(_storage.EntryInfo);
+		}
+
+		/// <summary>
+		/// Releasing the root storage closes its file.
+		/// </summary>
+		public void Dispose()
+		{
+			(_storage as RootStorage)?.Dispose();
 		}
 	}
 

@@ -35,6 +35,7 @@ namespace NORLETEC.Tests
             foreach (var file in new[] { "PHT3", "PHT3_1" })
                 WriteForm(_forms, file, "PHT3,PHOTOPAGE%NUM%,P1A%NUM%", true, file == "PHT3", Field(@"\DATA\@1\PHOTO.1", Image), Field(@"\DATA\@1\PAGE_NOTE.1", Text));
             WriteForm(_forms, "PHT3_2", "PHT3,PHOTOPAGE%NUM%,P2A%NUM%", true, false, Field(@"\DATA\@1\PHOTO.1", Image), Field(@"\DATA\@1\PAGE_NOTE.1", Text));
+            WriteForm(_forms, "SKETCH", "SKETCH", false, true, Field(@"SKETCH_IMG.1", (uint)FieldFlags.Drawing));
             WriteForm(_forms, "SUB3", "Header,SUB3,SUBJFRONT", false, false, Field(@"\DATA\SUB3\FRONT.1", Image));
             _factory = new FormDefinitionFactory(null) { FormFileManager = new FormFileManager(_forms) };
         }
@@ -226,6 +227,32 @@ namespace NORLETEC.Tests
                 Assert.Equal("P1A1", r.ReadTagData(@"\DATA\PHOTOPAGE1\PHOTO.1"));
                 Assert.Equal(Img, r.ReadAllBytes(@"\IMAGES\P1A1\IMAGE"));
                 Assert.Contains("PHT3", Monikers(r));
+            }
+
+            // Extra photo pages go to the next page after those in the pack.
+            Assert.True(Translator().ToNorletec(xml, report, new NorletecXmlTranslatorOptions { XmlImportExtraPhotosAreAdded = true }).Successful);
+            using (var r = Open(report))
+            {
+                Assert.Equal("Front", r.ReadTagData(@"\DATA\PHOTOPAGE2\PAGE_NOTE.1"));
+                Assert.Equal(Img, r.ReadAllBytes(@"\IMAGES\P2A2\IMAGE"));
+            }
+        }
+
+        [Fact]
+        public void ToNorletec_SketchWritesTheDrawingAndItsImageUnderTheFormatsName()
+        {
+            var xml = WriteXml("s.xml", "SUBJINFO", "<form name=\"SKETCH\">" + Tag("SKETCH_IMG.1", Redirect("k1")) + "</form>",
+                "<attachment key=\"k1\"><image id=\"1\"><binary>" + Convert.ToBase64String(Img) + "</binary></image><sketch format=\"Apex 3\"><binary>" +
+                Convert.ToBase64String(Thumb) + "</binary></sketch></attachment>");
+            var report = Path_("s.norletec");
+
+            Import(xml, report, true);
+
+            using (var r = Open(report))
+            {
+                Assert.Equal("eServices.Apex 3.Sketch.1", r.ReadTagData(@"\DATA\SKETCH\SKETCH_IMG.1"));
+                Assert.Equal(Thumb, r.ReadAllBytes(@"\DRAWINGS\eServices.Apex 3.Sketch.1"));
+                Assert.Equal(Img, r.ReadAllBytes(@"\DRAWINGS\WMF\ESERVICES.APEX 3.SKETCH.1"));
             }
         }
 
