@@ -63,11 +63,11 @@ namespace NORLETEC.Framework.ReportUtils
 
         /// <summary>
         /// Adds the given (1-based) instance of the form: %NUM% in the command line becomes the
-        /// instance.
+        /// instance. The factory counts instances from 0.
         /// </summary>
         public void AddForm(string formId, int instance)
         {
-            var formDef = FormDefinitionFactory.GetFormDefinition(formId, instance);
+            var formDef = FormDefinitionFactory.GetFormDefinition(formId, instance - 1);
             if (formDef == null)
             {
                 return;
