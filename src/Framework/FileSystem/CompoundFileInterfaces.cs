@@ -66,12 +66,12 @@ namespace NORLETEC.Framework.FileSystem {
     public enum LegacyOpenFlags
     {
         /// <summary>
-        /// Flags that may be combined with each other.
-        /// </summary>
-        /// <summary>
         /// Opens what exists without creating it (no create bit).
         /// </summary>
         ReadOnly        = 0,
+        /// <summary>
+        /// Flags that may be combined with each other.
+        /// </summary>
         OpenReadWrite   = 1 << 0,
         CreateReadWrite = 1 << 1,
         /// <summary>
