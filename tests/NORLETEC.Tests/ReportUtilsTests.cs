@@ -420,5 +420,13 @@ namespace NORLETEC.Tests
             Assert.Null(slots.GetLayoutInfo("URAR"));
         }
 #pragma warning restore 618
+
+        [Fact]
+        public void RedirectedImageData_ImageSetByTheCaller_GivesItsJpegStream()
+        {
+            var data = new RedirectedImageData { Image = new Bitmap(8, 6) };
+            using (var image = Image.FromStream(new MemoryStream(data.ImageStream.RawData)))
+                Assert.Equal(new Size(8, 6), image.Size);
+        }
     }
 }

@@ -180,6 +180,7 @@ namespace NORLETEC.Framework.FileSystem
             // converting to a compound stream.
             MemoryStream jpegBytes = new MemoryStream();
             image.Save(jpegBytes, ImageFormat.Jpeg);
+            jpegBytes.Position = 0;
 
             // The stream has an empty path, so it carries no location in the report file.
             NORLETECCompoundStream cs = new NORLETECCompoundStream(string.Empty, jpegBytes);
