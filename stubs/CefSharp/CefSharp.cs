@@ -16,16 +16,6 @@ namespace CefSharp
         }
     }
 
-    public class AddressChangedEventArgs : EventArgs
-    {
-        public string Address { get; }
-
-        public AddressChangedEventArgs(string address)
-        {
-            Address = address;
-        }
-    }
-
     /// <summary>Objects that a page binds by name with CefSharp.BindObjectAsync(name).</summary>
     public class JavascriptObjectRepository
     {
@@ -33,10 +23,6 @@ namespace CefSharp
 
         public void Register(string name, object objectToBind, bool isAsync = false)
         {
-            if (Objects.ContainsKey(name))
-            {
-                throw new ArgumentException($"Object already bound with name {name}", nameof(name));
-            }
             Objects[name] = objectToBind;
         }
     }
@@ -49,10 +35,10 @@ namespace CefSharp
             browser.ExecuteScriptAsync(script);
         }
 
-        /// <summary>Runs the script once the page loading now (or the one loaded) has run its own scripts; unless oneTime, on every later page too.</summary>
-        public static void ExecuteScriptAsyncWhenPageLoaded(this ChromiumWebBrowser browser, string script, bool oneTime = true)
+        /// <summary>Runs the script once the page loading now (or the one loaded) has run its own scripts.</summary>
+        public static void ExecuteScriptAsyncWhenPageLoaded(this ChromiumWebBrowser browser, string script)
         {
-            browser.ExecuteScriptAsyncWhenPageLoaded(script, oneTime);
+            browser.ExecuteScriptAsyncWhenPageLoaded(script);
         }
 
         /// <summary>There are no developer tools in this stand-in: nothing to show.</summary>

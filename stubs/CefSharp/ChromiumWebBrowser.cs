@@ -19,19 +19,17 @@ namespace CefSharp.WinForms
     {
         private static readonly Regex InlineScript = new Regex(@"<script\b(?<attrs>[^>]*)>(?<code>.*?)</script\s*>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
-        private readonly List<KeyValuePair<string, bool>> _whenLoaded = new List<KeyValuePair<string, bool>>();
+        private readonly List<string> _whenLoaded = new List<string>();
         private Engine _engine;
         private bool _loading;
 
         public bool IsBrowserInitialized { get; private set; }
 
-        public string Address { get; private set; }
-
         public JavascriptObjectRepository JavascriptObjectRepository { get; } = new JavascriptObjectRepository();
 
         public event EventHandler<IsBrowserInitializedChangedEventArgs> IsBrowserInitializedChanged;
 
-        public event EventHandler<AddressChangedEventArgs> AddressChanged;
+        public event EventHandler AddressChanged;
 
         protected override void OnHandleCreated(EventArgs e)
         {
@@ -53,8 +51,7 @@ namespace CefSharp.WinForms
 
         private void Navigate(string url)
         {
-            Address = url;
-            AddressChanged?.Invoke(this, new AddressChangedEventArgs(url));
+            AddressChanged?.Invoke(this, EventArgs.Empty);
             string html;
             try
             {
@@ -81,13 +78,11 @@ namespace CefSharp.WinForms
                 }
             }
             _loading = false;
-            foreach (KeyValuePair<string, bool> script in _whenLoaded.ToArray())
+            string[] whenLoaded = _whenLoaded.ToArray();
+            _whenLoaded.Clear();
+            foreach (string script in whenLoaded)
             {
-                if (script.Value)
-                {
-                    _whenLoaded.Remove(script);
-                }
-                Run(script.Key);
+                Run(script);
             }
         }
 
@@ -127,17 +122,14 @@ namespace CefSharp.WinForms
             BeginInvoke(new Action(() => Run(script)));
         }
 
-        internal void ExecuteScriptAsyncWhenPageLoaded(string script, bool oneTime)
+        internal void ExecuteScriptAsyncWhenPageLoaded(string script)
         {
             if (!_loading && null != _engine)
             {
                 ExecuteScriptAsync(script);
-                if (oneTime)
-                {
-                    return;
-                }
+                return;
             }
-            _whenLoaded.Add(new KeyValuePair<string, bool>(script, oneTime));
+            _whenLoaded.Add(script);
         }
     }
 }

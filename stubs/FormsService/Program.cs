@@ -60,11 +60,6 @@ namespace FormsService
                 Reply(context.Response, 401, "text/plain", "missing or wrong x-api-key");
                 return;
             }
-            if (request.HttpMethod != "GET")
-            {
-                Reply(context.Response, 405, "text/plain", "only GET");
-                return;
-            }
 
             string path = request.Url.AbsolutePath.Trim('/');
             if (string.Equals(path, "forms", StringComparison.OrdinalIgnoreCase))

@@ -8,18 +8,13 @@
 #include <stdlib.h>
 #include <string.h>
 
-static int initialized = 0;
-
 int IC_Initialize(void)
 {
-    initialized++;
     return 1;
 }
 
 int IC_Finalize(void)
 {
-    if (initialized > 0)
-        initialized--;
     return 1;
 }
 

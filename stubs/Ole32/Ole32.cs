@@ -151,7 +151,6 @@ namespace NORLETEC.Framework.PInvoke
 			stat.pwcsName = entry.Name;
 			stat.type = (int)((EntryType.Storage == entry.Type) ? StorageType.STGTY_STORAGE : StorageType.STGTY_STREAM);
 			stat.cbSize = entry.Length;
-			stat.clsid = entry.CLSID;
 			return stat;
 		}
 

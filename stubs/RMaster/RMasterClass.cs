@@ -36,7 +36,7 @@ namespace NORLETEC.pdsireviewmaster.Interop
 
         /// <summary>
         /// Runs the rules of ruleFile on the report; a non-empty form limits the run to that form's
-        /// tags, and a replIdx of 0 or more to that copy of the form.
+        /// tags. The stand-in keeps no copies of a form apart, so replIdx is not used.
         /// </summary>
         public int RunRulesEx(string report, string ruleFile, string form, int replIdx)
         {
@@ -97,10 +97,6 @@ namespace NORLETEC.pdsireviewmaster.Interop
 
                         var descriptor = new TagNameDescriptor(tag);
                         if (!string.IsNullOrEmpty(form) && !string.Equals(descriptor.FormName, form, StringComparison.OrdinalIgnoreCase))
-                        {
-                            continue;
-                        }
-                        if (replIdx >= 0 && descriptor.FormIteration != replIdx)
                         {
                             continue;
                         }

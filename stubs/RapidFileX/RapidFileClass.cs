@@ -48,7 +48,6 @@ namespace NORLETEC.RapidFileX.Interop
         private sealed class OpenStreamEntry
         {
             public int FileHandle;
-            public List<string> Path;
         }
 
         #region licence, open, close
@@ -417,7 +416,6 @@ namespace NORLETEC.RapidFileX.Interop
         public int OpenStream(int hFile, string path, int mode)
         {
             OpenReport report = Report(hFile);
-            List<string> parts = Resolve(report, path);
             if (null == ReadStreamBytes(report, path))
             {
                 if (0 == (mode & (int)tagRapidOpenModes.CreateReadWrite))
@@ -425,7 +423,7 @@ namespace NORLETEC.RapidFileX.Interop
                 WriteStreamBytes(report, path, new byte[0]);
             }
             int handle = Interlocked.Increment(ref _lastHandle);
-            _streams[handle] = new OpenStreamEntry { FileHandle = hFile, Path = parts };
+            _streams[handle] = new OpenStreamEntry { FileHandle = hFile };
             return handle;
         }
 

@@ -214,7 +214,7 @@ namespace WebServices
             }
             string token = Guid.NewGuid().ToString("N");
             _bearerTokens.Add(token);
-            ReplyJson(context, 200, new { access_token = token, token_type = "bearer", expires_in = 3600, scope = form["scope"] });
+            ReplyJson(context, 200, new { access_token = token });
         }
 
         private void OrderPage(HttpListenerContext context)

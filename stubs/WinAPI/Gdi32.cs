@@ -79,44 +79,14 @@ namespace NORLETEC.Framework.WinAPI
             }
         }
 
-        /// <summary>Fills the metrics of the font selected into the DC.</summary>
+        /// <summary>
+        /// The metrics of the font selected into the DC (TEXTMETRIC holds no value that is read);
+        /// false when the DC has no font.
+        /// </summary>
         public static bool GetTextMetrics(IntPtr hdc, out TEXTMETRIC lptm)
         {
             lptm = new TEXTMETRIC();
-            Font font = SelectedFont(hdc);
-            if (font == null)
-            {
-                return false;
-            }
-
-            FontFamily family = font.FontFamily;
-            float em = family.GetEmHeight(font.Style);
-            float size = font.Size;
-            int ascent = (int)Math.Round(size * family.GetCellAscent(font.Style) / em);
-            int descent = (int)Math.Round(size * family.GetCellDescent(font.Style) / em);
-            int lineSpacing = (int)Math.Round(size * family.GetLineSpacing(font.Style) / em);
-            int[] widths = MeasureWidths(font, 32, 255);
-            int max = 0;
-            foreach (int w in widths) max = Math.Max(max, w);
-
-            lptm.tmHeight = ascent + descent;
-            lptm.tmAscent = ascent;
-            lptm.tmDescent = descent;
-            lptm.tmInternalLeading = Math.Max(0, ascent + descent - (int)Math.Round(size));
-            lptm.tmExternalLeading = Math.Max(0, lineSpacing - ascent - descent);
-            lptm.tmAveCharWidth = MeasureWidths(font, 'x', 'x')[0];
-            lptm.tmMaxCharWidth = max;
-            lptm.tmWeight = font.Bold ? 700 : 400;
-            lptm.tmDigitizedAspectX = 96;
-            lptm.tmDigitizedAspectY = 96;
-            lptm.tmFirstChar = 32;
-            lptm.tmLastChar = 255;
-            lptm.tmDefaultChar = (byte)'?';
-            lptm.tmBreakChar = (byte)' ';
-            lptm.tmItalic = (byte)(font.Italic ? 1 : 0);
-            lptm.tmUnderlined = (byte)(font.Underline ? 1 : 0);
-            lptm.tmStruckOut = (byte)(font.Strikeout ? 1 : 0);
-            return true;
+            return SelectedFont(hdc) != null;
         }
 
         /// <summary>

@@ -15,7 +15,6 @@ namespace NORLETEC.Framework.WinAPI
 
         internal class DeviceContext
         {
-            public IntPtr Window;
             public IntPtr SelectedFont;
         }
 
@@ -30,7 +29,7 @@ namespace NORLETEC.Framework.WinAPI
             lock (_lock)
             {
                 IntPtr handle = new IntPtr(++_nextHandle);
-                _dcs[handle] = new DeviceContext { Window = hWnd };
+                _dcs[handle] = new DeviceContext();
                 return handle;
             }
         }

@@ -25,6 +25,6 @@ namespace mshtml
 
     public interface IHTMLElement
     {
-        string id { get; set; }
+        string id { get; }
     }
 }

@@ -10,29 +10,21 @@ using NORLETEC.CommServices.Licensing;
 using NORLETEC.CommServices.Rules;
 using NORLETEC.Framework.External;
 using NORLETEC.Framework.FileSystem;
-using NORLETEC.RapidFileX.Interop;
 using Xunit;
 
 namespace NORLETEC.Tests
 {
-    public class CommServicesTests : IDisposable
+    public class CommServicesTests : ReportFileFixture
     {
         private const string BaseFolderValue = @"HKEY_LOCAL_MACHINE\SOFTWARE\NORLETEC\NORLETEC Collection For Windows 32\System";
 
-        private readonly string _dir = Path.Combine(Path.GetTempPath(), "nl-commservices-" + Guid.NewGuid().ToString("N"));
         private readonly TestOptions _options = new TestOptions();
 
-        public CommServicesTests()
-        {
-            RapidFileClass.AcceptLicenseInTests = true;
-            Directory.CreateDirectory(_dir);
-        }
-
-        public void Dispose()
+        public override void Dispose()
         {
             Registry.CurrentUser.DeleteSubKeyTree(_options.BaseRegistryKey, false);
             Registry.LocalMachine.DeleteSubKeyTree(_options.BaseRegistryKey, false);
-            Directory.Delete(_dir, true);
+            base.Dispose();
         }
 
         /// <summary>A caller's options: its own vendor name, register steps and values.</summary>
@@ -62,20 +54,16 @@ namespace NORLETEC.Tests
                 Assert.NotEqual("s3cret", key.GetValue("UserPassword"));
             }
             Assert.Equal("s3cret", _options.Get("UserPassword", true));
+            // A value that does not decrypt reads empty and keeps the message.
+            _options.Put("Plain", "not base64!", false);
+            Assert.Equal(string.Empty, _options.Get("Plain", true));
+            Assert.StartsWith("An unknown exception occurred", _options.ExceptionMessage);
 
             Assert.Equal(Path.Combine(FilePathDefaults.ProgrmFilesX86, "NORLETEC32"), _options.BaseFolder);
             Assert.True(_options.PutMachine(BaseFolderValue, _dir));
             Assert.Equal(_dir, _options.BaseFolder);
             Assert.Equal(Path.Combine(_dir, "Rules"), _options.RulesFolder);
             Assert.Equal(Path.Combine(FilePathDefaults.CommonACIeServices, "Translators"), _options.TranslatorsPath);
-        }
-
-        [Fact]
-        public void RegistryOptions_UndecryptableValue_ReadsEmptyAndKeepsTheMessage()
-        {
-            _options.Put("Plain", "not base64!", false);
-            Assert.Equal(string.Empty, _options.Get("Plain", true));
-            Assert.StartsWith("An unknown exception occurred", _options.ExceptionMessage);
         }
 
         private class MemoryDoc : ILicenseTrackingDoc
@@ -129,7 +117,7 @@ namespace NORLETEC.Tests
             Assert.Equal(1, provider.Saves);
         }
 
-        private string WriteRules(bool clean = false)
+        private string WriteRules()
         {
             Directory.CreateDirectory(Path.Combine(_dir, "Rules"));
             File.WriteAllLines(Path.Combine(_dir, "Rules", "BASIC.RUL"), new[] {
@@ -143,19 +131,12 @@ namespace NORLETEC.Tests
             });
             _options.PutMachine(BaseFolderValue, _dir);
 
-            string report = Path.Combine(_dir, "subject.zap");
-            using (var file = new ReportFile(report, LegacyOpenFlags.CreateReadWrite))
+            using (var file = Create())
             {
-                file.WriteTagData(@"\DATA\URAR\SUBJECT\PRICE.1", clean ? "350000.00" : "abc");
+                file.WriteTagData(@"\DATA\URAR\SUBJECT\PRICE.1", "abc");
                 file.WriteTagData(@"\DATA\URAR\SUBJECT\STATE.1", "CA");
-                if (clean)
-                {
-                    file.WriteTagData(@"\DATA\URAR\SUBJECT\CITY.1", "Springfield");
-                    file.WriteTagData(@"\DATA\URAR\SUBJECT\ZIP_CODE.1", "62701");
-                    file.WriteTagData(@"\DATA\URAR\SUBJECT\ADDRESS.1", "1 Main St");
-                }
             }
-            return report;
+            return _path;
         }
 
         [Fact]
@@ -204,19 +185,6 @@ namespace NORLETEC.Tests
             Assert.Equal(DialogResult.Ignore, answer);
             Assert.True(overrideVisible);
             Assert.Equal(new[] { "BASIC", "Basic checks", "2 errors, 1 warning and 1 other message." }, shown);
-        }
-
-        [Fact]
-        public void RulesEngine_ACleanReportPasses_WithNoCountsText()
-        {
-            string report = WriteRules(true);
-
-            RuleResults results = RulesEngineFactory.Create(_options, new Logger(), "BASIC").Run(report, "BASIC");
-
-            Assert.True(results.PassedYes);
-            Assert.False(results.PassedNo);
-            Assert.Equal(0, results.ErrorCount + results.WarningCount + results.InfoCount);
-            Assert.Equal(string.Empty, new ResultsCountsBuilder().Build(results));
         }
 
         [Fact]

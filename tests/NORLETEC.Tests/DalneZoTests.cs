@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -17,7 +16,6 @@ using DalneZo.Models;
 using DalneZo.Services;
 using Microsoft.CSharp;
 using NORLETEC.Framework.FileSystem;
-using NORLETEC.RapidFileX.Interop;
 using Xunit;
 
 namespace NORLETEC.Tests
@@ -27,23 +25,15 @@ namespace NORLETEC.Tests
     /// here on 127.0.0.1), the report address, the address check, the web order page, the order XML
     /// and the log. Dialogs are driven from a timer on the thread that shows them.
     /// </summary>
-    public class DalneZoTests : IDisposable
+    public class DalneZoTests : ReportFileFixture
     {
         private const string AccessToken = "desk-access-token";
-        private readonly string _dir;
-        private readonly int _port;
+        private readonly int _port = FreePort();
         private readonly Process _server;
         private readonly StringBuilder _serverLog = new StringBuilder();
 
         public DalneZoTests()
         {
-            RapidFileClass.AcceptLicenseInTests = true;
-            _dir = Path.Combine(Path.GetTempPath(), "nl-dalnezo-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(_dir);
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            _port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
             // jane may use every context; bob has no access to any
             _server = Process.Start(new ProcessStartInfo("mono", $"\"{Bin("WebServices.exe")}\" --port {_port} --access-token {AccessToken} --client cid:csecret --user jane@example.com:pw1 --user bob@example.com:pw2:")
             {
@@ -60,11 +50,11 @@ namespace NORLETEC.Tests
             Assert.True(listening.WaitOne(20000), "web services stand-in did not start");
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             _server.Kill();
             _server.WaitForExit();
-            Directory.Delete(_dir, true);
+            base.Dispose();
         }
 
         private static string Bin(string file) => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file);
@@ -76,7 +66,7 @@ namespace NORLETEC.Tests
             string path = Path.Combine(_dir, "settings.txt");
             File.WriteAllLines(path, new[]
             {
-                "ApplicationName=DalneZoTest", "ReportFilePath=" + Path.Combine(_dir, "report.rpt"),
+                "ApplicationName=DalneZoTest", "ReportFilePath=" + _path,
                 $"ApiUrl=http://127.0.0.1:{_port}/api", $"ApiTokenEndpoint=http://127.0.0.1:{_port}", $"XmlApiUrl=http://127.0.0.1:{_port}/acixml",
                 "ApiClient=cid", "ApiToken=" + secret, "DalneZoToken=" + AccessToken, "LogFolder=" + _dir, "LogActivity=true", "LogXML=true", "Height=600", "Width=800"
             });
@@ -92,7 +82,7 @@ namespace NORLETEC.Tests
 
         private void Report(params string[] tags)
         {
-            using (ReportFile report = new ReportFile(Path.Combine(_dir, "report.rpt"), LegacyOpenFlags.CreateReadWrite))
+            using (ReportFile report = Create())
             {
                 report.DefaultConfigIniFile.Primary = "SUBJINFO";
                 for (int i = 0; i < tags.Length; i += 2)
@@ -283,7 +273,7 @@ static class Driver {
                    @"COMP_RENT_1\GR_ADDRESS.1", "9 Main St", @"COMP_RENT_1\GR_ADDRESS.2", "Normal, IL 61761");
             Service();
             List<AddressInfo> addresses;
-            using (ReportFile report = new ReportFile(Path.Combine(_dir, "report.rpt")))
+            using (ReportFile report = new ReportFile(_path))
             {
                 addresses = new AddressProvider().GetAddressCollection(report);
             }

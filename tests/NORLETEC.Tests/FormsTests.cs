@@ -5,8 +5,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using NORLETEC.Framework;
 using NORLETEC.Framework.Forms;
 using NORLETEC.Framework.Forms.Collections;
@@ -21,21 +19,8 @@ namespace NORLETEC.Tests
     /// Issue 6: .form files, form definitions, the forms service, tag descriptions and form scripts.
     /// Every form file is built here with the Framework's own classes and written by Form.Save.
     /// </summary>
-    public class FormsTests : IDisposable
+    public class FormsTests : TempFolderFixture
     {
-        private readonly string _dir;
-
-        public FormsTests()
-        {
-            _dir = Path.Combine(Path.GetTempPath(), "nl-forms-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(_dir);
-        }
-
-        public void Dispose()
-        {
-            try { Directory.Delete(_dir, true); } catch (IOException) { }
-        }
-
         private static IFunctionParam P(ParameterId type, int value) { return new FunctionParam(type, value); }
 
         private static FormFunction Fx(FormFunctionId id, params IFunctionParam[] ps) { return ps.Length == 0 ? new FormFunction(id) : new FormFunction(id, ps); }
@@ -236,8 +221,7 @@ namespace NORLETEC.Tests
             WriteDefinition("TESTB", folder);
             WriteDefinition("PHT3_2", folder);
 
-            int port;
-            using (var listener = new DisposableListener()) { port = listener.Port; }
+            int port = FreePort();
             var service = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" {1} \"{2}\" secret-key",
                 Path.Combine(Path.GetDirectoryName(typeof(FormsTests).Assembly.Location), "FormsService.exe"), port, folder))
             { UseShellExecute = false, RedirectStandardOutput = true });
@@ -267,14 +251,6 @@ namespace NORLETEC.Tests
                 service.Kill();
                 service.WaitForExit();
             }
-        }
-
-        private sealed class DisposableListener : IDisposable
-        {
-            private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
-            public DisposableListener() { _listener.Start(); }
-            public int Port { get { return ((IPEndPoint)_listener.LocalEndpoint).Port; } }
-            public void Dispose() { _listener.Stop(); }
         }
 
         [Fact]

@@ -8,8 +8,8 @@ using NORLETEC.Framework.FileSystem;
 using NORLETEC.Framework.Forms;
 using NORLETEC.Framework.Forms.Sky;
 using NORLETEC.Framework.NorletecXml;
-using NORLETEC.RapidFileX.Interop;
 using Xunit;
+using static NORLETEC.Tests.CodeFormFactory;
 
 namespace NORLETEC.Tests
 {
@@ -17,17 +17,15 @@ namespace NORLETEC.Tests
     /// XML import (the converter's start and NorletecXmlTranslator.ToNorletec), export, image pages
     /// and pack lists, over a forms folder and reports made here.
     /// </summary>
-    public class NorletecXmlTests : IDisposable
+    public class NorletecXmlTests : ReportFileFixture
     {
-        const uint Text = (uint)FieldFlags.Text, Image = (uint)FieldFlags.Image;
+        const FieldFlags Text = FieldFlags.Text, Image = FieldFlags.Image;
         static readonly byte[] Img = { 1, 2, 3, 4 }, Thumb = { 9, 8 };
-        readonly string _dir, _forms;
+        readonly string _forms;
         readonly FormDefinitionFactory _factory;
 
         public NorletecXmlTests()
         {
-            RapidFileClass.AcceptLicenseInTests = true;
-            _dir = Path.Combine(Path.GetTempPath(), "nlxml-" + Guid.NewGuid().ToString("N"));
             _forms = Path.Combine(_dir, "forms");
             Directory.CreateDirectory(_forms);
             WriteSubjInfo(_forms);
@@ -35,19 +33,9 @@ namespace NORLETEC.Tests
             foreach (var file in new[] { "PHT3", "PHT3_1" })
                 WriteForm(_forms, file, "PHT3,PHOTOPAGE%NUM%,P1A%NUM%", true, file == "PHT3", Field(@"\DATA\@1\PHOTO.1", Image), Field(@"\DATA\@1\PAGE_NOTE.1", Text));
             WriteForm(_forms, "PHT3_2", "PHT3,PHOTOPAGE%NUM%,P2A%NUM%", true, false, Field(@"\DATA\@1\PHOTO.1", Image), Field(@"\DATA\@1\PAGE_NOTE.1", Text));
-            WriteForm(_forms, "SKETCH", "SKETCH", false, true, Field(@"SKETCH_IMG.1", (uint)FieldFlags.Drawing));
+            WriteForm(_forms, "SKETCH", "SKETCH", false, true, Field(@"SKETCH_IMG.1", FieldFlags.Drawing));
             WriteForm(_forms, "SUB3", "Header,SUB3,SUBJFRONT", false, false, Field(@"\DATA\SUB3\FRONT.1", Image));
             _factory = new FormDefinitionFactory(null) { FormFileManager = new FormFileManager(_forms) };
-        }
-
-        public void Dispose()
-        {
-            try { Directory.Delete(_dir, true); } catch (IOException) { }
-        }
-
-        static FieldEle Field(string tag, uint flags)
-        {
-            return new FieldEle { TagName = tag, RawFlags = flags };
         }
 
         /// <summary>
@@ -56,10 +44,7 @@ namespace NORLETEC.Tests
         /// </summary>
         static void WriteForm(string dir, string file, string cmd, bool replicated, bool listed, params FieldEle[] fields)
         {
-            var def = new FormDefinition(new FormDefinitionInfo { Description = file, FormId = file.Split('_')[0], DesignCommandLine = cmd, IsReplicated = replicated });
-            var page = new PageDefinition();
-            page.Fields.AddRange(fields);
-            def.Add(page);
+            var def = Define(new FormDefinitionInfo { Description = file, FormId = file.Split('_')[0], DesignCommandLine = cmd, IsReplicated = replicated }, fields);
             File.WriteAllText(Path.Combine(dir, file + ".formdef"), def.Serialize());
             if (listed)
                 new Form { CmdLine = cmd }.Save(Path.Combine(dir, file + ".form"));
@@ -108,8 +93,9 @@ namespace NORLETEC.Tests
 
         NorletecXmlTranslatorResult Import(string xml, string report, bool overwrite, bool uniqueOnly = false, NorletecXmlTranslator translator = null)
         {
-            var result = (translator ?? Translator()).ToNorletec(xml, report, new NorletecXmlTranslatorOptions { OverwriteNorletecFile = overwrite, XmlImportUniqueItemsOnly = uniqueOnly });
-            Assert.True(result.Successful, string.Join(" | ", result.Messages.Select(m => m.Text)));
+            translator = translator ?? Translator();
+            var result = translator.ToNorletec(xml, report, new NorletecXmlTranslatorOptions { OverwriteNorletecFile = overwrite, XmlImportUniqueItemsOnly = uniqueOnly });
+            Assert.True(result.Successful, string.Join(" | ", translator.Messages.Select(m => m.Text)));
             return result;
         }
 
@@ -218,9 +204,10 @@ namespace NORLETEC.Tests
                 "<form name=\"nosuchform\">" + Tag("X.1", "x") + "</form>", Attachment("k1", Img, Thumb));
             var report = Path_("p.norletec");
 
-            var result = Import(xml, report, true);
+            var translator = Translator();
+            Import(xml, report, true, false, translator);
 
-            Assert.Contains(result.Messages, m => m.Text.Contains("nosuchform"));
+            Assert.Contains(translator.Messages, m => m.Text.Contains("nosuchform"));
             using (var r = Open(report))
             {
                 Assert.Equal("Front", r.ReadTagData(@"\DATA\PHOTOPAGE1\PAGE_NOTE.1"));
@@ -269,9 +256,10 @@ namespace NORLETEC.Tests
             }
             var xml = Path_("out.xml");
 
-            var result = Translator().FromNorletec(report, xml, new NorletecXmlTranslatorOptions());
+            var translator = Translator();
+            var result = translator.FromNorletec(report, xml, new NorletecXmlTranslatorOptions());
 
-            Assert.True(result.Successful, string.Join(" | ", result.Messages.Select(m => m.Text)));
+            Assert.True(result.Successful, string.Join(" | ", translator.Messages.Select(m => m.Text)));
             var section = XDocument.Load(xml).Descendants("form").Single(f => (string)f.Attribute("name") == "subjinfo").Element("section");
             Assert.Equal("SUBJECT", (string)section.Attribute("name"));
             Assert.Equal("subject", (string)section.Attribute("type"));
@@ -302,7 +290,7 @@ namespace NORLETEC.Tests
 
             var result = utils.ToNorletec(xml, report, new NorletecXmlImageUtilsOptions { OverwriteNorletecFile = true, IncludeImages = true });
 
-            Assert.True(result.Successful, string.Join(" | ", result.Messages.Select(m => m.Text)));
+            Assert.True(result.Successful, string.Join(" | ", utils.Messages.Select(m => m.Text)));
             using (var r = Open(report))
             {
                 Assert.Equal(new[] { "PHT3", "SUB3" }, Monikers(r).OrderBy(m => m));

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using NORLETEC.Framework;
@@ -13,31 +12,10 @@ namespace NORLETEC.Tests
     /// The report file (a compound file) through ReportFile: tags, streams, the storage tree, the
     /// settings files inside it and the font table.
     /// </summary>
-    public class ReportFileTests : IDisposable
+    public class ReportFileTests : ReportFileFixture
     {
-        private readonly string _dir;
-        private readonly string _path;
-
-        public ReportFileTests()
-        {
-            RapidFileClass.AcceptLicenseInTests = true;
-            _dir = Path.Combine(Path.GetTempPath(), "nl-report-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(_dir);
-            _path = Path.Combine(_dir, "test.rpt");
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(_dir, true);
-        }
-
-        private ReportFile Create()
-        {
-            return new ReportFile(_path, LegacyOpenFlags.CreateReadWrite);
-        }
-
         [Fact]
-        public void TagsWrittenInEitherPathFormReadBackAfterReopen()
+        public void TagsWrittenInEitherPathFormReadBackAfterReopenAndAreFoundAndDeleted()
         {
             using (ReportFile report = Create())
             {
@@ -50,15 +28,6 @@ namespace NORLETEC.Tests
                 Assert.Equal("Springfield", report.ReadTagData(@"FORM\SUBJECT\CITY.1"));
                 Assert.Equal("IL", report.ReadTagData(@"FORM\SUBJECT\STATE.1"));
                 Assert.Equal(string.Empty, report.ReadTagData(@"FORM\SUBJECT\ZIP.1"));
-            }
-        }
-
-        [Fact]
-        public void HasTagAndDeleteTag()
-        {
-            using (ReportFile report = Create())
-            {
-                report.WriteTagData(@"FORM\SUBJECT\CITY.1", "Springfield");
                 report.ChDir(@"\DATA");
                 Assert.True(report.HasTag(@"FORM\SUBJECT\CITY.1"));
                 Assert.Equal(@"\DATA", report.CWD);
@@ -160,7 +129,7 @@ namespace NORLETEC.Tests
         }
 
         [Fact]
-        public void ConfigIniAndPackListAreSavedOnCloseAndReadBack()
+        public void ConfigOptionsAndPrePopIniAreSavedOnCloseAndReadBack()
         {
             using (ReportFile report = Create())
             {
@@ -171,21 +140,6 @@ namespace NORLETEC.Tests
                 config.PakEntryList.Insert(0, new PakEntry("COVER,zero"));
                 config.PakEntryList.RemoveAt(1);
                 Assert.True(config.Dirty);
-            }
-            using (ReportFile report = new ReportFile(_path))
-            {
-                IConfigIniFile config = report.DefaultConfigIniFile;
-                Assert.Equal("FORM1", config.MainForm);
-                Assert.Equal(new[] { "COVER,zero", "FORM2,two" }, Enumerable.Range(0, config.PakEntryList.Count).Select(i => config.PakEntryList[i].CompleteEntry));
-                Assert.False(config.Dirty);
-            }
-        }
-
-        [Fact]
-        public void OptionsAndPrePopIniAreSavedOnCloseAndReadBack()
-        {
-            using (ReportFile report = Create())
-            {
                 report.OptionsIniFile.Global.PrintPhotoBox = false;
                 report.OptionsIniFile.Global.PhotoSize = PhotoSize.ThreeByFive;
                 report.PrePopIniFile.InsertPrePop(@"C:\PREPOP\A", true, false);
@@ -194,6 +148,10 @@ namespace NORLETEC.Tests
             }
             using (ReportFile report = new ReportFile(_path))
             {
+                IConfigIniFile config = report.DefaultConfigIniFile;
+                Assert.Equal("FORM1", config.MainForm);
+                Assert.Equal(new[] { "COVER,zero", "FORM2,two" }, Enumerable.Range(0, config.PakEntryList.Count).Select(i => config.PakEntryList[i].CompleteEntry));
+                Assert.False(config.Dirty);
                 Assert.False(report.OptionsIniFile.Global.PrintPhotoBox);
                 Assert.Equal(PhotoSize.ThreeByFive, report.OptionsIniFile.Global.PhotoSize);
                 IPrePopIniFile prePop = report.PrePopIniFile;

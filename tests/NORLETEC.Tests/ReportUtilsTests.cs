@@ -11,7 +11,6 @@ using NORLETEC.Framework.Forms.Sky;
 using NORLETEC.Framework.ReportUtils;
 using NORLETEC.Framework.ReportUtils.Models;
 using NORLETEC.Framework.SOA;
-using NORLETEC.RapidFileX.Interop;
 using Xunit;
 
 namespace NORLETEC.Tests
@@ -25,11 +24,16 @@ namespace NORLETEC.Tests
 
         public FormDefinition Add(string formId, string commandLine, bool replicated, params FieldEle[] fields)
         {
-            var def = new FormDefinition(new FormDefinitionInfo { FormId = formId, DesignCommandLine = commandLine, IsReplicated = replicated });
+            return _defs[formId] = Define(new FormDefinitionInfo { FormId = formId, DesignCommandLine = commandLine, IsReplicated = replicated }, fields);
+        }
+
+        /// <summary>A definition of one page holding the fields.</summary>
+        public static FormDefinition Define(FormDefinitionInfo info, params FieldEle[] fields)
+        {
+            var def = new FormDefinition(info);
             var page = new PageDefinition();
             page.Fields.AddRange(fields);
             def.Add(page);
-            _defs[formId] = def;
             return def;
         }
 
@@ -63,29 +67,9 @@ namespace NORLETEC.Tests
     /// <summary>
     /// The report tools of ReportUtils on reports made through ReportFile.
     /// </summary>
-    public class ReportUtilsTests : IDisposable
+    public class ReportUtilsTests : ReportFileFixture
     {
-        private readonly string _dir;
-        private readonly string _path;
         private readonly CodeFormFactory _forms = new CodeFormFactory();
-
-        public ReportUtilsTests()
-        {
-            RapidFileClass.AcceptLicenseInTests = true;
-            _dir = Path.Combine(Path.GetTempPath(), "nl-reportutils-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(_dir);
-            _path = Path.Combine(_dir, "test.rpt");
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(_dir, true);
-        }
-
-        private ReportFile Create()
-        {
-            return new ReportFile(_path, LegacyOpenFlags.CreateReadWrite);
-        }
 
         private static FieldEle F(string tag, FieldFlags flags, string description = null)
         {

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -6,7 +5,6 @@ using System.Text;
 using NORLETEC.Framework;
 using NORLETEC.Framework.FileSystem;
 using NORLETEC.Framework.Tags;
-using NORLETEC.RapidFileX.Interop;
 using Xunit;
 
 namespace NORLETEC.Tests
@@ -15,24 +13,9 @@ namespace NORLETEC.Tests
     /// Rule results in a report: written by RMResultWriter, read back through AnalysisInfo,
     /// ChecklistInfo and RulesResultsFactory, with acknowledgements.
     /// </summary>
-    public class ReviewResultsTests : IDisposable
+    public class ReviewResultsTests : ReportFileFixture
     {
         private const string Tag = @"\DATA\FORM\SUBJECT\CITY.1";
-        private readonly string _dir;
-        private readonly string _path;
-
-        public ReviewResultsTests()
-        {
-            RapidFileClass.AcceptLicenseInTests = true;
-            _dir = Path.Combine(Path.GetTempPath(), "nl-review-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(_dir);
-            _path = Path.Combine(_dir, "test.rpt");
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(_dir, true);
-        }
 
         private static RMResultList List(params RMResult[] results)
         {
@@ -47,7 +30,7 @@ namespace NORLETEC.Tests
         /// </summary>
         private void WriteRun()
         {
-            using (ReportFile report = new ReportFile(_path, LegacyOpenFlags.CreateReadWrite))
+            using (ReportFile report = Create())
             {
                 RMResultWriter writer = new RMResultWriter(report, "RULES1", "rules1.rul");
                 writer.WriteRmResultList(new TagNameDescriptor(Tag), List(new RMResult
@@ -105,7 +88,7 @@ namespace NORLETEC.Tests
         [Fact]
         public void SecondListOnOneTagAddsItsRecords()
         {
-            using (ReportFile report = new ReportFile(_path, LegacyOpenFlags.CreateReadWrite))
+            using (ReportFile report = Create())
             {
                 RMResultWriter writer = new RMResultWriter(report, "RULES1", "rules1.rul");
                 writer.WriteRmResultList(new TagNameDescriptor(Tag), List(new RMResult { RuleId = 1, ResponseText = "first" }));
@@ -123,7 +106,7 @@ namespace NORLETEC.Tests
         [Fact]
         public void ChecklistResultsReadBackThroughChecklistInfo()
         {
-            using (ReportFile report = new ReportFile(_path, LegacyOpenFlags.CreateReadWrite))
+            using (ReportFile report = Create())
             {
                 report.DefaultConfigIniFile.LastChecklistFileDescription = "CHECK1";
                 report.WriteTagData(@"\CHECKLIST\CHECK1\RM_PASS_COUNT", "4");

@@ -66,21 +66,9 @@ namespace NORLETEC.Tests
         }
     }
 
-    public class SignatureFileTests : IDisposable
+    public class SignatureFileTests : TempFolderFixture
     {
-        private readonly string _dir = Path.Combine(Path.GetTempPath(), "nl-signature-" + Guid.NewGuid().ToString("N"));
-
         private static readonly Func<int, int, Color> Pixel = (x, y) => Color.FromArgb(255, (x * 50) % 256, (y * 90) % 256, (x * y * 30) % 256);
-
-        public SignatureFileTests()
-        {
-            Directory.CreateDirectory(_dir);
-        }
-
-        public void Dispose()
-        {
-            try { Directory.Delete(_dir, true); } catch (IOException) { }
-        }
 
         private static Bitmap Picture()
         {
@@ -131,23 +119,28 @@ namespace NORLETEC.Tests
             Assert.False(SignatureSecurityService.CompareByteArrays(salted, SignatureSecurityService.GenerateSaltedHash(new byte[] { 1, 2, 4 }, salt)));
         }
 
+        /// <summary>A signature file's stream: its record, then the image bytes.</summary>
+        private static SignatureFile Load(byte[] image)
+        {
+            using (var ms = new MemoryStream())
+            {
+                new SecurityRecord("SIG1", 1, "ACME01", "Jane", "pw").Save(ms);
+                ms.Write(image, 0, image.Length);
+                ms.Position = 0;
+                return new SignatureFile(ms);
+            }
+        }
+
         [Fact]
         public void Pcx_DecodesPalettedAndRgbImages()
         {
-            // A signature file whose image is a paletted PCX decodes through SignatureFile's PCX fallback.
-            var record = new SecurityRecord("SIG1", 1, "ACME01", "Jane", "pw");
-            using (var ms = new MemoryStream())
-            {
-                record.Save(ms);
-                byte[] pcx = Pcx.Make(7, 4, Pixel, true);
-                ms.Write(pcx, 0, pcx.Length);
-                ms.Position = 0;
-                using (var signature = new SignatureFile(ms))
-                    Pcx.AssertPixels((Bitmap)signature.Image, 7, 4, Pixel);
-            }
-            using (var rgb = (Bitmap)new PcxConverter(Pcx.Make(9, 5, Pixel, false)).PcxImage)
-                Pcx.AssertPixels(rgb, 9, 5, Pixel);
-            Assert.Null(new PcxConverter(new byte[] { 1, 2, 3 }).PcxImage);
+            // A signature file whose image is a PCX decodes through SignatureFile's PCX fallback.
+            using (var signature = Load(Pcx.Make(7, 4, Pixel, true)))
+                Pcx.AssertPixels((Bitmap)signature.Image, 7, 4, Pixel);
+            using (var signature = Load(Pcx.Make(9, 5, Pixel, false)))
+                Pcx.AssertPixels((Bitmap)signature.Image, 9, 5, Pixel);
+            using (var signature = Load(new byte[] { 1, 2, 3 }))
+                Assert.Null(signature.Image);
         }
     }
 }

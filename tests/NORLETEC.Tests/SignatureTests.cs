@@ -5,7 +5,6 @@ using NORLETEC.Framework;
 using NORLETEC.Framework.FileSystem;
 using NORLETEC.Framework.ReportUtils;
 using NORLETEC.Framework.Utilities;
-using NORLETEC.RapidFileX.Interop;
 using Xunit;
 
 namespace NORLETEC.Tests
@@ -14,24 +13,9 @@ namespace NORLETEC.Tests
     /// Signing a report (ReportSigner) and writing signature slots (SignatureWriter), read back
     /// through the document model.
     /// </summary>
-    public class SignatureTests : IDisposable
+    public class SignatureTests : ReportFileFixture
     {
-        private readonly string _dir;
-        private readonly string _path;
         private readonly CodeFormFactory _forms = new CodeFormFactory();
-
-        public SignatureTests()
-        {
-            RapidFileClass.AcceptLicenseInTests = true;
-            _dir = Path.Combine(Path.GetTempPath(), "nl-signature-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(_dir);
-            _path = Path.Combine(_dir, "test.rpt");
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(_dir, true);
-        }
 
         private static int Width(byte[] jpeg)
         {
@@ -49,7 +33,7 @@ namespace NORLETEC.Tests
             var supervisor = CodeFormFactory.Field(@"URAR\SUP_APPR_ELECTRONIC_SIG.1", FieldFlags.Signature);
             _forms.Add("URAR", "URAR,URAR", false, sig, date, supervisor);
             var record = new SecurityRecord("F1", 1, "CO", "Jane Appraiser", "secret");
-            using (var report = new ReportFile(_path, LegacyOpenFlags.CreateReadWrite))
+            using (var report = Create())
             {
                 report.DefaultConfigIniFile.PakEntryList.Add(new PakEntry("URAR", "URAR"));
                 new ReportSigner(_forms, report).Sign(SignatureType.Appraiser, record, new Bitmap(12, 5));
@@ -75,7 +59,7 @@ namespace NORLETEC.Tests
             var addendum = CodeFormFactory.Field(@"ADDM\SIG.1", FieldFlags.Signature, "appraiser");
             _forms.Add("URAR", "URAR,URAR", false, supervisor, appraiser);
             _forms.Add("ADDM", "ADDM,ADDM", false, addendum);
-            using (var report = new ReportFile(_path, LegacyOpenFlags.CreateReadWrite))
+            using (var report = Create())
             {
                 report.DefaultConfigIniFile.PakEntryList.Add(new PakEntry("URAR", "URAR"));
                 report.DefaultConfigIniFile.PakEntryList.Add(new PakEntry("ADDM", "ADDM"));

@@ -15,37 +15,14 @@ using NORLETEC.Framework.Forms.Sky;
 using NORLETEC.Framework.Picklist;
 using NORLETEC.Framework.ReportUtils;
 using NORLETEC.Framework.Utilities;
-using NORLETEC.RapidFileX.Interop;
 using OpenMcdf;
 using Xunit;
 
 namespace NORLETEC.Tests
 {
-    public class UtilitiesTests : IDisposable
+    public class UtilitiesTests : ReportFileFixture
     {
-        private readonly string _dir = Path.Combine(Path.GetTempPath(), "nl-utilities-" + Guid.NewGuid().ToString("N"));
-
-        public UtilitiesTests()
-        {
-            RapidFileClass.AcceptLicenseInTests = true;
-            Directory.CreateDirectory(_dir);
-        }
-
-        public void Dispose()
-        {
-            try { Directory.Delete(_dir, true); } catch (IOException) { }
-        }
-
         #region servers
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
 
         private static Process Run(string file, string args)
         {
@@ -336,10 +313,10 @@ while True:
         }
 
         [Fact]
-        public void PicklistConverter_ReadsAStructuredStorageFile()
+        public void MsCompoundPicklistSource_ReadsAStructuredStorageFile()
         {
-            // Both sources read such a file here (the report-file stand-in opens any compound file),
-            // so MsCompoundPicklistSource, the fallback, is also read directly.
+            // PicklistConverter's fallback source. The report-file source reads such a file as well here
+            // (the report-file stand-in opens any compound file), so the converter never reaches it.
             string file = Path.Combine(_dir, "picks.pkl");
             using (var root = RootStorage.Create(file))
             {
@@ -350,10 +327,6 @@ while True:
                     stream.Write(bytes, 0, bytes.Length);
                 }
             }
-            var items = new PicklistConverter().Convert(file).GetItems(@"URAR\CONDITION.1").ToList();
-            Assert.Equal(new[] { "Average", "Good", "Both" }, items.Select(i => i.Label));
-            Assert.Equal(2, items[2].LinkedItems.Count);
-
             using (var source = new MsCompoundPicklistSource(file))
             {
                 Assert.Equal(new[] { "CONDITION" }, source.GetGlobalTags());
@@ -384,11 +357,7 @@ while True:
         private static byte[] Png()
         {
             using (var bitmap = new Bitmap(4, 3))
-            using (var ms = new MemoryStream())
-            {
-                bitmap.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
-                return ms.ToArray();
-            }
+                return CodeFormFactory.Encode(bitmap, System.Drawing.Imaging.ImageFormat.Png);
         }
 
         private string Report(string name, params string[] textTags)

@@ -2,8 +2,6 @@ namespace DalneZo.Controls
 {
     public enum SkyButtonSize
     {
-        Small,
-        Medium,
-        Large
+        Small
     }
 }

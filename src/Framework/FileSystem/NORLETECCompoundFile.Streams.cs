@@ -10,7 +10,6 @@ namespace NORLETEC.Framework.FileSystem
 	{
 		private class StreamInfo
 		{
-			public string Name;
 			public byte[] Data;
 		}
 
@@ -31,12 +30,6 @@ namespace NORLETEC.Framework.FileSystem
 		private static bool IsBinaryStream(byte[] rawData)
 		{
 			return NORLETECCompoundStream.RawDataTypes.Binary == NORLETECCompoundStream.GetRawDataType(rawData);
-		}
-
-		public void Close()
-		{
-			Close(true);
-			GC.SuppressFinalize(this);
 		}
 
 		/// <summary>

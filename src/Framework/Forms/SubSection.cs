@@ -142,11 +142,6 @@ namespace NORLETEC.Framework.Forms
             }
         }
 
-        public override string ToString()
-        {
-            return Name;
-        }
-
         #region IFileIO Implementation
         /// <summary>
         /// Stream order must mirror Save: name, header, then functions.

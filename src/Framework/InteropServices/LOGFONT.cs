@@ -53,29 +53,12 @@ namespace NORLETEC.Framework.InteropServices {
         }
     }
 
-    /// <summary>The Win32 TEXTMETRIC (ANSI): the metrics of the font selected into a DC.</summary>
+    /// <summary>
+    /// The Win32 TEXTMETRIC: the metrics of the font selected into a DC. Nothing reads any of its
+    /// values, so it holds none.
+    /// </summary>
     [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
     [ComVisible(false)]
     public struct TEXTMETRIC {
-        public int tmHeight;
-        public int tmAscent;
-        public int tmDescent;
-        public int tmInternalLeading;
-        public int tmExternalLeading;
-        public int tmAveCharWidth;
-        public int tmMaxCharWidth;
-        public int tmWeight;
-        public int tmOverhang;
-        public int tmDigitizedAspectX;
-        public int tmDigitizedAspectY;
-        public byte tmFirstChar;
-        public byte tmLastChar;
-        public byte tmDefaultChar;
-        public byte tmBreakChar;
-        public byte tmItalic;
-        public byte tmUnderlined;
-        public byte tmStruckOut;
-        public byte tmPitchAndFamily;
-        public byte tmCharSet;
     }
 }

@@ -1,10 +1,5 @@
 namespace NORLETEC.Framework.ModelMapping {
     /// <summary>What a mapping condition is asked about: the report data being accessed.</summary>
     internal class DataAccessArgs {
-        public DataAccessArgs(IDataSource dataSource) {
-            DataSource = dataSource;
-        }
-
-        public IDataSource DataSource { get; private set; }
     }
 }

@@ -44,19 +44,10 @@ namespace NORLETEC.Framework.ReportUtils
     {
         protected DocumentItem(INorletecDocument parent, IPakEntry pakEntry, int replicatedIndex)
         {
-            Parent = parent;
             PakEntry = pakEntry;
-            ReplicatedIndex = replicatedIndex;
         }
 
-        public INorletecDocument Parent { get; private set; }
-
         public IPakEntry PakEntry { get; private set; }
-
-        /// <summary>
-        /// 1-based count of this entry's moniker among the entries before it.
-        /// </summary>
-        public int ReplicatedIndex { get; private set; }
 
         public virtual string Name { get; protected set; }
 

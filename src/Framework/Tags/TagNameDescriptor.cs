@@ -173,11 +173,6 @@ namespace NORLETEC.Framework.Tags
 			get { return IsNonConformingTag ? string.Empty : "\\" + AddendumRoot + "\\" + BuildRelativePath(); }
 		}
 
-		public override string ToString()
-		{
-			return FullTagDataPath;
-		}
-
 		/// <summary>
 		/// True for a full path under \DATA.
 		/// </summary>
