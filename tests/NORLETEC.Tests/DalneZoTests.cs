@@ -15,6 +15,7 @@ using DalneZo.Dialogs;
 using DalneZo.Models;
 using DalneZo.Services;
 using Microsoft.CSharp;
+using NORLETEC.Framework.External;
 using NORLETEC.Framework.FileSystem;
 using Xunit;
 
@@ -352,9 +353,19 @@ static class Driver {
             session.ApiAccessToken = "not-issued";
             Assert.Null(new NorletecXmlService(session).GetXml("1001"));
             session.ApiAccessToken = TokenService.GetToken(session);
-            string xml = File.ReadAllText(new NorletecXmlService(session).GetXml("1001"));
+            string xmlPath = new NorletecXmlService(session).GetXml("1001");
+            string xml = File.ReadAllText(xmlPath);
             Assert.Contains("<tag name=\"SUBJ_PROPERTY_ADDRESS.1\">7 Birch Ln</tag>", xml);
             Assert.Contains("<form name=\"SUBJINFO\"", xml);
+
+            // The order XML is in the import format: the converter's start brings it into the report.
+            Directory.CreateDirectory(FilePathDefaults.CommonAppDataGenericForms);
+            NorletecXmlTests.WriteSubjInfo(FilePathDefaults.CommonAppDataGenericForms);
+            string args = Path.Combine(_dir, "args.txt");
+            File.WriteAllLines(args, new[] { xmlPath, _path, "", "", "DalneZo" });
+            Assert.Equal(0, NorletecXml2Norletec.Program.Main(new[] { args }));
+            using (ReportFile report = new ReportFile(_path))
+                Assert.Equal("Peoria", report.ReadTagData(@"\DATA\SUBJINFO\SUBJECT\CITY.1"));
 
             string converter = Bin("NorletecXml2Norletec.exe");
             Assert.True(File.Exists(converter));

@@ -50,7 +50,7 @@ namespace NORLETEC.Tests
                 new Form { CmdLine = cmd }.Save(Path.Combine(dir, file + ".form"));
         }
 
-        static void WriteSubjInfo(string dir)
+        internal static void WriteSubjInfo(string dir)
         {
             WriteForm(dir, "SUBJINFO", "SUBJINFO,SUBJ_PHOTO%NUM%", false, true,
                 Field(@"SUBJECT\SUBJ_PROPERTY_ADDRESS.1", Text), Field(@"SUBJECT\CITY.1", Text), Field(@"SUBJECT\STATE.1", Text),
