@@ -1,7 +1,7 @@
 namespace NORLETEC.Framework.Extensions {
-  using System;
   using System.Collections.Generic;
   using System.Xml.Linq;
+  using NORLETEC.Framework.NorletecXml.Models;
 
   /// <summary>
   /// Reads the XML exchange document (root, appraisal, data, form@name, tag@name, attachments with
@@ -25,22 +25,14 @@ namespace NORLETEC.Framework.Extensions {
     /// </summary>
     public static byte[] ImageBinaryValue(this XElement attachmentElement) {
       var image = attachmentElement.Element("image");
-      return image == null ? null : BinaryValue(image.Element("binary"));
+      return image == null ? null : new NorletecXmlBinaryElement(image, null).Bytes;
     }
 
     /// <summary>
     /// The bytes of an attachment's thumbnail, or null when it has none.
     /// </summary>
     public static byte[] ThumbnailBinaryValue(this XElement attachmentElement) {
-      var thumbnail = attachmentElement.Element("thumbnail");
-      return thumbnail == null ? null : BinaryValue(thumbnail.Element("binary"));
-    }
-
-    private static byte[] BinaryValue(XElement binaryElement) {
-      if (binaryElement == null || string.IsNullOrWhiteSpace(binaryElement.Value)) {
-        return null;
-      }
-      return Convert.FromBase64String(binaryElement.Value.Trim());
+      return new NorletecXmlBinaryElement(attachmentElement, "thumbnail").Bytes;
     }
   }
 }

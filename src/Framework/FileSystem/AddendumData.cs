@@ -1,6 +1,6 @@
 using System;
 using System.Text;
-using System.Windows.Forms;
+using NORLETEC.Framework.Utilities;
 
 namespace NORLETEC.Framework.FileSystem
 {
@@ -31,14 +31,14 @@ namespace NORLETEC.Framework.FileSystem
 
 		public string HeaderText
 		{
-			get { return RtfToText(HeaderRTF); }
-			set { HeaderRTF = TextToRtf(value); }
+			get { return string.IsNullOrEmpty(HeaderRTF) ? string.Empty : RtfUtilities.Strip(HeaderRTF); }
+			set { HeaderRTF = RtfUtilities.Wrap(value ?? string.Empty); }
 		}
 
 		public string BodyText
 		{
-			get { return RtfToText(BodyRTF); }
-			set { BodyRTF = TextToRtf(value); }
+			get { return string.IsNullOrEmpty(BodyRTF) ? string.Empty : RtfUtilities.Strip(BodyRTF); }
+			set { BodyRTF = RtfUtilities.Wrap(value ?? string.Empty); }
 		}
 
 		public bool IsEmpty
@@ -49,29 +49,6 @@ namespace NORLETEC.Framework.FileSystem
 		public byte[] RawData
 		{
 			get { return Encoding.Default.GetBytes(HeaderRTF + Terminator + BodyRTF + Terminator); }
-		}
-
-		private static string RtfToText(string rtf)
-		{
-			if (string.IsNullOrEmpty(rtf))
-			{
-				return string.Empty;
-			}
-
-			using (RichTextBox box = new RichTextBox())
-			{
-				box.Rtf = rtf;
-				return box.Text;
-			}
-		}
-
-		private static string TextToRtf(string text)
-		{
-			using (RichTextBox box = new RichTextBox())
-			{
-				box.Text = text ?? string.Empty;
-				return box.Rtf;
-			}
 		}
 	}
 }
