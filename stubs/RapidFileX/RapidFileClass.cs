@@ -3,6 +3,7 @@
 // and a tag is a stream holding a 16-byte header followed by its text. Files and streams are
 // reached through int handles; 0 means failure. Paths may be absolute ("\A\B" or
 // "\Root Entry\A\B"), relative to the handle's current folder, use "." and "..", and "/" or "\".
+// Names over the compound file's 31 characters are kept: see StoredName.
 namespace NORLETEC.RapidFileX.Interop
 {
     using System;
@@ -21,6 +22,9 @@ namespace NORLETEC.RapidFileX.Interop
         internal static bool AcceptLicenseInTests;
 
         private const string RootEntry = "Root Entry";
+
+        private const int MaxNameLength = 31;
+        private const string LongNamesStream = "\u0001LongNames";
 
         // tag header layout, as NORLETECCompoundStream reads it
         private const int TagHeaderLength = 16;
@@ -201,9 +205,9 @@ namespace NORLETEC.RapidFileX.Interop
                 return 0;
             Storage parent = WalkStorages(report.Root, parts, parts.Count - 1, false, null);
             Storage folder;
-            if (null == parent || !parent.TryOpenStorage(parts[parts.Count - 1], out folder))
+            if (null == parent || !parent.TryOpenStorage(StoredName(parts[parts.Count - 1]), out folder))
                 return 0;
-            parent.Delete(parts[parts.Count - 1]);
+            parent.Delete(StoredName(parts[parts.Count - 1]));
             // a current folder inside the removed tree falls back to the removed folder's parent
             if (StartsWith(report.Cwd, parts))
                 report.Cwd.RemoveRange(parts.Count - 1, report.Cwd.Count - parts.Count + 1);
@@ -224,10 +228,10 @@ namespace NORLETEC.RapidFileX.Interop
             List<string> parts = Resolve(report, path);
             Storage parent = ParentOfStream(report, parts, false);
             CfbStream stream;
-            if (null == parent || !parent.TryOpenStream(parts[parts.Count - 1], out stream))
+            if (null == parent || !parent.TryOpenStream(StoredName(parts[parts.Count - 1]), out stream))
                 return 0;
             stream.Dispose();
-            parent.Delete(parts[parts.Count - 1]);
+            parent.Delete(StoredName(parts[parts.Count - 1]));
             return 1;
         }
 
@@ -256,27 +260,28 @@ namespace NORLETEC.RapidFileX.Interop
                 return 0;
             Storage fromParent = WalkStorages(report.Root, from, from.Count - 1, false, null);
             EntryInfo entry;
-            if (null == fromParent || !fromParent.TryGetEntryInfo(from[from.Count - 1], out entry))
+            if (null == fromParent || !fromParent.TryGetEntryInfo(StoredName(from[from.Count - 1]), out entry))
                 return 0;
             Storage toParent = WalkStorages(report.Root, to, to.Count - 1, false, null);
             EntryInfo taken;
-            if (null == toParent || toParent.TryGetEntryInfo(to[to.Count - 1], out taken))
+            if (null == toParent || toParent.TryGetEntryInfo(StoredName(to[to.Count - 1]), out taken))
                 return 0;
+            RememberName(toParent, to[to.Count - 1]);
             if (EntryType.Stream == entry.Type)
             {
                 byte[] data;
-                using (CfbStream source = fromParent.OpenStream(from[from.Count - 1]))
+                using (CfbStream source = fromParent.OpenStream(StoredName(from[from.Count - 1])))
                     data = ReadAll(source);
-                using (CfbStream target = toParent.CreateStream(to[to.Count - 1]))
+                using (CfbStream target = toParent.CreateStream(StoredName(to[to.Count - 1])))
                     target.Write(data, 0, data.Length);
             }
             else
             {
                 if (StartsWith(to, from))
                     return 0;
-                fromParent.OpenStorage(from[from.Count - 1]).CopyTo(toParent.CreateStorage(to[to.Count - 1]));
+                fromParent.OpenStorage(StoredName(from[from.Count - 1])).CopyTo(toParent.CreateStorage(StoredName(to[to.Count - 1])));
             }
-            fromParent.Delete(from[from.Count - 1]);
+            fromParent.Delete(StoredName(from[from.Count - 1]));
             return 1;
         }
 
@@ -324,15 +329,19 @@ namespace NORLETEC.RapidFileX.Interop
 
         private static void Collect(Storage folder, string prefix, Regex match, bool folders, bool streams, bool recurse, List<string> found)
         {
-            List<EntryInfo> entries = new List<EntryInfo>(folder.EnumerateEntries());
-            entries.Sort((a, b) => string.Compare(a.Name, b.Name, StringComparison.OrdinalIgnoreCase));
-            foreach (EntryInfo entry in entries)
+            SortedDictionary<string, EntryInfo> entries = new SortedDictionary<string, EntryInfo>(StringComparer.OrdinalIgnoreCase);
+            foreach (EntryInfo entry in folder.EnumerateEntries())
             {
-                bool isFolder = EntryType.Storage == entry.Type;
-                if ((isFolder ? folders : streams) && match.IsMatch(entry.Name))
-                    found.Add(prefix + entry.Name);
+                if (LongNamesStream != entry.Name)
+                    entries[FullName(folder, entry.Name)] = entry;
+            }
+            foreach (KeyValuePair<string, EntryInfo> entry in entries)
+            {
+                bool isFolder = EntryType.Storage == entry.Value.Type;
+                if ((isFolder ? folders : streams) && match.IsMatch(entry.Key))
+                    found.Add(prefix + entry.Key);
                 if (isFolder && recurse)
-                    Collect(folder.OpenStorage(entry.Name), prefix + entry.Name + "\\", match, folders, streams, true, found);
+                    Collect(folder.OpenStorage(entry.Value.Name), prefix + entry.Key + "\\", match, folders, streams, true, found);
             }
         }
 
@@ -351,7 +360,7 @@ namespace NORLETEC.RapidFileX.Interop
                 List<string> parts = Resolve(report, streamName);
                 Storage parent = ParentOfStream(report, parts, false);
                 EntryInfo entry;
-                if (null != parent && parent.TryGetEntryInfo(parts[parts.Count - 1], out entry) && EntryType.Stream == entry.Type)
+                if (null != parent && parent.TryGetEntryInfo(StoredName(parts[parts.Count - 1]), out entry) && EntryType.Stream == entry.Type)
                     return (int)entry.Length;
             }
             catch (Exception ex)
@@ -642,15 +651,16 @@ namespace NORLETEC.RapidFileX.Interop
             for (int i = 0; i < count; i++)
             {
                 Storage child;
-                if (!storage.TryOpenStorage(parts[i], out child))
+                if (!storage.TryOpenStorage(StoredName(parts[i]), out child))
                 {
                     if (!create)
                         return null;
-                    child = storage.CreateStorage(parts[i]);
+                    RememberName(storage, parts[i]);
+                    child = storage.CreateStorage(StoredName(parts[i]));
                 }
-                storage = child;
                 if (null != actualNames)
-                    actualNames.Add(storage.EntryInfo.Name);
+                    actualNames.Add(FullName(storage, child.EntryInfo.Name));
+                storage = child;
             }
             return storage;
         }
@@ -679,7 +689,7 @@ namespace NORLETEC.RapidFileX.Interop
             List<string> parts = Resolve(report, path);
             Storage parent = ParentOfStream(report, parts, false);
             CfbStream stream;
-            if (null == parent || !parent.TryOpenStream(parts[parts.Count - 1], out stream))
+            if (null == parent || !parent.TryOpenStream(StoredName(parts[parts.Count - 1]), out stream))
                 return null;
             using (stream)
                 return ReadAll(stream);
@@ -692,12 +702,77 @@ namespace NORLETEC.RapidFileX.Interop
             if (null == parent)
                 throw new ArgumentException(string.Format("Invalid stream name \"{0}\".", path));
             CfbStream stream;
-            if (parent.TryOpenStream(parts[parts.Count - 1], out stream))
+            if (parent.TryOpenStream(StoredName(parts[parts.Count - 1]), out stream))
+            {
                 stream.SetLength(0);
+            }
             else
-                stream = parent.CreateStream(parts[parts.Count - 1]);
+            {
+                RememberName(parent, parts[parts.Count - 1]);
+                stream = parent.CreateStream(StoredName(parts[parts.Count - 1]));
+            }
             using (stream)
                 stream.Write(data, 0, data.Length);
+        }
+
+        /// <summary>
+        /// The name an entry is stored under. A name over the compound file's 31 characters is
+        /// stored as its first 22, "~" and eight hex digits of a hash of the whole name (case is
+        /// ignored, as in entry names); its folder lists the whole name in LongNamesStream.
+        /// </summary>
+        private static string StoredName(string name)
+        {
+            if (name.Length <= MaxNameLength)
+                return name;
+            uint hash = 2166136261;
+            foreach (char c in name.ToUpperInvariant())
+                hash = (hash ^ c) * 16777619;
+            return name.Substring(0, MaxNameLength - 9) + "~" + hash.ToString("X8");
+        }
+
+        /// <summary>
+        /// The whole name of a stored entry of a folder.
+        /// </summary>
+        private static string FullName(Storage folder, string storedName)
+        {
+            if (storedName.Length == MaxNameLength)
+            {
+                foreach (string name in LongNames(folder))
+                {
+                    if (string.Equals(StoredName(name), storedName, StringComparison.OrdinalIgnoreCase))
+                        return name;
+                }
+            }
+            return storedName;
+        }
+
+        private static List<string> LongNames(Storage folder)
+        {
+            CfbStream stream;
+            if (!folder.TryOpenStream(LongNamesStream, out stream))
+                return new List<string>();
+            using (stream)
+                return new List<string>(Encoding.UTF8.GetString(ReadAll(stream)).Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries));
+        }
+
+        /// <summary>
+        /// Adds a long name to its folder's list before the entry is created.
+        /// </summary>
+        private static void RememberName(Storage folder, string name)
+        {
+            List<string> names = LongNames(folder);
+            if (name.Length <= MaxNameLength || names.Exists(n => string.Equals(n, name, StringComparison.OrdinalIgnoreCase)))
+                return;
+            names.Add(name);
+            byte[] data = Encoding.UTF8.GetBytes(string.Join("\n", names.ToArray()));
+            CfbStream stream;
+            if (!folder.TryOpenStream(LongNamesStream, out stream))
+                stream = folder.CreateStream(LongNamesStream);
+            using (stream)
+            {
+                stream.SetLength(0);
+                stream.Write(data, 0, data.Length);
+            }
         }
 
         private static byte[] ReadAll(Stream stream)

@@ -315,7 +315,10 @@ namespace NORLETEC.Tests
             var entry = XDocument.Load(xml).Descendants("pack-entry").Single();
             Assert.Equal("SUBJINFO", (string)entry.Element("form"), StringComparer.OrdinalIgnoreCase);
             using (var r = Open(report))
+            {
                 Assert.Equal(new[] { "SUBJINFO", "SUB3" }, Monikers(r));
+                Assert.Equal("SUB3,SUBJFRONT", r.DefaultConfigIniFile.PakEntryList.Last().CommandLineText);
+            }
         }
     }
 }

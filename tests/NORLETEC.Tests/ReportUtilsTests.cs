@@ -11,6 +11,7 @@ using NORLETEC.Framework.Forms.Sky;
 using NORLETEC.Framework.ReportUtils;
 using NORLETEC.Framework.ReportUtils.Models;
 using NORLETEC.Framework.SOA;
+using NORLETEC.Framework.Tags;
 using Xunit;
 
 namespace NORLETEC.Tests
@@ -296,10 +297,11 @@ namespace NORLETEC.Tests
             {
                 AddPack(report, "URAR,URAR");
                 report.DefaultConfigIniFile.MainForm = "URAR";
-                var writer = new Apex3SketchWriter(report);
+                var writer = new DesktopSketchWriter(report);
                 Assert.Empty(writer.Write(new byte[] { 1, 2, 3 }, new List<byte[]> { CodeFormFactory.Encode(new Bitmap(4, 3), ImageFormat.Png) }));
                 Assert.Contains("SKETCH,FLOORPLANPAGE1,URAR,Company_Logo_1", report.DefaultConfigIniFile.PakEntryList.Select(e => e.CompleteEntry));
-                Assert.Equal(new byte[] { 1, 2, 3 }, report.ReadAllBytes(@"\DRAWINGS\eServices.Apex 3.Sketch.1"));
+                Assert.Equal(new byte[] { 1, 2, 3 }, report.ReadAllBytes(@"\DRAWINGS\eServices.NORLETEC Sketch.Sketch.1"));
+                Assert.Contains("eServices.NORLETEC Sketch.Sketch.1", report.GetStreamNames(@"\DRAWINGS\WMF"));
                 using (var doc = new NorletecDocumentFactory(_forms).Create(report))
                 {
                     Assert.Equal(4, doc.GetSketch(drawFile).Width);
@@ -377,6 +379,18 @@ namespace NORLETEC.Tests
             Assert.Equal(new[] { 1, 2, 3 }, entries.Select(e => e.Instance));
             Assert.True(entries.All(e => e.Group == FormGroup.ComparableSales));
             Assert.Equal(new[] { @"URAR\COMP_SALES_1", "", @"URAR\COMP_SALES_3" }, entries.Select(e => e.BasePath));
+        }
+
+        [Fact]
+        public void ComparableInfoListsThePlainSubjectAsItsFirstInstance()
+        {
+            var def = _forms.Add("URAR", "URAR,URAR", false);
+            def.TagDataPaths.AddRange(new[] { @"URAR\SUBJECT", @"URAR\SUBJECT_2", @"URAR\COMP_SALES_1", @"URAR\COMP_LIST_1" });
+            var info = new ComparableInfo2(_forms);
+            var entries = info.GetEntries(new[] { "URAR" }).ToList();
+            Assert.Equal(1, info.GetComparableCount(FormGroup.Subject));
+            Assert.Contains(entries, e => e.Group == FormGroup.Subject && e.Instance == 1 && e.BasePath == @"URAR\SUBJECT");
+            Assert.Equal(-1, new TagNameDescriptor(@"URAR\SUBJECT\NAME.1").GroupIteration);
         }
 
 #pragma warning disable 618

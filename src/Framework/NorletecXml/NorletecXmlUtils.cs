@@ -98,7 +98,9 @@ namespace NORLETEC.Framework.NorletecXml
                         var info = _formDefFactory.GetFormDefinition(nameAttribute.Value);
                         if (info != null)
                         {
-                            IPakEntry entry = new PakEntry(nameAttribute.Value, info.Info.DesignCommandLine);
+                            // The design name, the command line's first argument, is not part of a pack entry.
+                            string commandLine = info.Info.DesignCommandLine;
+                            IPakEntry entry = new PakEntry(nameAttribute.Value, commandLine.Substring(commandLine.IndexOf(',') + 1));
                             configIni.PakEntryList.Add(entry);
                         }
                     }

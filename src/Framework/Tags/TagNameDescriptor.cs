@@ -132,7 +132,8 @@ namespace NORLETEC.Framework.Tags
 				_groupName = value ?? string.Empty;
 				GroupIdentifyContext ctx = IdentifyGroup(_groupName);
 				GroupType = ctx.Group;
-				GroupIteration = ctx.GroupIteration;
+				// A group name that carries no number gives the tag no iteration.
+				GroupIteration = FormGroup.Subject == ctx.Group ? -1 : ctx.GroupIteration;
 			}
 		}
 
@@ -215,7 +216,8 @@ namespace NORLETEC.Framework.Tags
 
 		/// <summary>
 		/// Identifies a group segment: COMP_SALES_3 gives ComparableSales and 3, SUBJECT gives
-		/// Subject and -1, an empty name None, any other name Other.
+		/// Subject and 1 (the plain subject is the first), OPTIONS gives Options and -1, an empty
+		/// name None, any other name Other.
 		/// </summary>
 		public static GroupIdentifyContext IdentifyGroup(string groupSegment)
 		{
@@ -237,6 +239,10 @@ namespace NORLETEC.Framework.Tags
 					if (m.Groups["num"].Success && int.TryParse(m.Groups["num"].Value, out iteration))
 					{
 						ctx.GroupIteration = iteration;
+					}
+					else if (FormGroup.Subject == ctx.Group)
+					{
+						ctx.GroupIteration = 1;
 					}
 					break;
 				}
