@@ -266,7 +266,6 @@ namespace NORLETEC.RapidFileX.Interop
             EntryInfo taken;
             if (null == toParent || toParent.TryGetEntryInfo(StoredName(to[to.Count - 1]), out taken))
                 return 0;
-            RememberName(toParent, to[to.Count - 1]);
             if (EntryType.Stream == entry.Type)
             {
                 byte[] data;
@@ -281,6 +280,7 @@ namespace NORLETEC.RapidFileX.Interop
                     return 0;
                 fromParent.OpenStorage(StoredName(from[from.Count - 1])).CopyTo(toParent.CreateStorage(StoredName(to[to.Count - 1])));
             }
+            RememberName(toParent, to[to.Count - 1]);
             fromParent.Delete(StoredName(from[from.Count - 1]));
             return 1;
         }
@@ -330,10 +330,11 @@ namespace NORLETEC.RapidFileX.Interop
         private static void Collect(Storage folder, string prefix, Regex match, bool folders, bool streams, bool recurse, List<string> found)
         {
             SortedDictionary<string, EntryInfo> entries = new SortedDictionary<string, EntryInfo>(StringComparer.OrdinalIgnoreCase);
+            List<string> longNames = LongNames(folder);
             foreach (EntryInfo entry in folder.EnumerateEntries())
             {
                 if (LongNamesStream != entry.Name)
-                    entries[FullName(folder, entry.Name)] = entry;
+                    entries[FullName(longNames, entry.Name)] = entry;
             }
             foreach (KeyValuePair<string, EntryInfo> entry in entries)
             {
@@ -659,7 +660,7 @@ namespace NORLETEC.RapidFileX.Interop
                     child = storage.CreateStorage(StoredName(parts[i]));
                 }
                 if (null != actualNames)
-                    actualNames.Add(FullName(storage, child.EntryInfo.Name));
+                    actualNames.Add(FullName(LongNames(storage), child.EntryInfo.Name));
                 storage = child;
             }
             return storage;
@@ -731,17 +732,14 @@ namespace NORLETEC.RapidFileX.Interop
         }
 
         /// <summary>
-        /// The whole name of a stored entry of a folder.
+        /// The whole name of a stored entry, given its folder's long names.
         /// </summary>
-        private static string FullName(Storage folder, string storedName)
+        private static string FullName(List<string> longNames, string storedName)
         {
-            if (storedName.Length == MaxNameLength)
+            foreach (string name in longNames)
             {
-                foreach (string name in LongNames(folder))
-                {
-                    if (string.Equals(StoredName(name), storedName, StringComparison.OrdinalIgnoreCase))
-                        return name;
-                }
+                if (string.Equals(StoredName(name), storedName, StringComparison.OrdinalIgnoreCase))
+                    return name;
             }
             return storedName;
         }
@@ -756,12 +754,14 @@ namespace NORLETEC.RapidFileX.Interop
         }
 
         /// <summary>
-        /// Adds a long name to its folder's list before the entry is created.
+        /// Adds a long name to its folder's list when an entry is created under it.
         /// </summary>
         private static void RememberName(Storage folder, string name)
         {
+            if (name.Length <= MaxNameLength)
+                return;
             List<string> names = LongNames(folder);
-            if (name.Length <= MaxNameLength || names.Exists(n => string.Equals(n, name, StringComparison.OrdinalIgnoreCase)))
+            if (names.Exists(n => string.Equals(n, name, StringComparison.OrdinalIgnoreCase)))
                 return;
             names.Add(name);
             byte[] data = Encoding.UTF8.GetBytes(string.Join("\n", names.ToArray()));
