@@ -36,7 +36,7 @@ namespace NORLETEC.CommServices
 		{
 			get
 			{
-				string folder = ReadLocalMachine(@"HKEY_LOCAL_MACHINE\SOFTWARE\NORLETEC\NORLETEC Collection For Windows 32\System", false);
+				string folder = Convert.ToString(Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\NORLETEC\NORLETEC Collection For Windows 32", "System", null));
 				if (string.IsNullOrEmpty(folder))
 				{
 					return Path.Combine(FilePathDefaults.ProgrmFilesX86, "NORLETEC32");

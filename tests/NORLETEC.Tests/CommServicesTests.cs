@@ -16,7 +16,7 @@ namespace NORLETEC.Tests
 {
     public class CommServicesTests : ReportFileFixture
     {
-        private const string BaseFolderValue = @"HKEY_LOCAL_MACHINE\SOFTWARE\NORLETEC\NORLETEC Collection For Windows 32\System";
+        private const string InstallKey = @"SOFTWARE\NORLETEC\NORLETEC Collection For Windows 32";
 
         private readonly TestOptions _options = new TestOptions();
 
@@ -24,6 +24,7 @@ namespace NORLETEC.Tests
         {
             Registry.CurrentUser.DeleteSubKeyTree(_options.BaseRegistryKey, false);
             Registry.LocalMachine.DeleteSubKeyTree(_options.BaseRegistryKey, false);
+            Registry.LocalMachine.DeleteSubKeyTree(InstallKey, false);
             base.Dispose();
         }
 
@@ -37,7 +38,15 @@ namespace NORLETEC.Tests
             public override void OnUnRegister() { DeleteCurrentUser("Registered"); }
             public bool Put(string name, string value, bool encrypt) { return WriteCurrentUser(name, value, encrypt); }
             public string Get(string name, bool decrypt) { return ReadCurrentUser(name, decrypt); }
-            public bool PutMachine(string name, string value) { return WriteLocalMachine(name, value, false); }
+        }
+
+        /// <summary>The install folder, as the installer configures it.</summary>
+        private static void SetBaseFolder(string folder)
+        {
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(InstallKey))
+            {
+                key.SetValue("System", folder);
+            }
         }
 
         [Fact]
@@ -60,7 +69,7 @@ namespace NORLETEC.Tests
             Assert.StartsWith("An unknown exception occurred", _options.ExceptionMessage);
 
             Assert.Equal(Path.Combine(FilePathDefaults.ProgrmFilesX86, "NORLETEC32"), _options.BaseFolder);
-            Assert.True(_options.PutMachine(BaseFolderValue, _dir));
+            SetBaseFolder(_dir);
             Assert.Equal(_dir, _options.BaseFolder);
             Assert.Equal(Path.Combine(_dir, "Rules"), _options.RulesFolder);
             Assert.Equal(Path.Combine(FilePathDefaults.CommonACIeServices, "Translators"), _options.TranslatorsPath);
@@ -129,7 +138,7 @@ namespace NORLETEC.Tests
                 @"Rule=1004|Information|\DATA\URAR\SUBJECT\ZIP_CODE.1|Required|No zip code.",
                 @"Rule=1005|Error|\DATA\URAR\SUBJECT\ADDRESS.1|Required|The address is missing.",
             });
-            _options.PutMachine(BaseFolderValue, _dir);
+            SetBaseFolder(_dir);
 
             using (var file = Create())
             {
@@ -192,7 +201,7 @@ namespace NORLETEC.Tests
         {
             Assert.Throws<InvalidEnumArgumentException>(() => RulesEngineFactory.Create(_options, new Logger(), RulesEngineAdapterTypes.RulesNg));
             // No rules folder under the default base folder: the engine does not initialise.
-            _options.PutMachine(BaseFolderValue, Path.Combine(_dir, "none"));
+            SetBaseFolder(Path.Combine(_dir, "none"));
             Assert.Throws<InvalidOperationException>(() => RulesEngineFactory.Create(_options, new Logger(), "BASIC"));
 
             string report = WriteRules();

@@ -16,18 +16,26 @@ namespace NORLETEC.CommServices.Rules
 
 		public DialogResult ShowResultsDialog(RuleResults ruleResults, ResultsDialogOptions options)
 		{
-			RmResultsDialog resultsForm = new RmResultsDialog(ruleResults, (options == ResultsDialogOptions.AllowOverride));
-			return resultsForm.ShowDialog();
+			using (RmResultsDialog resultsForm = new RmResultsDialog(ruleResults, (options == ResultsDialogOptions.AllowOverride)))
+			{
+				return resultsForm.ShowDialog();
+			}
 		}
 
 		public DialogResult RunAndShowDialog(string reportFilename, string ruleName, ResultsDialogOptions options)
 		{
-			return new RmResultsDialog(Run(reportFilename, ruleName), (options == ResultsDialogOptions.AllowOverride)).ShowDialog();
+			using (RmResultsDialog resultsForm = new RmResultsDialog(Run(reportFilename, ruleName), (options == ResultsDialogOptions.AllowOverride)))
+			{
+				return resultsForm.ShowDialog();
+			}
 		}
 
 		public DialogResult RunAndShowDialog(string reportFilename, string ruleName, string formName, int replicatedIndex, ResultsDialogOptions options)
 		{
-			return new RmResultsDialog(Run(reportFilename, ruleName, formName, replicatedIndex), (options == ResultsDialogOptions.AllowOverride)).ShowDialog();
+			using (RmResultsDialog resultsForm = new RmResultsDialog(Run(reportFilename, ruleName, formName, replicatedIndex), (options == ResultsDialogOptions.AllowOverride)))
+			{
+				return resultsForm.ShowDialog();
+			}
 		}
 		public abstract RuleResults Run(string reportFilename, string ruleName);
 		public abstract RuleResults Run(string reportFilename, string ruleName, string formName, int replicatedIndex);
