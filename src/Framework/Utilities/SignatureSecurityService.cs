@@ -47,7 +47,8 @@ namespace NORLETEC.Framework.Utilities
 
             string hash = Convert.ToBase64String(hashedBytes);
 
-            return 0 == string.Compare(mongoHash, hash);
+            // Compared in constant time, so the time taken does not tell how much of the hash matched.
+            return CompareByteArrays(Encoding.UTF8.GetBytes(mongoHash ?? string.Empty), Encoding.UTF8.GetBytes(hash));
         }
 
         /// <summary>
@@ -104,15 +105,14 @@ namespace NORLETEC.Framework.Utilities
                 return false;
             }
 
+            // Every byte is compared, so the time taken does not tell where the arrays differ.
+            int difference = 0;
             for (int index = 0; index < array1.Length; index++)
             {
-                if (array1[index] != array2[index])
-                {
-                    return false;
-                }
+                difference |= array1[index] ^ array2[index];
             }
 
-            return true;
+            return 0 == difference;
 
         }
 
