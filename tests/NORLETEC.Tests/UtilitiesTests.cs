@@ -14,6 +14,7 @@ using NORLETEC.Framework.Forms;
 using NORLETEC.Framework.Forms.Sky;
 using NORLETEC.Framework.Picklist;
 using NORLETEC.Framework.ReportUtils;
+using NORLETEC.Framework.SOA;
 using NORLETEC.Framework.Utilities;
 using OpenMcdf;
 using Xunit;
@@ -121,7 +122,7 @@ while True:
             {
                 service.Send("127.0.0.1", "from@example.com", "to@example.com", "cc@example.com", null, "Plain", "First body", false);
                 Messages(outDir, 1);
-                service.Send("127.0.0.1", "from@example.com", "to@example.com;two@example.com", null, null, "Order %id%", "Dear %name%,%br%done", false,
+                service.Send("127.0.0.1", "from@example.com", "to@example.com;;two@example.com;", null, null, "Order %id%", "Dear %name%,%br%done", false,
                     new Dictionary<string, string> { { "id", "42" }, { "name", "Ann" } });
                 Messages(outDir, 2);
                 service.Send(new MessageContext
@@ -175,6 +176,20 @@ while True:
                 string remote = Path.Combine(root, "put.bin");
                 WaitFor(() => File.Exists(remote) && new FileInfo(remote).Length == bytes.Length, "uploaded file");
                 Assert.Equal(bytes, File.ReadAllBytes(remote));
+            }
+        }
+
+        [Fact]
+        public void FormsServiceRestClient_ReportsAnErrorStatusOfTheFormsList()
+        {
+            int port = FreePort();
+            string service = Path.Combine(Path.GetDirectoryName(typeof(UtilitiesTests).Assembly.Location), "FormsService.exe");
+            using (new Server { Process = Run("mono", string.Format("\"{0}\" {1} \"{2}\" secret-key", service, port, _dir)) })
+            {
+                WaitFor(() => Listening(port), "forms service");
+                // A wrong key is answered with 401, which the error carries (not the empty body's parse error).
+                var error = Assert.Throws<FormsServiceException>(() => new FormsServiceRestClient("http://127.0.0.1:" + port, "wrong").GetAllFormInfoDtos());
+                Assert.Equal(HttpStatusCode.Unauthorized, ((HttpWebResponse)Assert.IsType<WebException>(error.InnerException).Response).StatusCode);
             }
         }
 

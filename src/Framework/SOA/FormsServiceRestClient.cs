@@ -81,6 +81,7 @@ namespace NORLETEC.Framework.SOA
                     {
                         return null;
                     }
+                    throw;
                 }
                 var paths = raw.DeserialFromJSON<IList<FormInfoDto>>();
                 return paths;

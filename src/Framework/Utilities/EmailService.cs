@@ -102,9 +102,10 @@ namespace NORLETEC.Framework.Utilities
             {
                 if (addressLine.Trim().Length > 0)
                 {
+                    // An empty entry (a list ending in ';' or holding ";;") names no address and is skipped.
                     foreach (var address in addressLine.Split(';'))
                     {
-                        addressCollection.Add(new MailAddress(address));
+                        if (address.Trim().Length > 0) addressCollection.Add(new MailAddress(address));
                     }
                 }
             }
