@@ -74,9 +74,12 @@ namespace NORLETEC.Framework.Utilities
 				{
 					byte[] destBytes = File.ReadAllBytes(destImageFilename);
 
+					// A Bitmap built from a stream needs that stream for its whole lifetime, so a copy
+					// is returned and the stream and the source bitmap are disposed here.
 					using (Stream stream = new MemoryStream(destBytes))
+					using (Bitmap bitmap = new Bitmap(stream))
 					{
-						retVal = new Bitmap(stream);
+						retVal = new Bitmap(bitmap);
 					}
 				}
 			}
