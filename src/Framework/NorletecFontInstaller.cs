@@ -57,15 +57,19 @@ namespace NORLETEC.Framework {
 						var destFile = Path.Combine(fontsDir, resource)
 							.Replace("NORLETEC.Framework.Resources.", string.Empty);
 						// Overwrites any existing file of the same name, so writing needs rights
-						// to the Fonts folder.
-						File.WriteAllBytes(destFile, contents);
+						// to the Fonts folder. A font file the system holds open cannot be
+						// overwritten; the file already there is added instead.
+						try {
+							File.WriteAllBytes(destFile, contents);
+						} catch (IOException) when (File.Exists(destFile)) {
+						}
 
 		                var ret = Gdi32.AddFontResource(destFile);
 
-						// Any nonzero last error throws, even when AddFontResource returned a
-						// count, so a stale error code also aborts the loop.
+						// The last error is read only when AddFontResource added no font, so a
+						// stale error code after a success does not abort the loop.
 						var myError = Marshal.GetLastWin32Error();
-						if (myError != 0) {
+						if (ret == 0 && myError != 0) {
 							//hopefully this never happens and we have to submit a bug report!
 							throw new Win32Exception(myError);
 						}
