@@ -74,9 +74,8 @@ namespace NORLETEC.Framework.PInvoke
 			UInt32 celtFetched;
 			STATSTG[] celt = new[] { element };
 			UInt32 result = enumerator.Next(1, celt, out celtFetched);
-			// Loops until Next returns S_FALSE, which is 1; any other failure code would keep the
-			// loop going.
-			while (1 != result)
+			// Loops while Next returns S_OK, which is 0; S_FALSE (the end) or a failure code ends it.
+			while (0 == result)
 			{
 				element = celt[0];
 				// Elements that are neither stream nor storage are skipped.
