@@ -19,25 +19,25 @@ namespace NORLETEC.Framework.Utilities
 
             // Setup the ftp request.
             ftpRequest.Credentials = new NetworkCredential(ftpContext.Username, ftpContext.Password);
-            ftpRequest.KeepAlive = false;
+            ftpRequest.KeepAlive = ftpContext.KeepAlive;
             ftpRequest.Method = System.Net.WebRequestMethods.Ftp.UploadFile;
             ftpRequest.UseBinary = ftpContext.UseBinary;
             ftpRequest.ContentLength = localFile.Length;
 
             // Initialize a few variables.
             var bytesRead = 0;
-            var buffer = new byte[2048];
+            var buffer = new byte[ftpContext.BufferLength];
 
             using (var localFileStream = localFile.OpenRead())
             {
                 using (var ftpStream = ftpRequest.GetRequestStream())
                 {
-                    bytesRead = localFileStream.Read(buffer, 0, 2048);
+                    bytesRead = localFileStream.Read(buffer, 0, buffer.Length);
 
                     while (bytesRead != 0)
                     {
                         ftpStream.Write(buffer, 0, bytesRead);
-                        bytesRead = localFileStream.Read(buffer, 0, 2048);
+                        bytesRead = localFileStream.Read(buffer, 0, buffer.Length);
                     }
                 }
             }
