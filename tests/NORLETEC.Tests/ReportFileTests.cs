@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text;
 using NORLETEC.Framework;
 using NORLETEC.Framework.FileSystem;
 using NORLETEC.Framework.InteropServices;
@@ -62,6 +63,10 @@ namespace NORLETEC.Tests
                 Assert.Equal(0x3000, read.DataStream.Format);
                 Assert.Equal(2, read.DataStream.Font);
                 Assert.Equal("North", report.ReadTagData(@"FORM\SUBJECT\SIDE.1"));
+
+                report.WriteTagInfo(@"FORM\SUBJECT\CITY.1", new TagInfo { DataStream = new NORLETECCompoundStream { TagData = "Zürich" } }, TagOptions.TagStream);
+                Assert.Equal("Zürich", report.ReadTagData(@"FORM\SUBJECT\CITY.1"));
+                Assert.Equal(Encoding.Default.GetByteCount("Zürich"), report.ReadTagInfo(@"FORM\SUBJECT\CITY.1", TagOptions.TagStream).DataStream.DataLength);
             }
         }
 
@@ -74,11 +79,15 @@ namespace NORLETEC.Tests
                 report.WriteAllBytes(@"\IMAGES\PHOTO1", bytes);
                 report.WriteStream(new NORLETECCompoundStream(@"\NOTES\TEXT", "hello"));
                 report.WriteStream(new NORLETECCompoundStream(@"\NOTES\TEXT", "hi"));
+                MemoryStream written = new MemoryStream();
+                written.Write(bytes, 0, 100);
+                report.WriteStream(new NORLETECCompoundStream(@"\NOTES\RAW", written));
             }
             using (ReportFile report = new ReportFile(_path))
             {
                 Assert.Equal(bytes, report.ReadAllBytes(@"\IMAGES\PHOTO1"));
                 Assert.Equal(5000, report.GetStreamLength(@"\IMAGES\PHOTO1"));
+                Assert.Equal(bytes.Take(100), report.ReadAllBytes(@"\NOTES\RAW"));
                 Assert.Equal("hi", report.ReadStream(@"\NOTES\TEXT").TextData);
                 Assert.Null(report.ReadStream(@"\NOTES\MISSING").RawData);
                 Assert.True(report.GetStreamLength(@"\NOWHERE\MISSING") <= 0);
@@ -145,6 +154,8 @@ namespace NORLETEC.Tests
                 report.PrePopIniFile.InsertPrePop(@"C:\PREPOP\A", true, false);
                 report.PrePopIniFile.InsertPrePop(@"C:\PREPOP\B", false, true, false, true);
                 report.PrePopIniFile.InsertPrePop(@"c:\prepop\a", false, false);
+                config.WriteValue("Report", "Title", "Appraisal [draft]");
+                config.WriteValue("Report", "City", "Zürich");
             }
             using (ReportFile report = new ReportFile(_path))
             {

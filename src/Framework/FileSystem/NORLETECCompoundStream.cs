@@ -105,8 +105,8 @@ namespace NORLETEC.Framework.FileSystem
 
 			_Name = streamName;
 
-			// The stream is read from its current position, so a stream not at position 0 leaves
-			// the tail of the array zeroed.
+			// The whole stream is read, from its start whatever its current position.
+			stream.Position = 0;
 			_RawData = new byte[stream.Length];
 			stream.Read(_RawData, 0, (int)stream.Length);
 			_DataType = RawDataTypes.Unknown;
@@ -273,15 +273,15 @@ namespace NORLETEC.Framework.FileSystem
 				byte[] flags;
 				if (RawDataTypes.Tag == DataType)
 				{
-					// The length field holds value.Length, the character count, cast to short. It
-					// only matches the encoded byte count for single-byte code pages, and lengths
+					// The length field holds the encoded byte count, cast to short, so lengths
 					// above 32767 wrap.
-					BitConverter.GetBytes((short)value.Length).CopyTo(_RawData, LENGTH_OFFSET);
+					byte[] text = Encoding.Default.GetBytes(value);
+					BitConverter.GetBytes((short)text.Length).CopyTo(_RawData, LENGTH_OFFSET);
 
 					// we need to extend _RawData
-					flags = new byte[TAG_HEADER_LENGTH + value.Length];
+					flags = new byte[TAG_HEADER_LENGTH + text.Length];
 					Array.Copy(_RawData, flags, TAG_HEADER_LENGTH);
-					Encoding.Default.GetBytes(value).CopyTo(flags, TAG_HEADER_LENGTH);
+					text.CopyTo(flags, TAG_HEADER_LENGTH);
 					_RawData = flags;
 				}
 				else
