@@ -163,6 +163,8 @@ namespace NORLETEC.Tests
                 Assert.Equal("FORM1", config.MainForm);
                 Assert.Equal(new[] { "COVER,zero", "FORM2,two" }, Enumerable.Range(0, config.PakEntryList.Count).Select(i => config.PakEntryList[i].CompleteEntry));
                 Assert.False(config.Dirty);
+                Assert.Equal("Appraisal [draft]", config.GetValue("Report", "Title", string.Empty));
+                Assert.Equal("Zürich", config.GetValue("Report", "City", string.Empty));
                 Assert.False(report.OptionsIniFile.Global.PrintPhotoBox);
                 Assert.Equal(PhotoSize.ThreeByFive, report.OptionsIniFile.Global.PhotoSize);
                 IPrePopIniFile prePop = report.PrePopIniFile;

@@ -199,9 +199,9 @@ namespace NORLETEC.Framework.FileSystem {
 			byte[] retValAsByteArray =
  _rapidFile.ReadStream(_iniFilename).RawData;
 			if ((retValAsByteArray != null) && (retValAsByteArray.Length > 0)) {
-				// Read as ASCII, so non-ASCII bytes become '?' and are written back that way on
-				// Save.
-				retVal = Encoding.ASCII.GetString(retValAsByteArray);
+				// Read with the default code page that Save writes with, so non-ASCII text
+				// survives a load and save.
+				retVal = Encoding.Default.GetString(retValAsByteArray);
 			}
 
 
@@ -212,7 +212,7 @@ namespace NORLETEC.Framework.FileSystem {
 				// endings both work.
 				Regex lineEndRegex = new Regex(@"^(.*?)$", RegexOptions.Multiline);
 				Regex lineClearRegex = new Regex(@"\r|\n");
-				Regex sectionMatch = new Regex(@"\[(.*?)\]");
+				Regex sectionMatch = new Regex(@"^\s*\[(.*?)\]");
 				Regex removeSectionBrackets = new Regex(@"\[|\]");
 				Regex keyValueSplit = new Regex(@"(.*?)=(.*?)");
 				Regex findValue = new Regex(@"=(.*?)$");
