@@ -85,7 +85,8 @@ namespace NORLETEC.Framework.FileSystem
                     }
                 }
 
-                using (BinaryWriter binaryWriter = new BinaryWriter(memoryStream))
+                // Chars are written in the default code page, which RMResultReader reads them with.
+                using (BinaryWriter binaryWriter = new BinaryWriter(memoryStream, System.Text.Encoding.Default))
                 {
                     for (int i = 0; i < resultList.Count; i++)
                     {
