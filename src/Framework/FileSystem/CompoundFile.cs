@@ -867,7 +867,7 @@ namespace NORLETEC.Framework.FileSystem
         {
             try
             {
-                using (FileStream fs = new FileStream(SecurityUtilities.SanitizeFileOrDirectoryName(filename), FileMode.Open))
+                using (FileStream fs = new FileStream(SecurityUtilities.SanitizeFileOrDirectoryName(filename), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     using (BinaryReader br = new BinaryReader(fs))
                     {
@@ -892,7 +892,7 @@ namespace NORLETEC.Framework.FileSystem
         {
             try
             {
-                using (FileStream fs = new FileStream(SecurityUtilities.SanitizeFileOrDirectoryName(filename), FileMode.Open))
+                using (FileStream fs = new FileStream(SecurityUtilities.SanitizeFileOrDirectoryName(filename), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     using (BinaryReader br = new BinaryReader(fs))
                     {
@@ -931,7 +931,7 @@ namespace NORLETEC.Framework.FileSystem
             try
             {
                 byte[] buffer = new byte[10];
-                using (FileStream fs = new FileStream(filename, FileMode.Open))
+                using (FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     using (BinaryReader br = new BinaryReader(fs))
                     {
