@@ -123,12 +123,9 @@ namespace NORLETEC.Framework.FileSystem
 
                     // Determine the type of image the data represents.
                     Image image = null;
-                    using (MemoryStream imageStream = new MemoryStream(imageBytes))
-                    {
-                        // The MemoryStream is disposed right after loading, while the image is
-                        // still used below.
-                        image = Image.FromStream(imageStream);
-                    }
+                    // The MemoryStream is not disposed, because GDI+ needs the source stream for
+                    // the image's whole lifetime; the image is disposed once it has been used below.
+                    image = Image.FromStream(new MemoryStream(imageBytes));
                     // If it is a standard bitmap image, create a compound stream with the data as is.
                     if (image is Bitmap)
                     {
@@ -148,7 +145,7 @@ namespace NORLETEC.Framework.FileSystem
                         {
                             // JPEG has no transparency, so the page is filled white first to keep
                             // the background white.
-                            g.FillRectangle(new SolidBrush(Color.White), rect);
+                            g.FillRectangle(Brushes.White, rect);
                             g.DrawImage(image, new Point(0, 0));
                         }
                         // Convert the image to a JPEG image.
@@ -163,7 +160,9 @@ namespace NORLETEC.Framework.FileSystem
                             // Create a compound stream with the JPEG image data.
                             data.ImageStream = new NORLETECCompoundStream(drawingWMFPath, jpegBytes);
                         }
+                        paperImage.Dispose();
                     }
+                    image.Dispose();
                 }
             }
 
