@@ -180,7 +180,8 @@ namespace NORLETEC.Framework.FileSystem
 
 		private void ReadDlrInfos() {
 			_dlrInfos = new List<DlrInfo>();
-			Parent.ChDir(AnalysisDataFolder);
+			string path = Parent.CWD;
+			if (!Parent.ChDir(AnalysisDataFolder)) return;
 			for (string tagName = Parent.FindFirst("*", FindFirstFlags.File);
 				 !string.IsNullOrEmpty(tagName);
 				 tagName = Parent.FindNext())
@@ -188,9 +189,8 @@ namespace NORLETEC.Framework.FileSystem
 				DlrInfo dlrInfo = new DlrInfo(Parent.ReadTagData(System.IO.Path.Combine(AnalysisDataFolder, tagName)));
 				_dlrInfos.Add(dlrInfo);
 			}
-			// Leaves the working folder at the root rather than at the folder that was current
-			// before.
-			Parent.ChDir("\\");
+			// Returns to the folder that was current before.
+			Parent.ChDir(path);
 		}
 	}
 }
