@@ -80,8 +80,8 @@ namespace NORLETEC.Framework.FileSystem
                 // if needed.
                 if (_Image == null && _ImageStream != null && _ImageStream.RawData != null && _ImageStream.RawData.Length > 0)
                 {
-                    // An empty or missing stream leaves Image null. A failed decode throws
-                    // instead, because CreateImage does not catch errors from the PCX fallback.
+                    // An empty or missing stream leaves Image null, and so does a failed decode,
+                    // because the PCX fallback gives null for bytes it cannot read.
                     _Image = CreateImage(_ImageStream.RawData);
                 }
 
