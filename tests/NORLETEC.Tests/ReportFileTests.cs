@@ -213,6 +213,8 @@ namespace NORLETEC.Tests
             try
             {
                 Assert.Throws<NORLETECCompoundFileException>(() => new ReportFile(_path, LegacyOpenFlags.CreateReadWrite));
+                System.GC.Collect();
+                System.GC.WaitForPendingFinalizers();
             }
             finally
             {
