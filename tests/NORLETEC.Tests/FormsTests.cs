@@ -110,6 +110,43 @@ namespace NORLETEC.Tests
             string second = Path.Combine(_dir, "b.form");
             form.Save(second);
             Assert.Equal(File.ReadAllBytes(first), File.ReadAllBytes(second));
+            // A second save writes the description section once again, not twice.
+            form.Save(second);
+            Assert.Equal(File.ReadAllBytes(first), File.ReadAllBytes(second));
+            Assert.ThrowsAny<IOException>(() => form.Save(Path.Combine(_dir, "missing", "c.form")));
+        }
+
+        [Fact]
+        public void FormFile_KeepsCountsOver127()
+        {
+            var form = BuildForm("TESTA");
+            var sub = (SubSection)form[0][0][0];
+            for (short i = 3; i < 133; i++)
+            {
+                AddField(form, sub, @"TESTA\P" + i + @"\CITY.1", "", FieldFlags.Text, i);
+            }
+            var many = form.Fields[0];
+            for (int i = 1; i < 200; i++)
+            {
+                many.Positions.Add(new Rectangle(i, i, 10, 10));
+            }
+            string path = Path.Combine(_dir, "many.form");
+            form.Save(path);
+
+            var back = new Form(path);
+            Assert.Equal(133, back.Fields.Count);
+            Assert.Equal(200, back.Fields[0].Positions.Count);
+            Assert.Equal(@"TESTA\P132\CITY.1", back.Fields[132].TagName);
+            var peek = FormPeekInfoFactory.Load(path, true, true);
+            Assert.Equal(131, peek.TagPaths.Count);
+            Assert.Equal(@"TESTA\P132\CITY.1", peek.RawFields.Last().TagName);
+
+            // A count over 255 does not fit its byte, so the save fails rather than write a wrong count.
+            for (int i = 200; i < 256; i++)
+            {
+                many.Positions.Add(new Rectangle(i, i, 10, 10));
+            }
+            Assert.Throws<FormException>(() => form.Save(path));
         }
 
         [Fact]

@@ -191,7 +191,7 @@ namespace NORLETEC.Framework.Forms
 
 			FormObject.WriteString(sAdjTagName, writer);
 
-			// The path index is cut to one byte, so only 0..255 round-trips.
+			// The path index is one byte; 255 stands for -1 (no path).
 			writer.Write((Byte)nPathIdx);
 
 			writer.Write((int)Flags);
@@ -202,8 +202,11 @@ namespace NORLETEC.Framework.Forms
 			writer.Write((Byte)_SubSectionIndex);
 			writer.Write((UInt16)_FieldIndex);
 
-			// The count is one byte, so at most 255 rectangles are recorded; any beyond that are
-			// still written after a wrong count.
+			// The count is one byte, so at most 255 rectangles can be recorded.
+			if (Positions.Count > Byte.MaxValue)
+			{
+				throw new Exception("Too many positions in ZooFormField.Write()");
+			}
 			writer.Write((Byte)Positions.Count);
 			for (int nIndex = 0; nIndex < Positions.Count; nIndex++)
 			{
@@ -220,7 +223,9 @@ namespace NORLETEC.Framework.Forms
 			int nLength = 0;
 			Positions.Clear();
 			TagName = FormObject.ReadString(stream);
+			// The byte is unsigned, except 255, which stands for -1 (no path).
 			nPathIdx = FormObject.ReadByte(stream);
+			nPathIdx = (-1 == nPathIdx) ? -1 : (byte)nPathIdx;
 
 			RawFlags = (uint)FormObject.ReadInt32(stream);
 			RawFormat = (uint)FormObject.ReadInt32(stream);
@@ -229,9 +234,8 @@ namespace NORLETEC.Framework.Forms
 			_SectionIndex = FormObject.ReadByte(stream);
 			_SubSectionIndex = FormObject.ReadByte(stream);
 			_FieldIndex = FormObject.ReadInt16(stream);
-			// The count byte comes back signed, so a count over 127 reads as negative and no
-			// rectangles are loaded.
-			nLength = FormObject.ReadByte(stream);
+			// The count byte is unsigned, 0..255.
+			nLength = (byte)FormObject.ReadByte(stream);
 
 			for (int nIndex = 0; nIndex < nLength; nIndex++)
 			{

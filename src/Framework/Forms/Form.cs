@@ -319,8 +319,7 @@ namespace NORLETEC.Framework.Forms
 		/// <param name="filename">File name to save to.</param>
 		public void Save(string filename)
 		{
-			// Any failure is only traced, never rethrown, so callers of this overload cannot tell
-			// whether the file was written.
+			// A failure is traced and rethrown, so the caller knows the file was not written.
 			try
 			{
 				using (FileStream stream = new FileStream(filename, FileMode.Create, FileAccess.ReadWrite, FileShare.None))
@@ -334,6 +333,7 @@ namespace NORLETEC.Framework.Forms
 			catch (Exception e)
 			{
 				Trace.WriteLineIf(Switches.TraceExceptions.Enabled, e);
+				throw;
 			}
 		}
 
@@ -383,16 +383,18 @@ namespace NORLETEC.Framework.Forms
 		/// <param name="writer">Binary writer to use to write the info.</param>
 		private void SaveAdditionalFormInfo(BinaryWriter writer)
 		{
-			// Field descriptions are written as one extra section built from the current fields.
+			// Field descriptions are written as one extra section built from the current fields,
+			// after the kept sections; it is not kept, so each save writes it once.
 			AdditionalFormInfo info = new FieldInfoAdditionalFormInfo().SaveDescriptions(_Fields);
-			if (null != info)
-			{
-				_additionalFormInfoList.Add(info);
-			}
 
 			foreach (AdditionalFormInfo afi in _additionalFormInfoList)
 			{
 				WriteAdditionalFormInfo(writer, afi);
+			}
+
+			if (null != info)
+			{
+				WriteAdditionalFormInfo(writer, info);
 			}
 
 			// Add a closing Null object
@@ -708,9 +710,9 @@ namespace NORLETEC.Framework.Forms
 			_tagDataPaths.Clear();
 			_Fields.Clear();
 
-			// The path count is a single byte, so at most 255 paths can be stored; SaveFields
-			// writes it as a byte too.
-			nCnt = ReadByte(stream);
+			// The path count is a single unsigned byte, so at most 255 paths can be stored;
+			// SaveFields writes it as a byte too.
+			nCnt = (byte)ReadByte(stream);
 			for (int i = 0; i < nCnt; i++)
 			{
 				string str = ReadString(stream);
@@ -785,6 +787,10 @@ namespace NORLETEC.Framework.Forms
 			}
 
 			// Write the Data Paths
+			if (alTagPaths.Count > Byte.MaxValue)
+			{
+				throw new FormException("Too many data paths.");
+			}
 			writer.Write((byte)alTagPaths.Count);
 			for (int t = 0; t < alTagPaths.Count; t++)
 			{

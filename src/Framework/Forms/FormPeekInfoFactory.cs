@@ -118,8 +118,8 @@ namespace NORLETEC.Framework.Forms
 
             FormObject formObject = new FormObject();
 
-            // The count is a single byte, so at most 255 tag paths are read.
-            int tagPathCount = formObject.ReadByte(stream);
+            // The count is a single unsigned byte, so at most 255 tag paths are read.
+            int tagPathCount = (byte)formObject.ReadByte(stream);
 
             for (int i = 0; i < tagPathCount; i++)
             {
