@@ -220,6 +220,30 @@ namespace NORLETEC.Tests
             Assert.False(back.IsSketchForm);
         }
 
+        [Fact]
+        public void FormDefinition_VerticalBannerAndNonAsciiText()
+        {
+            var form = BuildForm("TESTA");
+            ((SubSection)form[0][0][0]).FormFunctions[(int)FunctionGroup.DrawText] = new FormFunctionCollection
+            {
+                Fx(FormFunctionId.SetAbs, P(ParameterId.Int, 100), P(ParameterId.Int, 200)),
+                Fx(FormFunctionId.DrawBanner, P(ParameterId.BannerType, (int)BannerType.VerticalCenter), P(ParameterId.FontType, (int)FontType.HLV8),
+                    P(ParameterId.IntVMI, 50), P(ParameterId.IntHMI, 30), new FunctionParam(ParameterId.String, "V"), P(ParameterId.JustifyType, 0), P(ParameterId.InversionType, 0)),
+                Fx(FormFunctionId.DrawText, new FunctionParam(ParameterId.String, "Naïve")),
+            };
+            var def = new FormDefinitionConverter().FromForm(form);
+            var text = def.Pages.Single().Elements.OfType<TextEle>().Single(e => !(e is BannerEle));
+            // A vertical banner moves the cursor left by its length and down by its height, as BannerEx and Banner2 do.
+            Assert.Equal(new Point(50, 230), text.Position);
+
+            def.Info.Description = "Café €";
+            var back = FormDefinition.Deserialize(def.Serialize());
+            Assert.Equal("Café €", def.Info.Description);
+            Assert.Equal("Naïve", text.Text);
+            Assert.Equal("Café €", back.Info.Description);
+            Assert.Equal("Naïve", back.Pages[0].Elements.OfType<TextEle>().Single(e => !(e is BannerEle)).Text);
+        }
+
         private void WriteDefinition(string formId, string folder)
         {
             var def = new FormDefinitionConverter().FromForm(BuildFormFile(formId));

@@ -50,13 +50,12 @@ namespace NORLETEC.Framework.Forms.Sky
             // point.
             PageDefinition.AddBanner(_currentPos, type, _currentLogFont, text, GetTextExtent(text), _charSpacing, length, height, justify, inverse);
 
-            // Horizontal banners move right by their length and down by their height. This
-            // vertical branch moves right by the height and up by the length, unlike the BannerEx
-            // and Banner2 versions.
+            // Horizontal banners move right by their length and down by their height; vertical
+            // ones move left by the length and down by the height, as in BannerEx and Banner2.
             if (type.IsHorizontal())
                 _currentPos = new Point(_currentPos.X + length, _currentPos.Y + height);
             else
-                _currentPos = new Point(_currentPos.X + height, _currentPos.Y - length);
+                _currentPos = new Point(_currentPos.X - length, _currentPos.Y + height);
         }
 
         public override void DrawBannerEx(BannerType type, NORLETEC.Framework.InteropServices.LOGFONT logfont, int length, int height, string text, JustifyType justify, InversionType inversion)

@@ -130,17 +130,9 @@ namespace NORLETEC.Framework.Forms.Sky
         /// </summary>
         public static string Serialize(FormDefinition formDef)
         {
-            // Escaping changes the live object: Description and every text element are rewritten
-            // in place, so serializing twice escapes already escaped text again.
-            formDef.Info.Description = EscapeSpecialCharacters(formDef.Info.Description);
-            foreach (var page in formDef.Pages)
-            {
-                foreach (var text in page.Elements.Where((e) => e is TextEle).Cast<TextEle>())
-                {
-                    text.Text = EscapeSpecialCharacters(text.Text);
-                }
-            }
-            return formDef.SerialToJSON();
+            // The JSON text is escaped, not the object, so the live object stays as it is and the
+            // JSON reader turns the escapes back into the characters on load.
+            return EscapeSpecialCharacters(formDef.SerialToJSON());
         }
 
         /// <summary>
@@ -205,23 +197,23 @@ namespace NORLETEC.Framework.Forms.Sky
         }
 
         /// <summary>
-        /// Replace all non-ascii characters with their handle representation (\x###)
-        /// where ### is the hexidecimal number
+        /// Replace all non-ascii characters with their JSON escape (\u####)
+        /// where #### is the hexidecimal number
         /// </summary>
         /// <param name="s">string in which we will replace the special character</param>
         /// <returns>string containing the replacement characters</returns>
         private static string EscapeSpecialCharacters(string s)
         {
-            // Each character above U+007F becomes \x and its hex code, with no padding, for
-            // example é (0xE9) becomes \xE9. The index skips past the inserted text so it is not
-            // scanned again. Deserialize decodes @@n@@ tokens instead, so this escaped form does
-            // not turn back into the original character on load.
+            // Each character above U+007F becomes \u and its four-digit hex code, for example
+            // é (0xE9) becomes \u00E9. The index skips past the inserted text so it is not
+            // scanned again. Non-ASCII characters occur only inside JSON strings, where the JSON
+            // reader decodes the escape.
             for (int i = 0; i < s.Length; i++)
             {
                 if (IsSpecialCharacter(s[i]))
                 {
                     int number = (int)s[i];
-                    string replacement = string.Format(@"\x{0:X}", number);
+                    string replacement = string.Format(@"\u{0:X4}", number);
                     s = s.Remove(i, 1);
                     s = s.Insert(i, replacement);
                     i += replacement.Length - 1;
