@@ -328,6 +328,12 @@ namespace NORLETEC.Tests
             var def = new FormDefinitionConverter(new TagDescriptionAttacher(_dir)).FromForm(formFile);
 
             Assert.Equal(new[] { "City, \"town\"", "Front photo", "" }, def.AllFields.Select(f => f.Description).ToArray());
+
+            // Attaching by form id saves the definition back to its file.
+            File.WriteAllText(Path.Combine(_dir, "TESTA.formdef"), new FormDefinitionConverter().FromForm(formFile).Serialize());
+            new TagDescriptionAttacher(_dir, _dir).Attach("TESTA");
+            Assert.Equal(new[] { "City, \"town\"", "Front photo", "" },
+                FormDefinition.FromFile(Path.Combine(_dir, "TESTA.formdef")).AllFields.Select(f => f.Description).ToArray());
         }
 
         private class OptionSource : IScriptDataSource

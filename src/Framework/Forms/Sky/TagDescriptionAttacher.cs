@@ -3,6 +3,7 @@ namespace NORLETEC.Framework.Forms.Sky
     using System.IO;
     using System.Linq;
 
+    using NORLETEC.Framework.Utilities;
     using NORLETEC.Framework.Utilities.CSV;
     using NORLETEC.Framework.Utilities.Factories;
     using NORLETEC.Framework.External;
@@ -51,7 +52,7 @@ namespace NORLETEC.Framework.Forms.Sky
         }
 
         /// <summary>
-        /// Attachs the descriptions out of the .csv files.
+        /// Attachs the descriptions out of the .csv files and saves the definition back to its file.
         /// </summary>
         /// <param name="formId">The form id.</param>
         public void Attach(string formId)
@@ -61,6 +62,7 @@ namespace NORLETEC.Framework.Forms.Sky
             string formDefinitionFile = Path.Combine(FormDefinitionLocation, formId + ".formdef");
             var formDef = FormDefinition.FromFile(formDefinitionFile);
             Attach(formDef);
+            File.WriteAllText(SecurityUtilities.SanitizeFileOrDirectoryName(formDefinitionFile), formDef.Serialize());
         }
 
         public void Attach(FormDefinition formDef)
