@@ -359,6 +359,7 @@ namespace NORLETEC.Tests
             {
                 var results = host.AddScript("TESTA", source);
                 Assert.False(results.Errors.HasErrors, string.Join("\n", results.Errors.Cast<object>()));
+                Assert.True(host.AddScript("BROKEN", "class {").Errors.HasErrors);
             }
             finally
             {
@@ -371,6 +372,10 @@ namespace NORLETEC.Tests
             Assert.Equal(new Size(40, 4), host.CallOnSize(data, "TESTA", size, new Size(3, 4)));
             Assert.True(host.CallOnDisplay(data, "TESTA", 99, true));
             Assert.Equal(new Point(7, 8), host.CallOnLocation(data, "OTHER", 0, new Point(7, 8)));
+            // A script that did not compile gives the defaults.
+            Assert.False(host.CallOnDisplay(data, "BROKEN", display, false));
+            Assert.Equal(new Point(7, 8), host.CallOnLocation(data, "BROKEN", location, new Point(7, 8)));
+            Assert.Equal(new Size(3, 4), host.CallOnSize(data, "BROKEN", size, new Size(3, 4)));
         }
     }
 }

@@ -35,8 +35,9 @@ namespace NORLETEC.Framework.Forms.Sky
 
     public bool CallOnDisplay( IScriptDataSource dataSource, string formId, int methodId, bool defaultValue )
     {
-      // Unknown form ids are not an error; the caller's default is used.
-      if( !_formEvents.ContainsKey( formId ) ) {
+      // Unknown form ids and scripts that did not compile are not an error; the caller's default
+      // is used.
+      if( !_formEvents.ContainsKey( formId ) || null == _formEvents[formId].FormEvents ) {
         return defaultValue;
       }
 
@@ -45,7 +46,7 @@ namespace NORLETEC.Framework.Forms.Sky
 
     public Point CallOnLocation( IScriptDataSource dataSource, string formId, int methodId, Point defaultValue )
     {
-      if( !_formEvents.ContainsKey( formId ) ) {
+      if( !_formEvents.ContainsKey( formId ) || null == _formEvents[formId].FormEvents ) {
         return defaultValue;
       }
 
@@ -54,7 +55,7 @@ namespace NORLETEC.Framework.Forms.Sky
 
     public Size CallOnSize( IScriptDataSource dataSource, string formId, int methodId, Size defaultValue )
     {
-      if( !_formEvents.ContainsKey( formId ) ) {
+      if( !_formEvents.ContainsKey( formId ) || null == _formEvents[formId].FormEvents ) {
         return defaultValue;
       }
 
