@@ -95,7 +95,7 @@ namespace NORLETEC.Framework.Forms
 			// Shows the first string parameter only; with none, just the type name is returned.
 			foreach (IFunctionParam fp in Params)
 			{
-				if (ParameterId.String == fp.Type)
+				if (null != fp && ParameterId.String == fp.Type)
 				{
 					return string.Format("{0}( {1} )", Type, fp.Value);
 				}
