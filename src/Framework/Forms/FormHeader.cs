@@ -178,7 +178,10 @@ namespace NORLETEC.Framework.Forms
 		public void Load(Stream stream)
 		{
 			byte[] data = new byte[HeaderSize];
-			stream.Read(data, 0, HeaderSize);
+			if (stream.Read(data, 0, HeaderSize) != HeaderSize)
+			{
+				throw new FormException("Form header is incomplete.");
+			}
 
 			// Field offsets: version 0, date 4, icon 12, size 14, classifications 18; they must
 			// match Save's write order.
