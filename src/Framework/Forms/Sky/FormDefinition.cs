@@ -17,7 +17,7 @@ namespace NORLETEC.Framework.Forms.Sky
         List<FieldEle> _fields;
 
         private static readonly System.Text.Encoding _encoding = System.Text.Encoding.GetEncoding("windows-1252");
-        private static readonly Regex _tokenRegex = new Regex(@"@@(?<value>(\d+)?)@@", System.Text.RegularExpressions.RegexOptions.Multiline | System.Text.RegularExpressions.RegexOptions.Compiled);
+        private static readonly Regex _tokenRegex = new Regex(@"@@(?<value>(\d+))@@", System.Text.RegularExpressions.RegexOptions.Multiline | System.Text.RegularExpressions.RegexOptions.Compiled);
 
         /// <summary>
         /// Construct a form definition
@@ -167,8 +167,8 @@ namespace NORLETEC.Framework.Forms.Sky
                 foreach (var text in page.Elements.Where((e) => e is TextEle).Cast<TextEle>())
                 {
                     // After each replacement the text is searched again from the start, because
-                    // Replace has changed the string. An empty match, as in "@@@@", makes
-                    // int.Parse throw, and the exception leaves this method.
+                    // Replace has changed the string. Markers with no digits between them, as in
+                    // "@@@@", are no token and stay as they are.
                     Match match = _tokenRegex.Match(text.Text);
                     while (match.Success)
                     {
