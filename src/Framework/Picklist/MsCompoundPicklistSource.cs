@@ -27,6 +27,7 @@ namespace NORLETEC.Framework.Picklist
 				{
 					IStorage storage = this._root.OpenStorage("PICKLIST");
 					this._globalTags = storage.OpenStorage("GLOBALTAGS");
+					if (Marshal.IsComObject(storage)) Marshal.FinalReleaseComObject(storage);
 				}
 				return this._globalTags;
 			}
@@ -38,10 +39,15 @@ namespace NORLETEC.Framework.Picklist
 		}
 
 		/// <summary>
-		/// Releases only the root; the cached GLOBALTAGS storage is left as is.
+		/// Releases the cached GLOBALTAGS storage, then the root.
 		/// </summary>
 		public override void Dispose(bool disposing)
 		{
+			if (this._globalTags != null)
+			{
+				if (Marshal.IsComObject(this._globalTags)) Marshal.FinalReleaseComObject(this._globalTags);
+				this._globalTags = null;
+			}
 			if (this._root != null)
 			{
 				if (Marshal.IsComObject(this._root)) Marshal.FinalReleaseComObject(this._root); else (this._root as IDisposable)?.Dispose(); // the ole32 stand-in's storage is no COM object
