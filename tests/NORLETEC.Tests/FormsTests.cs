@@ -110,6 +110,43 @@ namespace NORLETEC.Tests
             string second = Path.Combine(_dir, "b.form");
             form.Save(second);
             Assert.Equal(File.ReadAllBytes(first), File.ReadAllBytes(second));
+            // A second save writes the description section once again, not twice.
+            form.Save(second);
+            Assert.Equal(File.ReadAllBytes(first), File.ReadAllBytes(second));
+            Assert.ThrowsAny<IOException>(() => form.Save(Path.Combine(_dir, "missing", "c.form")));
+        }
+
+        [Fact]
+        public void FormFile_KeepsCountsOver127()
+        {
+            var form = BuildForm("TESTA");
+            var sub = (SubSection)form[0][0][0];
+            for (short i = 3; i < 133; i++)
+            {
+                AddField(form, sub, @"TESTA\P" + i + @"\CITY.1", "", FieldFlags.Text, i);
+            }
+            var many = form.Fields[0];
+            for (int i = 1; i < 200; i++)
+            {
+                many.Positions.Add(new Rectangle(i, i, 10, 10));
+            }
+            string path = Path.Combine(_dir, "many.form");
+            form.Save(path);
+
+            var back = new Form(path);
+            Assert.Equal(133, back.Fields.Count);
+            Assert.Equal(200, back.Fields[0].Positions.Count);
+            Assert.Equal(@"TESTA\P132\CITY.1", back.Fields[132].TagName);
+            var peek = FormPeekInfoFactory.Load(path, true, true);
+            Assert.Equal(131, peek.TagPaths.Count);
+            Assert.Equal(@"TESTA\P132\CITY.1", peek.RawFields.Last().TagName);
+
+            // A count over 255 does not fit its byte, so the save fails rather than write a wrong count.
+            for (int i = 200; i < 256; i++)
+            {
+                many.Positions.Add(new Rectangle(i, i, 10, 10));
+            }
+            Assert.Throws<FormException>(() => form.Save(path));
         }
 
         [Fact]
@@ -181,6 +218,30 @@ namespace NORLETEC.Tests
             Assert.True(back.IsPhotoForm);
             Assert.False(back.IsMapForm);
             Assert.False(back.IsSketchForm);
+        }
+
+        [Fact]
+        public void FormDefinition_VerticalBannerAndNonAsciiText()
+        {
+            var form = BuildForm("TESTA");
+            ((SubSection)form[0][0][0]).FormFunctions[(int)FunctionGroup.DrawText] = new FormFunctionCollection
+            {
+                Fx(FormFunctionId.SetAbs, P(ParameterId.Int, 100), P(ParameterId.Int, 200)),
+                Fx(FormFunctionId.DrawBanner, P(ParameterId.BannerType, (int)BannerType.VerticalCenter), P(ParameterId.FontType, (int)FontType.HLV8),
+                    P(ParameterId.IntVMI, 50), P(ParameterId.IntHMI, 30), new FunctionParam(ParameterId.String, "V"), P(ParameterId.JustifyType, 0), P(ParameterId.InversionType, 0)),
+                Fx(FormFunctionId.DrawText, new FunctionParam(ParameterId.String, "Naïve")),
+            };
+            var def = new FormDefinitionConverter().FromForm(form);
+            var text = def.Pages.Single().Elements.OfType<TextEle>().Single(e => !(e is BannerEle));
+            // A vertical banner moves the cursor left by its length and down by its height, as BannerEx and Banner2 do.
+            Assert.Equal(new Point(50, 230), text.Position);
+
+            def.Info.Description = "Café €";
+            var back = FormDefinition.Deserialize(def.Serialize());
+            Assert.Equal("Café €", def.Info.Description);
+            Assert.Equal("Naïve", text.Text);
+            Assert.Equal("Café €", back.Info.Description);
+            Assert.Equal("Naïve", back.Pages[0].Elements.OfType<TextEle>().Single(e => !(e is BannerEle)).Text);
         }
 
         private void WriteDefinition(string formId, string folder)
@@ -267,6 +328,12 @@ namespace NORLETEC.Tests
             var def = new FormDefinitionConverter(new TagDescriptionAttacher(_dir)).FromForm(formFile);
 
             Assert.Equal(new[] { "City, \"town\"", "Front photo", "" }, def.AllFields.Select(f => f.Description).ToArray());
+
+            // Attaching by form id saves the definition back to its file.
+            File.WriteAllText(Path.Combine(_dir, "TESTA.formdef"), new FormDefinitionConverter().FromForm(formFile).Serialize());
+            new TagDescriptionAttacher(_dir, _dir).Attach("TESTA");
+            Assert.Equal(new[] { "City, \"town\"", "Front photo", "" },
+                FormDefinition.FromFile(Path.Combine(_dir, "TESTA.formdef")).AllFields.Select(f => f.Description).ToArray());
         }
 
         private class OptionSource : IScriptDataSource
@@ -292,6 +359,7 @@ namespace NORLETEC.Tests
             {
                 var results = host.AddScript("TESTA", source);
                 Assert.False(results.Errors.HasErrors, string.Join("\n", results.Errors.Cast<object>()));
+                Assert.True(host.AddScript("BROKEN", "class {").Errors.HasErrors);
             }
             finally
             {
@@ -304,6 +372,10 @@ namespace NORLETEC.Tests
             Assert.Equal(new Size(40, 4), host.CallOnSize(data, "TESTA", size, new Size(3, 4)));
             Assert.True(host.CallOnDisplay(data, "TESTA", 99, true));
             Assert.Equal(new Point(7, 8), host.CallOnLocation(data, "OTHER", 0, new Point(7, 8)));
+            // A script that did not compile gives the defaults.
+            Assert.False(host.CallOnDisplay(data, "BROKEN", display, false));
+            Assert.Equal(new Point(7, 8), host.CallOnLocation(data, "BROKEN", location, new Point(7, 8)));
+            Assert.Equal(new Size(3, 4), host.CallOnSize(data, "BROKEN", size, new Size(3, 4)));
         }
     }
 }
