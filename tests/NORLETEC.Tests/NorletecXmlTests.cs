@@ -200,7 +200,7 @@ namespace NORLETEC.Tests
         {
             // "photopage1" is no form id: it matches PHT3's second command-line argument, and its
             // first page uses the first variant, whose command line names the P1A images.
-            var xml = WriteXml("p.xml", "SUBJINFO", "<form name=\"photopage1\">" + Tag("PAGE_NOTE.1", "Front") + Tag("PHOTO.1", Redirect("k1")) + "</form>" +
+            var xml = WriteXml("p.xml", "SUBJINFO", "<form name=\"photopage1\">" + Tag("PAGE_NOTE.1", "Front") + Tag("PHOTO.1", Redirect("k1")) + Tag("PHOTO_2_LINE.1", "Porch") + "</form>" +
                 "<form name=\"nosuchform\">" + Tag("X.1", "x") + "</form>", Attachment("k1", Img, Thumb));
             var report = Path_("p.norletec");
 
@@ -222,6 +222,29 @@ namespace NORLETEC.Tests
             {
                 Assert.Equal("Front", r.ReadTagData(@"\DATA\PHOTOPAGE2\PAGE_NOTE.1"));
                 Assert.Equal(Img, r.ReadAllBytes(@"\IMAGES\P2A2\IMAGE"));
+                // The second page's lines follow the first page's three.
+                Assert.Equal("Porch", r.ReadTagData(@"\DATA\PHOTOPAGE2\PHOTO_2_LINE.4"));
+            }
+        }
+
+        [Fact]
+        public void ToNorletec_ExtraSupplementalPageGoesToTheNextFreeInstance()
+        {
+            WriteForm(_forms, "TXT2R", "TXT2R,TXTPAGE%NUM%", true, true, Field(@"\DATA\@1\NOTE.1", Text));
+            var report = Path_("x2.norletec");
+            Import(WriteXml("x2a.xml", "SUBJINFO", "<form name=\"txtpage1\">" + Tag("NOTE.1", "First") +
+                "<section name=\"P1\" number=\"0\" type=\"other\">" + Tag("NOTE.1", "Side") + "</section></form>"), report, true);
+
+            var xml = WriteXml("x2b.xml", "SUBJINFO", "<form name=\"txtpage1\">" + Tag("NOTE.1", "Second") + "</form>");
+            Assert.True(Translator().ToNorletec(xml, report, new NorletecXmlTranslatorOptions { XmlImportExtraSupplementalFormsAreAdded = true }).Successful);
+
+            using (var r = Open(report))
+            {
+                Assert.Equal("First", r.ReadTagData(@"\DATA\TXTPAGE1\NOTE.1"));
+                Assert.Equal("Second", r.ReadTagData(@"\DATA\TXTPAGE2\NOTE.1"));
+                // A group name shorter than the page prefix is written as it is.
+                Assert.Equal("Side", r.ReadTagData(@"\DATA\TXTPAGE1\P1\NOTE.1"));
+                Assert.Equal(new[] { "TXTPAGE1", "TXTPAGE2" }, r.DefaultConfigIniFile.PakEntryList.Select(p => p.CommandLineText.ToUpper()));
             }
         }
 
@@ -299,6 +322,13 @@ namespace NORLETEC.Tests
                 Assert.Equal(Thumb, r.ReadAllBytes(@"\IMAGES\P1A1\IMAGE"));
                 Assert.Equal("", r.ReadTagData(@"\DATA\SUBJINFO\PHOTO.1"));
             }
+        }
+
+        [Fact]
+        public void FormIdMap_TheLongerOfTwoNamesSharingAStartGivesItsOwnId()
+        {
+            Assert.Equal("TXT2CRL", NorletecXmlFormIdMap.GetNorletecFormId("TXT2CRL2"));
+            Assert.Equal("TXT2CR", NorletecXmlFormIdMap.GetNorletecFormId("TXT2CR2"));
         }
 
         [Fact]

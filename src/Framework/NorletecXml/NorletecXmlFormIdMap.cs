@@ -134,8 +134,8 @@ namespace NORLETEC.Framework.NorletecXml
             entries.Add(new MapEntry("TXT2R", "TXT2R", 0, "PAGE_", null));
             entries.Add(new MapEntry("TXT3R", "TXT3R", 0, "PAGE_", null));
             entries.Add(new MapEntry("TXT4R", "TXT4R", 0, "PAGE_", null));
-            entries.Add(new MapEntry("TXT2CR", "TXT2CR", 0, "PAGE_", null));
             entries.Add(new MapEntry("TXT2CRL", "TXT2CRL", 0, "PAGE_", null));
+            entries.Add(new MapEntry("TXT2CR", "TXT2CR", 0, "PAGE_", null));
             entries.Add(new MapEntry("TXTCARO1", "TXTCARO1", 0, "PAGE_", null));
             entries.Add(new MapEntry("BPOTXT", "BPOTXT", 0, "PAGE_", null));
             entries.Add(new MapEntry("2045LU", "2045LU", 0, "2045LU_", null));
@@ -367,8 +367,8 @@ namespace NORLETEC.Framework.NorletecXml
             }
 
             // Skips the prefix length and takes the first digit run after it. The prefix text
-            // itself is not checked.
-            string groupNumberString = Regex.Match(groupName.Substring(groupReplacedPrefix.Length), @"\d+").Value;
+            // itself is not checked; a name no longer than the prefix has no number.
+            string groupNumberString = Regex.Match(groupName.Substring(Math.Min(groupReplacedPrefix.Length, groupName.Length)), @"\d+").Value;
 
             if (groupNumberString == newInstance.ToString())
                 return groupName;
@@ -405,9 +405,8 @@ namespace NORLETEC.Framework.NorletecXml
                         if (-1 < segmentIndex)
                         {
                             int tagIninstance = 0;
-                            // The substring skips segment-length characters from the start of the
-                            // tag, not from where the segment was found.
-                            if (int.TryParse(Regex.Match(tagName.Substring(segment.Length), @"\d+").Value, out tagIninstance) == false)
+                            // The line number is the first digit run after the segment.
+                            if (int.TryParse(Regex.Match(tagName.Substring(segmentIndex + segment.Length), @"\d+").Value, out tagIninstance) == false)
                                 return tagName;
 
                             // Folds the number into 1..3, e.g. 5 becomes 2.

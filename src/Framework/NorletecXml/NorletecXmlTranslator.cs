@@ -264,6 +264,7 @@ namespace NORLETEC.Framework.NorletecXml
                 // to get the base group, so the next free instance can be looked up.
                 var formGroup      = form.Info.ParsedCommandLine[1].Replace("%NUM%", "1");
                 formGroupInstance  = NorletecXmlFormIdMap.GetNextReplicatedFormGroupInstance(formElement.Name, formGroup, _reportFile.DefaultConfigIniFile.PakEntryList);
+                customFormNum      = formGroupInstance;
                 form = FormDefinitionFactory.GetFormDefinition(formId, formGroupInstance);
                 if (form == null) return false;
             }
