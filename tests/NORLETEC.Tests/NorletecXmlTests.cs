@@ -322,6 +322,15 @@ namespace NORLETEC.Tests
                 Assert.Equal(Thumb, r.ReadAllBytes(@"\IMAGES\P1A1\IMAGE"));
                 Assert.Equal("", r.ReadTagData(@"\DATA\SUBJINFO\PHOTO.1"));
             }
+
+            // A page name in mixed case is taken too, and a form already in the pack is not added again.
+            xml = WriteXml("i2.xml", "SUBJINFO", "<form name=\"SubjectPhotoPage\">" + Tag("FRONT.1", Redirect("k2")) + "</form>", Attachment("k2", Thumb, Img));
+            Assert.True(utils.ToNorletec(xml, report, new NorletecXmlImageUtilsOptions { IncludeImages = true }).Successful);
+            using (var r = Open(report))
+            {
+                Assert.Equal(Thumb, r.ReadAllBytes(@"\IMAGES\SUBJFRONT\IMAGE"));
+                Assert.Single(Monikers(r), "SUB3");
+            }
         }
 
         [Fact]

@@ -172,6 +172,12 @@ namespace NORLETEC.Framework.NorletecXml {
       protected void AddToConfigIniIfNeeded(string formId, string commandLine) {
         commandLine = commandLine.Replace("%PRIMARY%", Translator._reportFile.DefaultConfigIniFile.MainForm);
 
+        //prune first argument out of command line for config ini entries.
+        //ie.  Header Layout,GRID4,FRML-1, => GRID4,FRML-1
+        if (-1 != commandLine.IndexOf(',')) {
+          commandLine = commandLine.Substring(commandLine.IndexOf(',') + 1);
+        }
+
         //bail if this form and commandline are added already
         foreach (IPakEntry entry in Translator._reportFile.DefaultConfigIniFile.PakEntryList) {
           var idsMatch   = 0 == String.Compare(entry.Moniker, formId, StringComparison.InvariantCultureIgnoreCase);
@@ -181,12 +187,6 @@ namespace NORLETEC.Framework.NorletecXml {
               return;
             }
           }
-        }
-
-        //prune first argument out of command line for config ini entries.
-        //ie.  Header Layout,GRID4,FRML-1, => GRID4,FRML-1
-        if (-1 != commandLine.IndexOf(',')) {
-          commandLine = commandLine.Substring(commandLine.IndexOf(',') + 1);
         }
 
         Translator._reportFile.DefaultConfigIniFile.PakEntryList.Add(new PakEntry(formId, commandLine));
@@ -282,9 +282,9 @@ namespace NORLETEC.Framework.NorletecXml {
 
     internal class NonReplicatedImageFormStrategy : ImageFormStrategy {
       /// <summary>
-      /// Keys are compared exactly, so form names must match these lowercase keys case for case.
+      /// Keys are compared ignoring case, like the replicated pages' names.
       /// </summary>
-      private readonly IDictionary<string, string> _canHandleFormIds = new Dictionary<string, string> {
+      private readonly IDictionary<string, string> _canHandleFormIds = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) {
         { "subjectphotopage",     "SUB3" },
         { "compsphotopage1",      "CP13" },
         { "compsphotopage2",      "CP23" },
