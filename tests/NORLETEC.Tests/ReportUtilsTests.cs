@@ -173,7 +173,8 @@ namespace NORLETEC.Tests
                 Assert.True(doc.AnalysisInfo.HasResults);
                 Assert.Equal("Rules", doc.AnalysisInfo.LastRuleFileDescription);
             }
-            // A document over a report it was handed leaves that report open.
+            // A document over a report it was handed leaves that report open, also after it
+            // owned a report opened by name.
             using (var report = new ReportFile(_path))
             {
                 using (var doc = new NorletecDocumentFactory(_forms).Create(report))
@@ -181,6 +182,16 @@ namespace NORLETEC.Tests
                     Assert.Equal(5, doc.Items.Count);
                 }
                 Assert.True(report.IsOpen);
+            }
+            using (var doc = new NorletecDocumentFactory(_forms).Create(_path))
+            {
+                doc.Close();
+                using (var report = new ReportFile(_path))
+                {
+                    doc.Open(report);
+                    doc.Close();
+                    Assert.True(report.IsOpen);
+                }
             }
         }
 
@@ -244,6 +255,7 @@ namespace NORLETEC.Tests
             _forms.Add("PHT", "PHT,PHOTOPAGE,PIC1,PIC2", false,
                 F(@"PHOTOPAGE\HEADER.1", FieldFlags.Text), photo1, F(@"PHOTOPAGE\P1\CAPTION.1", FieldFlags.Text),
                 photo2, F(@"PHOTOPAGE\P2\CAPTION.1", FieldFlags.Text));
+            _forms.Add("BLANK", "BLANK,BLANK", false);
             using (var report = Create())
             {
                 AddPack(report, "PHT,PHOTOPAGE,PIC1,PIC2");
@@ -252,7 +264,9 @@ namespace NORLETEC.Tests
                 {
                     new LayoutInsertRecord { LayoutId = "PHT", Position = 0, Records = new List<ImageInsertRecord>
                         { new ImageInsertRecord { Data = new Bitmap(9, 7), Position = 1, MetaData = new List<string> { "Rear view" } } } },
-                    new LayoutInsertRecord { LayoutId = "NOFORM", Position = 0, Records = new List<ImageInsertRecord>() }
+                    new LayoutInsertRecord { LayoutId = "NOFORM", Position = 0, Records = new List<ImageInsertRecord>() },
+                    // A form without fields has no slots, and that is no error.
+                    new LayoutInsertRecord { LayoutId = "BLANK", Position = 0, Records = new List<ImageInsertRecord>() }
                 };
                 var errors = writer.Write(records).ToList();
                 Assert.Single(errors);
@@ -337,14 +351,16 @@ namespace NORLETEC.Tests
         {
             _forms.Add("PHT", "PHT,P%NUM%,%PRIMARY%", true);
             _forms.Add("URAR", "URAR,URAR", false);
+            // A page named by its number alone.
+            _forms.Add("MAP", "MAP,%NUM%", true);
             using (var report = Create())
             {
-                AddPack(report, "URAR,URAR", "PHT,P3,URAR", "PHT,P1,URAR", "PHT,P2,URAR");
+                AddPack(report, "URAR,URAR", "PHT,P3,URAR", "PHT,P1,URAR", "PHT,P2,URAR", "MAP,2", "MAP,1");
                 new ReplicatedFormHealer(_forms).Heal(report);
             }
             using (var report = new ReportFile(_path))
             {
-                Assert.Equal(new[] { "URAR,URAR", "PHT,P1,URAR", "PHT,P2,URAR", "PHT,P3,URAR" },
+                Assert.Equal(new[] { "URAR,URAR", "PHT,P1,URAR", "PHT,P2,URAR", "PHT,P3,URAR", "MAP,1", "MAP,2" },
                     report.DefaultConfigIniFile.PakEntryList.Select(e => e.CompleteEntry));
             }
         }

@@ -144,7 +144,8 @@ namespace NORLETEC.Framework.ReportUtils
                 return firstNonOptionField.GetTabBasePath();
             }
 
-            return allFields.FirstOrDefault().GetTabBasePath();
+            // A form without fields has no base path.
+            return allFields.Select(f => f.GetTabBasePath()).FirstOrDefault() ?? string.Empty;
 
            
         }

@@ -91,8 +91,8 @@ namespace NORLETEC.Framework.ReportUtils
         {
             // Only a file opened by name is owned, so Close disposes it. A caller-supplied report
             // file is left open for its owner.
-            OwnsHandle = true;
             Open(new ReportFile(filename, LegacyOpenFlags.OpenReadWrite), configIni);
+            OwnsHandle = true;
         }
 
         public void Open(IReportFile reportFile)
@@ -102,6 +102,7 @@ namespace NORLETEC.Framework.ReportUtils
 
         public void Open(IReportFile reportFile, string configIni)
         {
+            OwnsHandle = false;
             ReportFile = reportFile;
 
             if (string.IsNullOrEmpty(configIni))

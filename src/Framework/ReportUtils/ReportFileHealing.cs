@@ -379,7 +379,7 @@ namespace NORLETEC.Framework.ReportUtils
                     // removes that prefix from the entry's first argument. Example: "P%NUM%" and
                     // "P3" give 3; text that cannot be parsed gives 0.
                     var instanceToken = DesignCmdLineArgs[1].Replace("%NUM%", string.Empty);
-                    var instanceString = PakEntry.GetCmdArgument(0).Replace(instanceToken, string.Empty);
+                    var instanceString = instanceToken.Length == 0 ? PakEntry.GetCmdArgument(0) : PakEntry.GetCmdArgument(0).Replace(instanceToken, string.Empty);
                     var value = 0;
                     int.TryParse(instanceString, out value);
 
