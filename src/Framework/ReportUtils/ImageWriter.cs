@@ -110,9 +110,9 @@ namespace NORLETEC.Framework.ReportUtils
 		            string storageName = entry.CommandLineText.Split(',')[ctx.ImageRecord.Position + 1];
 		            if (!string.IsNullOrEmpty(storageName))
 		            {
-		                // This assignment changes the shared slot info, so the new value stays in
-		                // place for later records that use the same layout info.
-		                ctx.SlotInfo.RedirectorValue = storageName.Trim();
+		                // A copy takes the new value, so the layout info's own slot keeps %NUM% for
+		                // later records that use the same layout info.
+		                ctx.SlotInfo = new ImageSlotInfo { Label = ctx.SlotInfo.Label, RedirectorPath = ctx.SlotInfo.RedirectorPath, RedirectorValue = storageName.Trim(), MetaDataTags = ctx.SlotInfo.MetaDataTags, PageIndex = ctx.SlotInfo.PageIndex };
 		            }
 		        }
 		    }

@@ -18,7 +18,7 @@ namespace NORLETEC.Framework.ReportUtils.Models
 		/// </summary>
 		public MappedTagInfo RedirectorPath { get; set; }
 		/// <summary>
-		/// May be replaced while writing a redirector.
+		/// The image writer puts a pack entry's storage name in a copy of the slot, not here.
 		/// </summary>
 		public string RedirectorValue { get; set; }
 		public List<MappedTagInfo> MetaDataTags { get; set; }
