@@ -48,7 +48,7 @@ namespace NORLETEC.Framework.ReportUtils
                     && 1 < entry.TheForm.CommandLine.Count)
                 {
                     int iter = 0;
-                    if (int.TryParse(entry.TheForm.CommonRoot.Replace("@", String.Empty), out iter))
+                    if (int.TryParse(entry.TheForm.CommonRoot.Replace("@", String.Empty), out iter) && iter < entry.TheForm.CommandLine.Count)
                     {
                         // The number after "@" is used directly as the command line index, so "@2"
                         // reads CommandLine[2].

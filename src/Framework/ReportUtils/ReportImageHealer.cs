@@ -35,7 +35,10 @@ namespace NORLETEC.Framework.ReportUtils
                     // image is rewritten as PNG under the same tag.
                     var pcxConverter = new PcxConverter( bytes );
                     if ( pcxConverter.PcxImage != null )
-                        SaveImage( pcxConverter.PcxImage, tag );
+                    {
+                        using ( var pcxImage = pcxConverter.PcxImage )
+                            SaveImage( pcxImage, tag );
+                    }
                     else
                         using ( MemoryStream ms = new MemoryStream( bytes ) )
                         {
@@ -43,9 +46,9 @@ namespace NORLETEC.Framework.ReportUtils
                             // the report unchanged.
                             try
                             {
-                                var image = Image.FromStream( ms );
                                 // Only TIFF is rewritten. Every other readable format stays
                                 // exactly as stored.
+                                using ( var image = Image.FromStream( ms ) )
                                 if ( ImageFormat.Tiff.Equals( image.RawFormat ) )
                                     SaveImage( image, tag );
                                 else if (ImageFormat.Emf.Equals(image.RawFormat)){
@@ -82,12 +85,12 @@ namespace NORLETEC.Framework.ReportUtils
         private void SaveImage( Image image, string imagePath )
         {
             // Only the first frame survives, so a multi-page TIFF comes out as a single image.
-            image = GetResizedImage( image );
+            using ( var resized = GetResizedImage( image ) )
             using ( var ms = new MemoryStream() )
             {
                 // The output is always PNG, whatever the source format was. The tag path is
                 // unchanged, so readers find the new bytes in the same place.
-                image.Save( ms, ImageFormat.Png );
+                resized.Save( ms, ImageFormat.Png );
                 ms.Position = 0;
                 Report.WriteAllBytes( imagePath, ms.ToArray() );
             }

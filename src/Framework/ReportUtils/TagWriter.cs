@@ -52,7 +52,7 @@ namespace NORLETEC.Framework.ReportUtils
                     return;
                 }
 
-                var field = formDef.AllFields.FirstOrDefault(f => 0 == f.TagName.IndexOf(tagPath, StringComparison.CurrentCultureIgnoreCase));
+                var field = formDef.AllFields.FirstOrDefault(f => 0 == string.Compare(f.TagName, tagPath, StringComparison.CurrentCultureIgnoreCase));
 
                 if (field == null)
                 {
