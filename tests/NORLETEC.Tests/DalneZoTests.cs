@@ -332,7 +332,9 @@ static class Driver {
                     form.Close();
                 }
             }, service.GetReport);
-            Assert.Equal(DalneZoServiceResult.Success, result);
+            // the converter's own process stops at the report library's licence check (see README),
+            // and its failing exit code is the import's result
+            Assert.Equal(DalneZoServiceResult.Exception, result);
             string log = ServerLog;
             Assert.Contains("subjectStreetAddress=12%20Elm%20St&subjectUnitNumber=&subjectCity=Springfield&subjectState=IL&subjectPostalCode=62701", log);
             Assert.Contains("GET /acixml/jane@example.com/1001", log);

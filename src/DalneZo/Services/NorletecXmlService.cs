@@ -84,6 +84,7 @@ namespace DalneZo.Services
         /// <returns>ServiceResult</returns>
         public DalneZoServiceResult ImportXml(string xmlFilePath)
         {
+            string tmpFile = null;
             try
             {
                 List<string> args = new List<string> 
@@ -94,7 +95,7 @@ namespace DalneZo.Services
                     string.Empty, 
                     "DalneZo" 
                 };
-                string tmpFile = Path.GetTempFileName();
+                tmpFile = Path.GetTempFileName();
                 File.WriteAllText(tmpFile, string.Join(Environment.NewLine, args));
                 string norletecConverter = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NorletecXml2Norletec.exe");
                 if (!File.Exists(norletecConverter))
@@ -114,12 +115,18 @@ namespace DalneZo.Services
                 };
                 process.Start();
                 process.WaitForExit();
-                File.Delete(tmpFile);
-                return DalneZoServiceResult.Success;
+                return 0 == process.ExitCode ? DalneZoServiceResult.Success : DalneZoServiceResult.Exception;
             }
             catch (Exception ex)
             {
                 DalneZoService.ServiceLogger.Fatal("Unable to create NorletecXml2Norletec.exe process", ex);
+            }
+            finally
+            {
+                if (null != tmpFile)
+                {
+                    File.Delete(tmpFile);
+                }
             }
             return DalneZoServiceResult.Exception;
         }
