@@ -265,6 +265,30 @@ static class Driver {
         }
 
         [Fact]
+        public void Session_SkipsLinesWithoutEqualsAndValuesThatAreNoNumber_KeepsEqualsInValues()
+        {
+            string path = Settings();
+            File.AppendAllLines(path, new[] { "", "persist:uid:jane@example.com", "Top=", "Width=wide", "XmlApiUrl=http://127.0.0.1/acixml?key=a=b" });
+            Session session = new Session(path);
+            Assert.Equal("http://127.0.0.1/acixml?key=a=b", session.XmlApiUrl);
+            Assert.Equal(new[] { 0, 600, 800 }, new[] { session.Top, session.Height, session.Width });
+        }
+
+        [Fact]
+        public void HttpClient_GetWithFormFieldsSendsNoBody_SignInWithNoServerIsNoToken()
+        {
+            DalneZoService service = Service();
+            HttpClient get = new HttpClient { Url = $"http://127.0.0.1:{_port}/order?session=none" };
+            get.FormFields["pageID"] = "InitiateOrder";
+            get.SendRequest();
+            Assert.Equal(HttpStatusCode.Forbidden, get.HttpStatus);
+            Assert.Contains("Session expired.", get.ResponseText);
+
+            service.Session.ApiUrl = $"http://127.0.0.1:{FreePort()}/api";
+            Assert.Null(service.GetDesktopUserAccessToken("jane@example.com", "pw1"));
+        }
+
+        [Fact]
         public void AddressProvider_ReadsSubjectThenComparablesFromThePrimaryForm()
         {
             Report(@"SUBJECT\SUBJ_PROPERTY_ADDRESS.1", "12 Elm St", @"SUBJECT\CITY.1", "Springfield", @"SUBJECT\STATE.1", "IL",

@@ -103,9 +103,9 @@ namespace DalneZo.Models
             try
             {
                 HttpWebRequest request = (HttpWebRequest)CreateRequest();
-                // A GET never writes a body, even when Content is set. CreateRequest still sets
-                // ContentLength from Content, though.
-                if ("GET" != Method && !string.IsNullOrEmpty(Content))
+                // A GET, also one whose Method is left empty, never writes a body, even when
+                // Content is set; CreateRequest gives it a ContentLength of 0.
+                if ("GET" != request.Method && !string.IsNullOrEmpty(Content))
                 {
                     WriteTextToStream(request.GetRequestStream(), Content);
                 }
@@ -137,11 +137,11 @@ namespace DalneZo.Models
             try
             {
                 WebRequest request = CreateRequest();
-                if (!string.IsNullOrEmpty(Content))
+                if ("GET" != request.Method && !string.IsNullOrEmpty(Content))
                 {
                     // This waits until GetRequestStreamCallback has written the body and
-                    // signalled. The event is never reset, so on a second call with content it
-                    // returns at once.
+                    // signalled. The event is reset first, so a second call waits as well.
+                    _syncReset.Reset();
                     request.BeginGetRequestStream(GetRequestStreamCallback, request);
                     _syncReset.WaitOne();
                 }
@@ -398,7 +398,7 @@ namespace DalneZo.Models
 
             // ContentLength is the UTF-8 byte count, not the character count. For example, "é"
             // gives 2.
-            if (string.IsNullOrEmpty(Content))
+            if (string.IsNullOrEmpty(Content) || "GET" == request.Method)
             {
                 request.ContentLength = 0;
             }

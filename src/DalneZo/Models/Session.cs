@@ -51,9 +51,8 @@ namespace DalneZo.Models
         public int Width { get; set; }
 
         /// <summary>
-        /// Each line is split on '=' and only the first two pieces are used, so a value that itself
-        /// contains '=' is cut at that sign. A line without '=' makes index 1 throw, which aborts
-        /// the whole load.
+        /// Each line is split at its first '=', so a value may itself contain '='. A line without
+        /// '=', such as a blank line, is skipped.
         /// </summary>
         public Session(string path)
         {
@@ -61,8 +60,12 @@ namespace DalneZo.Models
             FilePath = path;
             foreach (var str in File.ReadAllLines(path))
             {
+                if (!str.Contains("="))
+                {
+                    continue;
+                }
                 var Key = str.Split('=')[0];
-                var Val = str.Split('=')[1];
+                var Val = str.Substring(Key.Length + 1);
                 // The key must match a property name exactly, case included. Unknown keys are
                 // skipped, and a later duplicate key overwrites an earlier one.
                 PropertyInfo Prop = GetType().GetProperty(Key);
@@ -75,8 +78,8 @@ namespace DalneZo.Models
                 int i;
                 long l;
 
-                // When a typed value fails to parse, control falls through to the string
-                // assignment below. SetValue then throws because the property is not a string.
+                // A typed value that fails to parse is skipped below, so the property keeps its
+                // default.
                 if (Prop.PropertyType == typeof(bool) && Boolean.TryParse(Val, out b))
                 {
                     Prop.SetValue(this, b);
@@ -92,6 +95,11 @@ namespace DalneZo.Models
                 if (Prop.PropertyType == typeof(long) && Int64.TryParse(Val, out l))
                 {
                     Prop.SetValue(this, l);
+                    continue;
+                }
+
+                if (Prop.PropertyType != typeof(string))
+                {
                     continue;
                 }
 

@@ -213,7 +213,8 @@ namespace DalneZo.Services
             {
                 return JsonConvert.DeserializeObject<DalneZoDesktopUserToken>(token.ResponseText);
             }
-            DalneZoDesktopFailedToken failedToken = JsonConvert.DeserializeObject<DalneZoDesktopFailedToken>(token.ResponseText);
+            // only a reply of the server carries its message; without one ResponseText is the client's own text
+            DalneZoDesktopFailedToken failedToken = System.Net.WebExceptionStatus.ProtocolError == token.ExStatus ? JsonConvert.DeserializeObject<DalneZoDesktopFailedToken>(token.ResponseText) : null;
             if (null != failedToken)
             {
                 // make sure we exit
