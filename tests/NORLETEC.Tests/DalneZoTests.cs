@@ -303,7 +303,7 @@ static class Driver {
                 addresses = new AddressProvider().GetAddressCollection(report);
             }
             Assert.Equal(new[] { "Subject", "Sales Comparable 1", "Sales Comparable 2", "Rental Comparable 1" }, addresses.Select(a => a.Name));
-            Assert.Equal("12 Elm St 3, Springfield, IL 62701", addresses[0].ToString());
+            Assert.Equal("12 Elm St 3, Springfield, IL 62701", string.Format("{0}", addresses[0]));
             Assert.Equal(new[] { "2 Pine Rd", "Decatur", "IL", "62521-1234", "COMP_SALES_2" }, new[] { addresses[2].Street, addresses[2].City, addresses[2].State, addresses[2].ZipCode, addresses[2].Section });
             Assert.Equal("Normal", addresses[3].City);
         }
@@ -329,12 +329,12 @@ static class Driver {
                 }
                 Assert.True(form.Visible);
                 detail.City = "Peoria";
-                detail.Unit = "4B";
+                detail.Unit = "#4B";
                 Find<Button>(form, "TheOKButton").PerformClick();
             }, () => service.GetDetails(ref token));
             Assert.True(ok);
             Assert.Equal("City is required.", balloon);
-            Assert.Equal("http://127.0.0.1/order?session=s&pageID=InitiateOrder&subjectStreetAddress=12 Elm St&subjectUnitNumber=4B&subjectCity=Peoria&subjectState=IL&subjectPostalCode=62701", token.Data.RedirectUrl);
+            Assert.Equal("http://127.0.0.1/order?session=s&pageID=InitiateOrder&subjectStreetAddress=12%20Elm%20St&subjectUnitNumber=%234B&subjectCity=Peoria&subjectState=IL&subjectPostalCode=62701", token.Data.RedirectUrl);
 
             Assert.False(Ui(form => Find<Button>(form, "TheCancelButton").PerformClick(), () => service.GetDetails(ref token)));
         }

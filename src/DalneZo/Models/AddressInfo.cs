@@ -11,7 +11,7 @@ namespace DalneZo.Models
         /// overload to return string version of object
         /// </summary>
         /// <returns>string version of object</returns>
-        public string ToString()
+        public override string ToString()
         {
             return $"{Street} {Unit}, {City}, {State} {ZipCode}";
         }

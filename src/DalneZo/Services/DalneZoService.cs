@@ -178,7 +178,7 @@ namespace DalneZo.Services
                 {
                     return false;
                 }
-                applicationAccessToken.Data.RedirectUrl += $"&pageID=InitiateOrder&subjectStreetAddress={detailDialog.Street}&subjectUnitNumber={detailDialog.Unit}&subjectCity={detailDialog.City}&subjectState={detailDialog.State}&subjectPostalCode={detailDialog.Zip}";
+                applicationAccessToken.Data.RedirectUrl += $"&pageID=InitiateOrder&subjectStreetAddress={Uri.EscapeDataString(detailDialog.Street)}&subjectUnitNumber={Uri.EscapeDataString(detailDialog.Unit)}&subjectCity={Uri.EscapeDataString(detailDialog.City)}&subjectState={Uri.EscapeDataString(detailDialog.State)}&subjectPostalCode={Uri.EscapeDataString(detailDialog.Zip)}";
             }
             return true;
         }
