@@ -26,8 +26,8 @@ namespace DalneZo.Controls
 
         /// <summary>
         /// A region of the rectangle (left, top)-(right, bottom) with corners rounded by an ellipse of
-        /// width x height, as a region handle that Region.FromHrgn takes over (under Mono a region handle
-        /// is the native region itself, which the taking Region frees).
+        /// width x height, as a region handle; Region.FromHrgn copies it, so the caller then frees it
+        /// with Region.ReleaseHrgn.
         /// </summary>
         public static IntPtr CreateRoundRectRgn(int left, int top, int right, int bottom, int width, int height)
         {
@@ -40,10 +40,10 @@ namespace DalneZo.Controls
                 path.AddArc(right - width, bottom - height, width, height, 0, 90);
                 path.AddArc(left, bottom - height, width, height, 90, 90);
                 path.CloseFigure();
-                Region region = new Region(path);
-                // the handle's owner from now on is the Region made from it
-                GC.SuppressFinalize(region);
-                return region.GetHrgn(graphics);
+                using (Region region = new Region(path))
+                {
+                    return region.GetHrgn(graphics);
+                }
             }
         }
 

@@ -35,7 +35,9 @@ namespace DalneZo.Controls
         {
             // Set when the form is shown rather than in the constructor, so the region matches the
             // final size. The corners use a 7x7 ellipse.
-            this.Region = System.Drawing.Region.FromHrgn(SkyDrawing.CreateRoundRectRgn(0, 0, this.Width, this.Height, 7, 7)); //create rounded corners
+            IntPtr hrgn = SkyDrawing.CreateRoundRectRgn(0, 0, this.Width, this.Height, 7, 7);
+            this.Region = System.Drawing.Region.FromHrgn(hrgn); //create rounded corners
+            this.Region.ReleaseHrgn(hrgn);
 
             if(null != TheService)
             {
@@ -66,7 +68,7 @@ namespace DalneZo.Controls
 
             ControlPaint.DrawBorder(
                                         e.Graphics, 
-                                        e.ClipRectangle,
+                                        this.ClientRectangle,
                                         Color.LightGray, 2, ButtonBorderStyle.Solid, //left
                                         Color.LightGray, 2, ButtonBorderStyle.Solid, //top
                                         Color.LightGray, 2, ButtonBorderStyle.Solid, //right

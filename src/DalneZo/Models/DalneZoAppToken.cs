@@ -8,12 +8,8 @@ namespace DalneZo.Models
         [JsonProperty("data")]
         public DalneZoAppTokenData Data { get; set; }
 
-        /// <summary>
-        /// This property is private, but JsonProperty still lets Newtonsoft.Json fill it from
-        /// "status". Callers cannot read it.
-        /// </summary>
         [JsonProperty("status")]
-        private DalneZoApiStatus Status { get; set; }
+        public DalneZoApiStatus Status { get; set; }
     }
 
     // The application access-token data.
