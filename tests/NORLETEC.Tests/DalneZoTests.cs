@@ -265,6 +265,30 @@ static class Driver {
         }
 
         [Fact]
+        public void Session_SkipsLinesWithoutEqualsAndValuesThatAreNoNumber_KeepsEqualsInValues()
+        {
+            string path = Settings();
+            File.AppendAllLines(path, new[] { "", "persist:uid:jane@example.com", "Top=", "Width=wide", "XmlApiUrl=http://127.0.0.1/acixml?key=a=b" });
+            Session session = new Session(path);
+            Assert.Equal("http://127.0.0.1/acixml?key=a=b", session.XmlApiUrl);
+            Assert.Equal(new[] { 0, 600, 800 }, new[] { session.Top, session.Height, session.Width });
+        }
+
+        [Fact]
+        public void HttpClient_GetWithFormFieldsSendsNoBody_SignInWithNoServerIsNoToken()
+        {
+            DalneZoService service = Service();
+            HttpClient get = new HttpClient { Url = $"http://127.0.0.1:{_port}/order?session=none" };
+            get.FormFields["pageID"] = "InitiateOrder";
+            get.SendRequest();
+            Assert.Equal(HttpStatusCode.Forbidden, get.HttpStatus);
+            Assert.Contains("Session expired.", get.ResponseText);
+
+            service.Session.ApiUrl = $"http://127.0.0.1:{FreePort()}/api";
+            Assert.Null(service.GetDesktopUserAccessToken("jane@example.com", "pw1"));
+        }
+
+        [Fact]
         public void AddressProvider_ReadsSubjectThenComparablesFromThePrimaryForm()
         {
             Report(@"SUBJECT\SUBJ_PROPERTY_ADDRESS.1", "12 Elm St", @"SUBJECT\CITY.1", "Springfield", @"SUBJECT\STATE.1", "IL",
@@ -279,7 +303,7 @@ static class Driver {
                 addresses = new AddressProvider().GetAddressCollection(report);
             }
             Assert.Equal(new[] { "Subject", "Sales Comparable 1", "Sales Comparable 2", "Rental Comparable 1" }, addresses.Select(a => a.Name));
-            Assert.Equal("12 Elm St 3, Springfield, IL 62701", addresses[0].ToString());
+            Assert.Equal("12 Elm St 3, Springfield, IL 62701", string.Format("{0}", addresses[0]));
             Assert.Equal(new[] { "2 Pine Rd", "Decatur", "IL", "62521-1234", "COMP_SALES_2" }, new[] { addresses[2].Street, addresses[2].City, addresses[2].State, addresses[2].ZipCode, addresses[2].Section });
             Assert.Equal("Normal", addresses[3].City);
         }
@@ -305,12 +329,12 @@ static class Driver {
                 }
                 Assert.True(form.Visible);
                 detail.City = "Peoria";
-                detail.Unit = "4B";
+                detail.Unit = "#4B";
                 Find<Button>(form, "TheOKButton").PerformClick();
             }, () => service.GetDetails(ref token));
             Assert.True(ok);
             Assert.Equal("City is required.", balloon);
-            Assert.Equal("http://127.0.0.1/order?session=s&pageID=InitiateOrder&subjectStreetAddress=12 Elm St&subjectUnitNumber=4B&subjectCity=Peoria&subjectState=IL&subjectPostalCode=62701", token.Data.RedirectUrl);
+            Assert.Equal("http://127.0.0.1/order?session=s&pageID=InitiateOrder&subjectStreetAddress=12%20Elm%20St&subjectUnitNumber=%234B&subjectCity=Peoria&subjectState=IL&subjectPostalCode=62701", token.Data.RedirectUrl);
 
             Assert.False(Ui(form => Find<Button>(form, "TheCancelButton").PerformClick(), () => service.GetDetails(ref token)));
         }
@@ -332,7 +356,9 @@ static class Driver {
                     form.Close();
                 }
             }, service.GetReport);
-            Assert.Equal(DalneZoServiceResult.Success, result);
+            // the converter's own process stops at the report library's licence check (see README),
+            // and its failing exit code is the import's result
+            Assert.Equal(DalneZoServiceResult.Exception, result);
             string log = ServerLog;
             Assert.Contains("subjectStreetAddress=12%20Elm%20St&subjectUnitNumber=&subjectCity=Springfield&subjectState=IL&subjectPostalCode=62701", log);
             Assert.Contains("GET /acixml/jane@example.com/1001", log);

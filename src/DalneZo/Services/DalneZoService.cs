@@ -178,7 +178,7 @@ namespace DalneZo.Services
                 {
                     return false;
                 }
-                applicationAccessToken.Data.RedirectUrl += $"&pageID=InitiateOrder&subjectStreetAddress={detailDialog.Street}&subjectUnitNumber={detailDialog.Unit}&subjectCity={detailDialog.City}&subjectState={detailDialog.State}&subjectPostalCode={detailDialog.Zip}";
+                applicationAccessToken.Data.RedirectUrl += $"&pageID=InitiateOrder&subjectStreetAddress={Uri.EscapeDataString(detailDialog.Street)}&subjectUnitNumber={Uri.EscapeDataString(detailDialog.Unit)}&subjectCity={Uri.EscapeDataString(detailDialog.City)}&subjectState={Uri.EscapeDataString(detailDialog.State)}&subjectPostalCode={Uri.EscapeDataString(detailDialog.Zip)}";
             }
             return true;
         }
@@ -213,7 +213,8 @@ namespace DalneZo.Services
             {
                 return JsonConvert.DeserializeObject<DalneZoDesktopUserToken>(token.ResponseText);
             }
-            DalneZoDesktopFailedToken failedToken = JsonConvert.DeserializeObject<DalneZoDesktopFailedToken>(token.ResponseText);
+            // only a reply of the server carries its message; without one ResponseText is the client's own text
+            DalneZoDesktopFailedToken failedToken = System.Net.WebExceptionStatus.ProtocolError == token.ExStatus ? JsonConvert.DeserializeObject<DalneZoDesktopFailedToken>(token.ResponseText) : null;
             if (null != failedToken)
             {
                 // make sure we exit
