@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Net;
 using NORLETEC.Framework;
 using NORLETEC.Framework.Forms;
 using NORLETEC.Framework.Forms.Collections;
@@ -306,6 +307,9 @@ namespace NORLETEC.Tests
                 Assert.Null(factory.GetFormDefinition("TESTB"));
 
                 Assert.Throws<FormsServiceException>(() => new FormsServiceRestClient(url, "wrong").GetFormDefinition("PHT3_2"));
+                // A wrong key is answered with 401, which the error carries (not the empty body's parse error).
+                var error = Assert.Throws<FormsServiceException>(() => new FormsServiceRestClient(url, "wrong").GetAllFormInfoDtos());
+                Assert.Equal(HttpStatusCode.Unauthorized, ((HttpWebResponse)Assert.IsType<WebException>(error.InnerException).Response).StatusCode);
             }
             finally
             {

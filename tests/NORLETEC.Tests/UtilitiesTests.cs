@@ -14,7 +14,6 @@ using NORLETEC.Framework.Forms;
 using NORLETEC.Framework.Forms.Sky;
 using NORLETEC.Framework.Picklist;
 using NORLETEC.Framework.ReportUtils;
-using NORLETEC.Framework.SOA;
 using NORLETEC.Framework.Utilities;
 using OpenMcdf;
 using Xunit;
@@ -176,20 +175,6 @@ while True:
                 string remote = Path.Combine(root, "put.bin");
                 WaitFor(() => File.Exists(remote) && new FileInfo(remote).Length == bytes.Length, "uploaded file");
                 Assert.Equal(bytes, File.ReadAllBytes(remote));
-            }
-        }
-
-        [Fact]
-        public void FormsServiceRestClient_ReportsAnErrorStatusOfTheFormsList()
-        {
-            int port = FreePort();
-            string service = Path.Combine(Path.GetDirectoryName(typeof(UtilitiesTests).Assembly.Location), "FormsService.exe");
-            using (new Server { Process = Run("mono", string.Format("\"{0}\" {1} \"{2}\" secret-key", service, port, _dir)) })
-            {
-                WaitFor(() => Listening(port), "forms service");
-                // A wrong key is answered with 401, which the error carries (not the empty body's parse error).
-                var error = Assert.Throws<FormsServiceException>(() => new FormsServiceRestClient("http://127.0.0.1:" + port, "wrong").GetAllFormInfoDtos());
-                Assert.Equal(HttpStatusCode.Unauthorized, ((HttpWebResponse)Assert.IsType<WebException>(error.InnerException).Response).StatusCode);
             }
         }
 

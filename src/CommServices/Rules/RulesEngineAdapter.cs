@@ -24,18 +24,12 @@ namespace NORLETEC.CommServices.Rules
 
 		public DialogResult RunAndShowDialog(string reportFilename, string ruleName, ResultsDialogOptions options)
 		{
-			using (RmResultsDialog resultsForm = new RmResultsDialog(Run(reportFilename, ruleName), (options == ResultsDialogOptions.AllowOverride)))
-			{
-				return resultsForm.ShowDialog();
-			}
+			return ShowResultsDialog(Run(reportFilename, ruleName), options);
 		}
 
 		public DialogResult RunAndShowDialog(string reportFilename, string ruleName, string formName, int replicatedIndex, ResultsDialogOptions options)
 		{
-			using (RmResultsDialog resultsForm = new RmResultsDialog(Run(reportFilename, ruleName, formName, replicatedIndex), (options == ResultsDialogOptions.AllowOverride)))
-			{
-				return resultsForm.ShowDialog();
-			}
+			return ShowResultsDialog(Run(reportFilename, ruleName, formName, replicatedIndex), options);
 		}
 		public abstract RuleResults Run(string reportFilename, string ruleName);
 		public abstract RuleResults Run(string reportFilename, string ruleName, string formName, int replicatedIndex);
