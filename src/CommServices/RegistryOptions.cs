@@ -90,7 +90,7 @@ namespace NORLETEC.CommServices
 
 		private string Read(RegistryKey baseRegistryKey, string keyName, bool decrypt)
 		{
-			string t = string.Empty;
+			string value = string.Empty;
 
 			try
 			{
@@ -98,10 +98,10 @@ namespace NORLETEC.CommServices
 				{
 					if (rk != null)
 					{
-						t = Convert.ToString(rk.GetValue(keyName));
+						value = Convert.ToString(rk.GetValue(keyName));
 						if (decrypt)
 						{
-							t = Encryption.Decrypt(t);
+							value = Encryption.Decrypt(value);
 						}
 					}
 				}
@@ -110,9 +110,9 @@ namespace NORLETEC.CommServices
 			{
 				ExceptionMessage = string.Format("An unknown exception occurred: {0}", ex);
 				Logger.Fatal("An exception occurred while reading from the registry", ex);
-				t = string.Empty;
+				value = string.Empty;
 			}
-			return t;
+			return value;
 		}
 
 		protected bool WriteCurrentUser(string keyName, object value, bool encrypt)
@@ -175,7 +175,7 @@ namespace NORLETEC.CommServices
 
 		private bool DeleteKey(RegistryKey baseRegistryKey, string keyName)
 		{
-			bool wasSuccessfull = true;
+			bool wasSuccessful = true;
 
 			try
 			{
@@ -192,9 +192,9 @@ namespace NORLETEC.CommServices
 				ExceptionMessage = ex.ToString();
 				Logger.Fatal("An exception occurred while deleting a key from the registry", ex);
 
-				wasSuccessfull = false;
+				wasSuccessful = false;
 			}
-			return wasSuccessfull;
+			return wasSuccessful;
 		}
 	}
 }
