@@ -57,11 +57,9 @@ namespace NORLETEC.CommServices.Rules
 		#region METHODS : private
 		private string GetCurrentItem(int index)
 		{
-			Item item = _items[index];
+			string currItem = _items[index].ToString();
 
-			string currItem = item.ToString();
-
-			if (MultpleItemsAhead(index))
+			if (MultipleItemsAhead(index))
 			{
 				currItem += ", ";
 			}
@@ -82,7 +80,7 @@ namespace NORLETEC.CommServices.Rules
 			return GetItemsAhead(index) == 1;
 		}
 
-		private bool MultpleItemsAhead(int index)
+		private bool MultipleItemsAhead(int index)
 		{
 			return GetItemsAhead(index) > 1;
 		}
