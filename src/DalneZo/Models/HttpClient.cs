@@ -122,7 +122,7 @@ namespace DalneZo.Models
             }
             catch (Exception e)
             {
-                HandleUnkownException(ref e);
+                HandleUnknownException(ref e);
             }
         }
 
@@ -157,7 +157,7 @@ namespace DalneZo.Models
             }
             catch (Exception ex)
             {
-                HandleUnkownException(ref ex);
+                HandleUnknownException(ref ex);
             }
         }
 
@@ -293,7 +293,7 @@ namespace DalneZo.Models
             }
             catch (Exception e)
             {
-                HandleUnkownException(ref e);
+                HandleUnknownException(ref e);
             }
         }
 
@@ -325,7 +325,7 @@ namespace DalneZo.Models
             catch (Exception e)
             {
                 _syncReset.Set();
-                HandleUnkownException(ref e);
+                HandleUnknownException(ref e);
             }
         }
 
@@ -383,7 +383,7 @@ namespace DalneZo.Models
                 Proxy = WebRequest.GetSystemWebProxy();
             }
 
-            if (false == (bool)UseProxy)
+            if (false == UseProxy)
             {
                 Proxy = null;
             }
@@ -601,7 +601,7 @@ namespace DalneZo.Models
         /// Handles any other type of exception, returns an unknown status and logs the exception.
         /// </summary>
         /// <param name="e"></param>
-        private void HandleUnkownException(ref Exception e)
+        private void HandleUnknownException(ref Exception e)
         {
             // HttpStatus is left from any previous request, so callers should check ExStatus
             // first.
