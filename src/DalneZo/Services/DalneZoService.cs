@@ -112,9 +112,9 @@ namespace DalneZo.Services
             {
                 return DalneZoServiceResult.Cancelled;
             }
-            using (WebBrowserDialog w = new WebBrowserDialog(this, applicationAccessToken.Data.RedirectUrl))
+            using (WebBrowserDialog browserDialog = new WebBrowserDialog(this, applicationAccessToken.Data.RedirectUrl))
             {
-                w.ShowDialog();
+                browserDialog.ShowDialog();
             }
             return TheResult;
         }
@@ -150,10 +150,10 @@ namespace DalneZo.Services
         public void GetAddressInfo()
         {
             ServiceLogger.InfoFormat("Method {0}", MethodBase.GetCurrentMethod());
-            using (ReportFile r = new ReportFile(Session.ReportFilePath))
+            using (ReportFile reportFile = new ReportFile(Session.ReportFilePath))
             {
-                AddressInfo = new AddressProvider().GetAddressCollection(r).First(a => "Subject" == a.Name);
-                r.Close();
+                AddressInfo = new AddressProvider().GetAddressCollection(reportFile).First(a => "Subject" == a.Name);
+                reportFile.Close();
             }
         }
 
@@ -219,7 +219,7 @@ namespace DalneZo.Services
             {
                 // make sure we exit
                 MessageBox.Show(failedToken.Message, "Login Failed", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                Environment.Exit(3);
+                Environment.Exit((int)DalneZoServiceResult.DalneZoLoginFailed);
             }
             return null;
         }
