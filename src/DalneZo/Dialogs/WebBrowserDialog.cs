@@ -14,13 +14,13 @@ namespace DalneZo.Dialogs
 		public  string TheUrl { get; set; }
 		public DalneZoService TheService { get; set; }
 
-		int _rightclicked = 0;
+		int _rightClickCount = 0;
 
 		protected override void WndProc(ref Message message)
 		{
 			if (0xa4 == message.Msg) {
-				_rightclicked++;
-				if (3 <= _rightclicked) {
+				_rightClickCount++;
+				if (3 <= _rightClickCount) {
 					TheWebBrowser.ShowDevTools();
 				}
 				return;
@@ -32,7 +32,7 @@ namespace DalneZo.Dialogs
 			InitializeComponent();
 			TheService = service;
 			TheUrl = url;
-			TheService.OrderIdReceived += TheApi_OrderIdReceived;
+			TheService.OrderIdReceived += TheService_OrderIdReceived;
 		}
 
 		private void WebBrowserDialog_Load(object sender, EventArgs e) {
@@ -78,7 +78,7 @@ namespace DalneZo.Dialogs
 			}
 		}
 
-		void TheApi_OrderIdReceived() {
+		void TheService_OrderIdReceived() {
 			Close();
 		}
 
