@@ -19,7 +19,7 @@ namespace NORLETEC.Framework.Forms.Sky
         /// Passed as a margin or spacing value, this marker means "reset" rather than a real
         /// distance.
         /// </summary>
-        const int            LeftMarginReset = 0x7FFF;
+        const int            ResetMarker = 0x7FFF;
         const int            NorletecSansAdjustment = 1;
         const string         BoldFontName = "NORLETEC Sans Bold";
         const string         FormFontName = "NORLETEC Sans Narrow";
@@ -156,7 +156,7 @@ namespace NORLETEC.Framework.Forms.Sky
         {
             // The reset marker pins the left margin to the current X, so a later carriage return
             // comes back to this column.
-            if (LeftMarginReset == value)
+            if (ResetMarker == value)
                 _leftMargin = _currentPos.X;
             else
                 _leftMargin = value;
@@ -217,7 +217,7 @@ namespace NORLETEC.Framework.Forms.Sky
         {
             // The reset marker clears spacing; any other value is added to the current spacing,
             // not set. AbsCharSpacing sets it outright.
-            if (LeftMarginReset == value)
+            if (ResetMarker == value)
                 _charSpacing = 0;
             else
                 _charSpacing += value;
@@ -294,7 +294,7 @@ namespace NORLETEC.Framework.Forms.Sky
 
             var lfWeight = NORLETEC.Framework.Forms.Designer.FontStyle.styleBold == fontStyle ? 700 : 400;
             // Bit 2 of the style selects italic; bit 8 below selects strikeout.
-            var lfItalic = (byte)(2 == ((int)fontStyle & 2) ? 1 : 0);
+            var lfItalic = (byte)(NORLETEC.Framework.Forms.Designer.FontStyle.styleItalic == (fontStyle & NORLETEC.Framework.Forms.Designer.FontStyle.styleItalic) ? 1 : 0);
 
             //
             // No caching of identical fonts.
@@ -304,7 +304,7 @@ namespace NORLETEC.Framework.Forms.Sky
             //
             // Add support for the remaining factors of FontStyle
             // 
-            _currentLogFont.lfStrikeOut = (byte)(8 == ((int)fontStyle & 8) ? 1 : 0);
+            _currentLogFont.lfStrikeOut = (byte)(NORLETEC.Framework.Forms.Designer.FontStyle.styleStikeOut == (fontStyle & NORLETEC.Framework.Forms.Designer.FontStyle.styleStikeOut) ? 1 : 0);
             // The orientation value is used as both escapement and orientation, so the text
             // baseline and glyphs rotate together.
             _currentLogFont.lfEscapement = _currentLogFont.lfOrientation = (int)orientation;
@@ -360,7 +360,7 @@ namespace NORLETEC.Framework.Forms.Sky
         {
             // Adjust for the randomly expanded space character widths in the Bold Font face
             if (string.Compare(_currentLogFont.lfFaceName, BoldFontName, StringComparison.CurrentCultureIgnoreCase) == 0)
-                _fontWidths[(int)' ']--;
+                _fontWidths[' ']--;
         }
         
 
@@ -376,7 +376,7 @@ namespace NORLETEC.Framework.Forms.Sky
                 // Each character indexes the 256-entry width table; a character code above 255
                 // throws IndexOutOfRangeException.
                 for (var ix = 0; ix < text.Length; ix++)
-                    unitWidth += _fontWidths[(int)text[ix]];
+                    unitWidth += _fontWidths[text[ix]];
 
                 return unitWidth;
             }
@@ -390,7 +390,7 @@ namespace NORLETEC.Framework.Forms.Sky
         /// Appends each character's own width to the list and returns the total. For widths 5 and 7
         /// it adds 5, then 12 - 5 = 7, and returns 12.
         /// </summary>
-        protected int GetTextData(string text, IList<int> space)
+        protected int GetTextData(string text, IList<int> widths)
         {
             try
             {
@@ -401,10 +401,10 @@ namespace NORLETEC.Framework.Forms.Sky
 
                 for (var ix = 0; ix < text.Length; ix++)
                 {
-                    adj = unitWidth += _fontWidths[(int)text[ix]];
+                    adj = unitWidth += _fontWidths[text[ix]];
                     extent = adj - extent;
 
-                    space.Add(extent);
+                    widths.Add(extent);
 
                     extent = adj;
                 }
@@ -448,7 +448,7 @@ namespace NORLETEC.Framework.Forms.Sky
 
                 // Adjust for the randomly expanded space character widths in the Bold Font face
                 if (string.Compare(_currentLogFont.lfFaceName, BoldFontName, StringComparison.OrdinalIgnoreCase) == 0)
-                    _fontWidths[(int)' ']--;
+                    _fontWidths[' ']--;
 
                 // The old font is selected back before the new one is deleted, and the DC is
                 // released, so GDI handles are freed on each recalculation.
@@ -490,10 +490,10 @@ namespace NORLETEC.Framework.Forms.Sky
             try
             {
                 // unsafe variant changed return type to int
-                int[] W = new int[256];
-                int[] w = new int[256];
+                int[] result = new int[256];
+                int[] charWidths = new int[256];
 
-                fixed (int* widths = w)
+                fixed (int* widths = charWidths)
                 {
                     IntPtr ptr = new IntPtr(widths);
                     // Widths for character codes 0 through 255 fill all 256 entries of the pinned
@@ -501,17 +501,16 @@ namespace NORLETEC.Framework.Forms.Sky
                     NORLETEC.Framework.WinAPI.Gdi32.GetCharWidth(dc, 0, 255, ptr);
 
                     // Carriage return and line feed get a width of zero
-                    w[13] = 0;
-                    w[10] = 0;
-                    w[10] = 0;
+                    charWidths[13] = 0;
+                    charWidths[10] = 0;
 
-                    w.CopyTo(W, 0);
+                    charWidths.CopyTo(result, 0);
                 }
 
                 
 
 
-                return W;
+                return result;
             }
             catch (Exception)
             {
@@ -549,17 +548,17 @@ namespace NORLETEC.Framework.Forms.Sky
         #region Data
         protected int CalcTextLength(string text)
         {
-            var unitWidth = default(char);
+            var character = default(char);
             try
             {
                 var width = 0;
 
                 for (var index = 0; index < text.Length; index++)
                 {
-                    unitWidth = text[index];
+                    character = text[index];
                     // Character spacing is added once per character, so five characters with
                     // spacing 2 add 10 to the plain extent.
-                    width += _fontWidths[(int)unitWidth] + _charSpacing;
+                    width += _fontWidths[character] + _charSpacing;
                 }
 
                 return width;
@@ -568,7 +567,7 @@ namespace NORLETEC.Framework.Forms.Sky
             {
                 // The wrapped message carries the failing character's code and glyph for
                 // diagnosis.
-                throw new Exception(string.Format("Unhandled exception calculating text length, character: '{0}' {1}", (int)unitWidth, unitWidth), e);
+                throw new Exception(string.Format("Unhandled exception calculating text length, character: '{0}' {1}", (int)character, character), e);
             }
         }
         #endregion

@@ -47,7 +47,7 @@ namespace NORLETEC.Framework.Forms.Sky {
         /// SetFont, SetFont2 and SetFontEx are three ways to choose the current font for the
         /// commands that follow.
         /// </summary>
-        void SetFont(FontType iFontNumber, OrientationType iOrientation);
+        void SetFont(FontType fontNumber, OrientationType orientation);
         void SetFont2(string fontName, int pitch, FontWarp fontWarp,
             FontStyle fontStyle, OrientationType orientation);
         void SetFontEx(NORLETEC.Framework.InteropServices.LOGFONT logfont);
