@@ -104,8 +104,8 @@ namespace NORLETEC.Framework.Forms.Sky
 
         public override void DrawVLine(int length, int width, LineType lineType)
         {
-            var accumLen = length;
-            var adj = _currentPos;
+            var signedLength = length;
+            var start = _currentPos;
 
             // A negative length draws upward, so the recorded start is moved up and the length
             // made positive. The cursor still moves by the signed length, e.g. from Y 100 with -30
@@ -113,13 +113,13 @@ namespace NORLETEC.Framework.Forms.Sky
             if (length < 0)
             {
                 length = System.Math.Abs(length);
-                adj.Y -= length;
+                start.Y -= length;
             }
 
 
-            PageDefinition.AddVLine(adj, length, width, lineType);
+            PageDefinition.AddVLine(start, length, width, lineType);
 
-            _currentPos.Y += accumLen;
+            _currentPos.Y += signedLength;
         }
 
         /// <summary>
