@@ -51,8 +51,8 @@ namespace NORLETEC.Framework.Forms.Sky
             { FormFunctionId.DrawShade, new DrawShadeFx() },
             { FormFunctionId.DrawLineBox, new DrawLineBoxFx() },
             { FormFunctionId.SetAbs, new SetAbsFx() },
-            { FormFunctionId.InsertBMP, new DrawBitmap() },
-            { FormFunctionId.Save, new Save() }
+            { FormFunctionId.InsertBMP, new DrawBitmapFx() },
+            { FormFunctionId.Save, new SaveFx() }
         };
 
         public PageRenderer()
@@ -421,7 +421,7 @@ namespace NORLETEC.Framework.Forms.Sky
             }
         }
         
-        public class DrawBitmap : FxStrategy
+        public class DrawBitmapFx : FxStrategy
         {
             public override void Handle(IFormFunction fx)
             {
@@ -429,7 +429,7 @@ namespace NORLETEC.Framework.Forms.Sky
             }
         }
 
-        public class Save : FxStrategy
+        public class SaveFx : FxStrategy
         {
             public override void Handle(IFormFunction fx)
             {
