@@ -49,9 +49,9 @@ namespace NORLETEC.Framework.Forms.Sky
         /// Uses the default when no public method has the built name; otherwise the result is cast
         /// by the caller, so an event must return the matching type.
         /// </summary>
-        private object CallMethod(string methodName, IScriptDataSource dataSource, int methodId, object defaultValue)
+        private object CallMethod(string baseName, IScriptDataSource dataSource, int methodId, object defaultValue)
         {
-            System.Reflection.MethodInfo methodInfo = GetType().GetMethod(BuildEventName(methodName, methodId));
+            System.Reflection.MethodInfo methodInfo = GetType().GetMethod(BuildEventName(baseName, methodId));
             if (methodInfo == null)
             return defaultValue;
             return methodInfo.Invoke(this, new object[] { dataSource });

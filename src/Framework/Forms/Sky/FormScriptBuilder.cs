@@ -37,9 +37,9 @@ namespace NORLETEC.Framework.Forms.Sky
 
     public string CreateSource( string formId )
     {
-      IEnumerable<string> dispFxs = BuildMethods( _onDisplays, OnDisplayTemplate, "OnDisplay" );
-      IEnumerable<string> locFxs = BuildMethods( _onLocations, OnLocationTemplate, "OnLocation" );
-      IEnumerable<string> sizeFxs = BuildMethods( _onSizes, OnSizeTemplate, "OnSize" );
+      IEnumerable<string> dispFxs = BuildMethods( _onDisplays, OnDisplayTemplate, EventsBase.OnDisplayName );
+      IEnumerable<string> locFxs = BuildMethods( _onLocations, OnLocationTemplate, EventsBase.OnLocationName );
+      IEnumerable<string> sizeFxs = BuildMethods( _onSizes, OnSizeTemplate, EventsBase.OnSizeName );
 
       // The form id goes into the class name, so it must be a valid C# identifier fragment.
       string source = ClassTemplate.Replace( "{{class-name}}", string.Format( "EventsFor{0}", formId ) );
