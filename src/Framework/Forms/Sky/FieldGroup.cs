@@ -25,9 +25,9 @@ namespace NORLETEC.Framework.Forms.Sky
             get
             {
                 FieldFlags flags = Fields.First().Flags;
-                return (262155 == (262155 & (int)flags)
-                    || 13 == (13 & (int)flags)
-                    || 53250 == (53250 & (int)flags));
+                return (FieldFlags.RadioCheckboxReadonlyMiddle == (FieldFlags.RadioCheckboxReadonlyMiddle & flags)
+                    || FieldFlags.CircleCheckboxReadonlyMiddle == (FieldFlags.CircleCheckboxReadonlyMiddle & flags)
+                    || FieldFlags.CheckboxXboxReadonlyMiddle == (FieldFlags.CheckboxXboxReadonlyMiddle & flags));
                 
             }
         }
