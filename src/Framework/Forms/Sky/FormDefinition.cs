@@ -178,8 +178,8 @@ namespace NORLETEC.Framework.Forms.Sky
                             // A value above 255 wraps when cast to a byte, for example 300 becomes
                             // 44.
                             int number = int.Parse(value);
-                            string c = _encoding.GetString(new byte[] { (byte)number });
-                            text.Text = text.Text.Replace(match.Value, c);
+                            string character = _encoding.GetString(new byte[] { (byte)number });
+                            text.Text = text.Text.Replace(match.Value, character);
                         }
                         finally
                         {
@@ -212,7 +212,7 @@ namespace NORLETEC.Framework.Forms.Sky
             {
                 if (IsSpecialCharacter(s[i]))
                 {
-                    int number = (int)s[i];
+                    int number = s[i];
                     string replacement = string.Format(@"\u{0:X4}", number);
                     s = s.Remove(i, 1);
                     s = s.Insert(i, replacement);

@@ -13,8 +13,7 @@ namespace NORLETEC.Framework.Forms.Sky
         public static IDictionary<FieldEle, string> UadPaths(this IEnumerable<FieldEle> fields)
         {
             var results = new Dictionary<FieldEle, string>();
-            var enumerable = fields.Where((f) => f.Type.IsUADCombined);
-            foreach (var field in enumerable)
+            foreach (var field in fields.Where((f) => f.Type.IsUADCombined))
             {
                 var tagNameDescriptor = new TagNameDescriptor(field.TagName);
                 results.Add(field, string.Format(@"{0}\UAD\{1}\{2}", tagNameDescriptor.FormName, tagNameDescriptor.GroupName, tagNameDescriptor.TagName));
