@@ -354,7 +354,6 @@ namespace NORLETEC.Framework.FileSystem
             {
                 throw new ArgumentException();
             }
-            ICompoundStream stream = null;
             // A length of 0 or less skips the read. The returned stream then carries null RawData
             // and no read event fires.
             int streamLen = RapidFileClass.GetStreamLen(this._FileHandle, streamName);
@@ -366,8 +365,7 @@ namespace NORLETEC.Framework.FileSystem
                 RapidFileClass.ReadBinary(this._FileHandle, streamName, ref rawdata);
                 FireStreamReadEvent(streamName);
             }
-            stream = new NORLETECCompoundStream(streamName, rawdata);
-            return stream;
+            return new NORLETECCompoundStream(streamName, rawdata);
         }
 
         public int WriteStream(ICompoundStream stream)
@@ -479,9 +477,9 @@ namespace NORLETEC.Framework.FileSystem
                     streamNames.Add(stream, null);
                 }
             }
-            string[] array = new string[streamNames.Count];
-            streamNames.Keys.CopyTo(array, 0);
-            return array;
+            string[] names = new string[streamNames.Count];
+            streamNames.Keys.CopyTo(names, 0);
+            return names;
         }
 
         public string FindFirst(string searchPath, FindFirstFlags options)
@@ -752,9 +750,7 @@ namespace NORLETEC.Framework.FileSystem
 
         protected bool IniDictHasFile(string iniFilename)
         {
-            bool bHave = false;
-            bHave = _IniDict.ContainsKey(iniFilename);
-            return bHave;
+            return _IniDict.ContainsKey(iniFilename);
         }
 
         protected void AddToIniDict(string iniFilename, IIniFile iniFile)
@@ -764,10 +760,8 @@ namespace NORLETEC.Framework.FileSystem
 
         protected IniFile GetIniInDict(string iniFilename)
         {
-            IniFile ini = null;
             // Throws KeyNotFoundException when the path is absent, so check IniDictHasFile first.
-            ini = _IniDict[iniFilename];
-            return ini;
+            return _IniDict[iniFilename];
         }
 
         [Obsolete("Use IniFile Classes instead.", true)]
