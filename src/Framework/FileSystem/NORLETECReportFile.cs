@@ -451,7 +451,7 @@ namespace NORLETEC.Framework.FileSystem
         public void WriteTagData(object tagIndicator, string tagData, FieldFlags fieldFlags, FieldFormat fieldFormat)
         {
             // Passes font index 0 and precision 0.
-            this.WriteTagData(tagIndicator, tagData, fieldFlags, fieldFormat, (byte)0, 0);
+            this.WriteTagData(tagIndicator, tagData, fieldFlags, fieldFormat, 0, 0);
         }
 
         /// <summary>
@@ -464,7 +464,7 @@ namespace NORLETEC.Framework.FileSystem
         public void WriteTagData(object tagIndicator, string tagData, FieldFlags fieldFlags, FieldFormat fieldFormat, short decimalPrecision)
         {
             // Passes font index 0.
-            this.WriteTagData(tagIndicator, tagData, fieldFlags, fieldFormat, (byte)0, decimalPrecision);
+            this.WriteTagData(tagIndicator, tagData, fieldFlags, fieldFormat, 0, decimalPrecision);
         }
 
         /// <summary>
@@ -731,7 +731,7 @@ namespace NORLETEC.Framework.FileSystem
                 throw new ArgumentException();
             }
 
-            ITagNameDescriptor tagInfo2 = TagIndicator2TagNameInfo(tagIndicator);
+            ITagNameDescriptor tagNameDescriptor = TagIndicator2TagNameInfo(tagIndicator);
 
             if ((TagOptions.TagStream == (options & TagOptions.TagStream))
                 && (null != tagInfo.DataStream))
@@ -740,7 +740,7 @@ namespace NORLETEC.Framework.FileSystem
                 // written wherever that name points.
                 if (string.IsNullOrEmpty(tagInfo.DataStream.Name))
                 {
-                    tagInfo.DataStream.Name = tagInfo2.FullTagDataPath;
+                    tagInfo.DataStream.Name = tagNameDescriptor.FullTagDataPath;
                 }
 
                 this.WriteStream(tagInfo.DataStream);
@@ -754,10 +754,9 @@ namespace NORLETEC.Framework.FileSystem
                     // the ITagInfo AddendumData object appended characters at the end of stream data.
                     // Therefore we keep the RawData separate and re-establish the stream name here.
                     NORLETECCompoundStream newStream = new NORLETECCompoundStream();
-                    newStream.Name = tagInfo2.FullTagAddenumPath;
+                    newStream.Name = tagNameDescriptor.FullTagAddenumPath;
                     newStream.RawData = tagInfo.AddendumData.RawData;
-                    ICompoundStream iStream = newStream as ICompoundStream;
-                    this.WriteStream(iStream);
+                    this.WriteStream(newStream);
                 }
             }
 
@@ -992,7 +991,7 @@ namespace NORLETEC.Framework.FileSystem
             // Names are collected before the directory change. A failed ChDir returns -1, which
             // differs from 0 for a storage with no streams. On success the working directory is
             // left at the storage.
-            string[] names = this.GetStreamNames(storage, "*", recursive);
+            string[] names = this.GetStreamNames(storage, AllSearchPattern, recursive);
 
             if (false == this.ChDir(storage))
             {
@@ -1218,7 +1217,7 @@ namespace NORLETEC.Framework.FileSystem
                         // Only the low three bytes are used. The lowest becomes red, the next
                         // green and the third blue, and alpha is always 255. For example
                         // 0x00FF8000 gives red 0x00, green 0x80 and blue 0xFF.
-                        info.Color = System.Drawing.Color.FromArgb((int)(rgbVal & 0xff), (int)(rgbVal & 0xff00) >> 8, (int)(rgbVal & 0xff0000) >> 16);
+                        info.Color = System.Drawing.Color.FromArgb(rgbVal & 0xff, (rgbVal & 0xff00) >> 8, (rgbVal & 0xff0000) >> 16);
 
                         this._fontInfo.Add(info);
                     }
