@@ -52,9 +52,7 @@ namespace NORLETEC.Framework.FileSystem {
 		public virtual void Save() {
 			// Serializes all sections, with a fresh timestamp line, for writing back into the
 			// compound file.
-			var iniMemoryStream = this.ToString();
-
-			_rapidFile.WriteStream(new NORLETECCompoundStream(_iniFilename, iniMemoryStream));
+			_rapidFile.WriteStream(new NORLETECCompoundStream(_iniFilename, this.ToString()));
 			_dirty = false;
 		}
 
@@ -194,20 +192,20 @@ namespace NORLETEC.Framework.FileSystem {
 			//a non-existent file to still open otherwise
 			//we throw an error.  Given that we have to
 			//create the stream we're done with this anyway.
-			var retVal = string.Empty;
+			var iniText = string.Empty;
 			// An empty or null stream still opens, giving an empty file instead of an error.
-			byte[] retValAsByteArray =
+			byte[] rawData =
  _rapidFile.ReadStream(_iniFilename).RawData;
-			if ((retValAsByteArray != null) && (retValAsByteArray.Length > 0)) {
+			if ((rawData != null) && (rawData.Length > 0)) {
 				// Read with the default code page that Save writes with, so non-ASCII text
 				// survives a load and save.
-				retVal = Encoding.Default.GetString(retValAsByteArray);
+				iniText = Encoding.Default.GetString(rawData);
 			}
 
 
 			//Create the dictionary with a case insensitive comparer
 			_sections = new Dictionary<string, IniFileSection>(StringComparer.CurrentCultureIgnoreCase);
-			if (false == string.IsNullOrEmpty(retVal)) {
+			if (false == string.IsNullOrEmpty(iniText)) {
 				// Each match is one line; CR and LF are stripped afterwards, so CRLF and LF
 				// endings both work.
 				Regex lineEndRegex = new Regex(@"^(.*?)$", RegexOptions.Multiline);
@@ -221,7 +219,7 @@ namespace NORLETEC.Framework.FileSystem {
 				IniFileSection currentSection = null;
 
 				//Process the lines in the .INI file one-by-one
-				var lines = lineEndRegex.Matches(retVal);
+				var lines = lineEndRegex.Matches(iniText);
 				foreach (Match lineMatch in lines) {
 					var lineString = lineClearRegex.Replace(lineMatch.Value, string.Empty);
 
@@ -251,12 +249,12 @@ namespace NORLETEC.Framework.FileSystem {
 						if (keyValuePair.Success) {
 							// Key is the text before the first '='; value is everything after it,
 							// e.g. "a=b=c" gives key "a", value "b=c".
-							string fKey = findValue.Replace(lineString, string.Empty);
+							string key = findValue.Replace(lineString, string.Empty);
 							string value = findKey.Replace(lineString, string.Empty);
 
 							// Key lines before any section header are dropped.
 							if (null != currentSection) { //Fix per SAP bug 275a
-								currentSection.Add(fKey, value);
+								currentSection.Add(key, value);
 							}
 						}
 					}
