@@ -270,7 +270,7 @@ namespace NORLETEC.Framework.FileSystem
 
 			set
 			{
-				byte[] flags;
+				byte[] buffer;
 				if (RawDataTypes.Tag == DataType)
 				{
 					// The length field holds the encoded byte count, cast to short, so lengths
@@ -279,22 +279,22 @@ namespace NORLETEC.Framework.FileSystem
 					BitConverter.GetBytes((short)text.Length).CopyTo(_RawData, LENGTH_OFFSET);
 
 					// we need to extend _RawData
-					flags = new byte[TAG_HEADER_LENGTH + text.Length];
-					Array.Copy(_RawData, flags, TAG_HEADER_LENGTH);
-					text.CopyTo(flags, TAG_HEADER_LENGTH);
-					_RawData = flags;
+					buffer = new byte[TAG_HEADER_LENGTH + text.Length];
+					Array.Copy(_RawData, buffer, TAG_HEADER_LENGTH);
+					text.CopyTo(buffer, TAG_HEADER_LENGTH);
+					_RawData = buffer;
 				}
 				else
 				{
 					// A non-tag stream gets a fresh zeroed header with default flag and format
 					// words. The setter then calls itself recursively once, now taking the Tag
 					// branch to append the text.
-					flags = new byte[TAG_HEADER_LENGTH];
+					buffer = new byte[TAG_HEADER_LENGTH];
 					// default pickList to 1
-					BitConverter.GetBytes((short)0x1).CopyTo(flags, FLAGS_OFFSET);
+					BitConverter.GetBytes((short)0x1).CopyTo(buffer, FLAGS_OFFSET);
 					// default Format to 0x1000
-					BitConverter.GetBytes((short)0x1000).CopyTo(flags, FORMAT_OFFSET);
-					_RawData = flags;
+					BitConverter.GetBytes((short)0x1000).CopyTo(buffer, FORMAT_OFFSET);
+					_RawData = buffer;
 					_DataType = RawDataTypes.Tag;
 					TagData = value;
 				}
