@@ -63,7 +63,7 @@ namespace NORLETEC.Framework.FileSystem
 			}
 
 			// find if there is an existing font that matches
-			int foundIndex = GetExstingFontIndex(fontInfo);
+			int foundIndex = GetExistingFontIndex(fontInfo);
 
 			// if there wasn't an exact match, add it 
 			if (NonExistingFont == foundIndex)
@@ -93,7 +93,7 @@ namespace NORLETEC.Framework.FileSystem
 			return index;
 		}
 
-		private int GetExstingFontIndex(ReportFontInfo fontInfo)
+		private int GetExistingFontIndex(ReportFontInfo fontInfo)
 		{
 			for (int i = 0; i < _fontInfos.Count; i++)
 			{

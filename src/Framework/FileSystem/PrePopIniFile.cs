@@ -7,7 +7,7 @@ namespace NORLETEC.Framework.FileSystem
     {
         public const string IniFileName = @"\CONFIGURATION\PREPOP.INI"; 
 
-        public PrePopIniFile(ICompoundFile rapidFile) : base(rapidFile, @"\CONFIGURATION\PREPOP.INI") { }
+        public PrePopIniFile(ICompoundFile rapidFile) : base(rapidFile, IniFileName) { }
 
         public const string PrePopSection = "PrePop";
 
@@ -29,7 +29,7 @@ namespace NORLETEC.Framework.FileSystem
         /// </summary>
         public void InsertPrePop(string prePopValue, bool iterateFolder, bool iterateSubFolders, bool enabled, bool doAlways)
         {
-            string occurerenceIndex = string.Empty;
+            string occurrenceIndex = string.Empty;
             int subIndex = 1;
             // Scans keys from 1 upward until it finds an empty slot or the same value ignoring
             // case. With keys 1 and 2 filled and the value absent, it writes key 3; if key 2
@@ -42,7 +42,7 @@ namespace NORLETEC.Framework.FileSystem
                 // otherwise the loop would never stop.
                 if (rapidFilePath.Length == 0 || string.Compare(prePopValue, rapidFilePath, true) == 0)
                 {
-                    occurerenceIndex = subIndex.ToString();
+                    occurrenceIndex = subIndex.ToString();
                     break;
                 }
                 subIndex++;
@@ -54,7 +54,7 @@ namespace NORLETEC.Framework.FileSystem
             string lDoAlways = (doAlways) ? "1" : "0";
 
             // Write the new/updated field/value pairs.
-            WriteValue(PrePopSection, occurerenceIndex, prePopValue);
+            WriteValue(PrePopSection, occurrenceIndex, prePopValue);
             WriteValue(prePopValue, "IterateFolder", lIterateFolder);
             WriteValue(prePopValue, "IterateSubFolders", lIterateSubFolders);
             WriteValue(prePopValue, "Enabled", lEnabled);
