@@ -119,9 +119,9 @@ namespace NORLETEC.Framework.FileSystem
 			int.TryParse(Parent.ReadTagData(AnalysisResponsesAckCountTagName), out acked);
 			ResponsesAcknowledgedCount = acked;
 
-			int totalTotal = -1;
-			int.TryParse(Parent.ReadTagData(string.Format(@"\ANALYSIS\{0}\RM_TOTAL_RULE_COUNT", LastRuleFileDescription)), out totalTotal);
-			TotalRuleCount = totalTotal;
+			int totalRuleCount = -1;
+			int.TryParse(Parent.ReadTagData(string.Format(@"\ANALYSIS\{0}\RM_TOTAL_RULE_COUNT", LastRuleFileDescription)), out totalRuleCount);
+			TotalRuleCount = totalRuleCount;
 
 
 			//	Get any overriding header titles for rule levels
@@ -146,8 +146,7 @@ namespace NORLETEC.Framework.FileSystem
 		/// </summary>
 		public string BuildResponsePath(string ruleSetName, string tagName, int ruleId)
 		{
-			string path = string.Format(@"\RESPONSE\ANALYSIS\{0}\ERRORS2\{1}\{2}", ruleSetName, tagName, ruleId);
-			return path;
+			return string.Format(@"\RESPONSE\ANALYSIS\{0}\ERRORS2\{1}\{2}", ruleSetName, tagName, ruleId);
 		}
 
 		public string BuildUserResponsePath(string tagName, int ruleId)

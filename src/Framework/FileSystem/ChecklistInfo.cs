@@ -95,9 +95,9 @@ namespace NORLETEC.Framework.FileSystem
 
             //if empty checklist, then the tagged rm results will not be generated so
             //this total count element should be used as the total
-			int totalTotal = -1;
-            int.TryParse(Parent.ReadTagData(string.Format(@"\CHECKLIST\{0}\RM_TOTAL_RULE_COUNT", LastChecklistFileDescription)), out totalTotal);
-            TotalRuleCount = totalTotal;
+			int totalRuleCount = -1;
+            int.TryParse(Parent.ReadTagData(string.Format(@"\CHECKLIST\{0}\RM_TOTAL_RULE_COUNT", LastChecklistFileDescription)), out totalRuleCount);
+            TotalRuleCount = totalRuleCount;
 		}
 	}
 }
