@@ -163,8 +163,7 @@ namespace NORLETEC.Framework.FileSystem
 					{
 						continue;
 					}
-					int ruleIdHigh = result.RuleId;
-					string ruleIdHighStr = ruleIdHigh.ToString();
+					string ruleIdHighStr = result.RuleId.ToString();
 					ruleIdHighStr = ruleIdHighStr.Substring(0, ruleIdHighStr.Length - 4);
 					DlrInfo dlrInfo = _dlrInfos.FirstOrDefault(i => i.RuleIdHigh == ruleIdHighStr &&
 																	i.RefId == result.RuleIdEx.ToString());

@@ -25,14 +25,14 @@ namespace NORLETEC.Framework.FileSystem
 
             CreateSummary(reportFile, ruleResults);
 
-            foreach (ITaggedRMResult trr in reportFile.AnalysisInfo.TaggedRmResults)
+            foreach (ITaggedRMResult taggedResult in reportFile.AnalysisInfo.TaggedRmResults)
             {
                 var resultsByTag = new RuleResultsByTag
                 {
-                    TagName = trr.TagName,
+                    TagName = taggedResult.TagName,
                 };
 
-                foreach (IRMResult result in trr.Results)
+                foreach (IRMResult result in taggedResult.Results)
                 {
                     // Only the stored rule fields are copied. Acknowledgement and user response
                     // data are not carried into the model.
