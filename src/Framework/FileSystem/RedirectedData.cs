@@ -136,10 +136,10 @@ namespace NORLETEC.Framework.FileSystem
                     if (image is Metafile)
                     {
                         // Create a white page-sized image.
-                        Size a4PaperSize = new Size(720, 1100);
-                        Rectangle rect = new Rectangle(0, 0, a4PaperSize.Width, a4PaperSize.Height);
+                        Size pageSize = new Size(720, 1100);
+                        Rectangle rect = new Rectangle(0, 0, pageSize.Width, pageSize.Height);
 
-                        Bitmap paperImage = new Bitmap(a4PaperSize.Width, a4PaperSize.Height);
+                        Bitmap paperImage = new Bitmap(pageSize.Width, pageSize.Height);
 
                         using (Graphics g = Graphics.FromImage(paperImage))
                         {
@@ -177,14 +177,12 @@ namespace NORLETEC.Framework.FileSystem
         {
             // For consistency, convert the image to a stream of bytes and create a JPEG image before 
             // converting to a compound stream.
-            MemoryStream jpegBytes = new MemoryStream();
-            image.Save(jpegBytes, ImageFormat.Jpeg);
-            jpegBytes.Position = 0;
+            MemoryStream jpegStream = new MemoryStream();
+            image.Save(jpegStream, ImageFormat.Jpeg);
+            jpegStream.Position = 0;
 
             // The stream has an empty path, so it carries no location in the report file.
-            NORLETECCompoundStream cs = new NORLETECCompoundStream(string.Empty, jpegBytes);
-
-            return cs;
+            return new NORLETECCompoundStream(string.Empty, jpegStream);
         }
     }
 }
