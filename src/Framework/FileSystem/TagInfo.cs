@@ -23,24 +23,24 @@ namespace NORLETEC.Framework.FileSystem
         {
             // Redirector kinds are flag bits that must be set on a tag stream. A null stream
             // always yields false.
-            get { return null != DataStream && DataStream.IsTag && (0x1000 == (DataStream.Flags & 0x1000)); }
+            get { return null != DataStream && DataStream.IsTag && ((int)FieldFlags.Image == (DataStream.Flags & (int)FieldFlags.Image)); }
         }
 
         public bool IsDrawingRedirector
         {
-            get { return null != DataStream && DataStream.IsTag && (0x4000 == (DataStream.Flags & 0x4000)); }
+            get { return null != DataStream && DataStream.IsTag && ((int)FieldFlags.Drawing == (DataStream.Flags & (int)FieldFlags.Drawing)); }
         }
 
         public bool IsMapRedirector
         {
-            get { return null != DataStream && DataStream.IsTag && (0x8000 == (DataStream.Flags & 0x8000)); }
+            get { return null != DataStream && DataStream.IsTag && ((int)FieldFlags.Map == (DataStream.Flags & (int)FieldFlags.Map)); }
         }
 
         public bool IsSignature
         {
             // Unlike the redirector checks, this needs Flags to equal 0x2000 exactly, so any other
             // set bit makes it false.
-            get { return null != DataStream && DataStream.IsTag && (0x2000 == DataStream.Flags); }
+            get { return null != DataStream && DataStream.IsTag && ((int)FieldFlags.Signature == DataStream.Flags); }
         }
 
         #endregion Interface
