@@ -21,10 +21,7 @@ namespace NORLETEC.Framework.FileSystem {
 		new bool Contains(IPakEntry item);
 		new void CopyTo(IPakEntry[] array, int arrayIndex);
 		bool ContainsEntryByMoniker(string theMoniker);
-		/// <summary>
-		/// The parameter is named theMoniker but it is matched against the command line text.
-		/// </summary>
-		bool ContainsEntryByCommandLine(string theMoniker);
+		bool ContainsEntryByCommandLine(string theCommandLine);
 		IEnumerable<string> FormIds { get; }
 	}
 }

@@ -42,8 +42,7 @@ namespace NORLETEC.Framework.FileSystem
 					return _Moniker;
 				}
 
-				string entry = string.Format("{0},{1}", _Moniker, _CommandLineText);
-				return entry;
+				return string.Format("{0},{1}", _Moniker, _CommandLineText);
 			}
 		}
 
