@@ -42,7 +42,7 @@ namespace NORLETEC.Framework
 				FormGroup.SubjectReplicated == group;
 		}
 
-		public static string DiplayName(this FormGroup group)
+		public static string DisplayName(this FormGroup group)
 		{
 			// Unrecognized and any value not listed here share the same text, so new enum members
 			// fall back to it until given their own name.

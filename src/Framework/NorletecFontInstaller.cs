@@ -64,19 +64,19 @@ namespace NORLETEC.Framework {
 						} catch (IOException) when (File.Exists(destFile)) {
 						}
 
-		                var ret = Gdi32.AddFontResource(destFile);
+		                var fontsAdded = Gdi32.AddFontResource(destFile);
 
 						// The last error is read only when AddFontResource added no font, so a
 						// stale error code after a success does not abort the loop.
-						var myError = Marshal.GetLastWin32Error();
-						if (ret == 0 && myError != 0) {
+						var lastError = Marshal.GetLastWin32Error();
+						if (fontsAdded == 0 && lastError != 0) {
 							//hopefully this never happens and we have to submit a bug report!
-							throw new Win32Exception(myError);
+							throw new Win32Exception(lastError);
 						}
 
 						// Only the last font decides the result; an earlier font's outcome is
 						// overwritten.
-						result = (ret == 0) ? 
+						result = (fontsAdded == 0) ? 
 							Result.AlreadyInstalled : 
 							Result.SuccessfullyInstalled;
 					
