@@ -21,7 +21,7 @@ namespace NORLETEC.Framework.Extensions {
     /// Tests one bit of Format instead of Flags; the field is highlighted only when that bit is
     /// set.
     /// </summary>
-    public static bool IsUserAssistHightlight(this IField field)   { return (int)0x10000000 == ((int)0x10000000 & (int)field.Format); }
+    public static bool IsUserAssistHightlight(this IField field)   { return 0 != (field.Format & FieldFormat.UserAssistHighlight); }
 
     /// <summary>
     /// These compare Flags for equality, so a value holding any extra bit set matches none of the

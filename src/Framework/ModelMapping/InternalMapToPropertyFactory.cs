@@ -49,7 +49,7 @@ namespace NORLETEC.Framework.ModelMapping {
         /// <summary>
         /// canAccess limits when the mapping applies.
         /// </summary>
-        IAccessesTagBuilder OnCondtion(Func<DataAccessArgs, bool> canAccess);
+        IAccessesTagBuilder OnCondition(Func<DataAccessArgs, bool> canAccess);
     }
 
     /// <summary>Supports the registering of a new IDataElementDescription.</summary>
