@@ -72,12 +72,12 @@ namespace NORLETEC.Framework.PInvoke
 			storage.EnumElements(0, IntPtr.Zero, 0, out enumerator);
 
 			UInt32 celtFetched;
-			STATSTG[] celt = new[] { element };
-			UInt32 result = enumerator.Next(1, celt, out celtFetched);
+			STATSTG[] elements = new[] { element };
+			UInt32 result = enumerator.Next(1, elements, out celtFetched);
 			// Loops while Next returns S_OK, which is 0; S_FALSE (the end) or a failure code ends it.
 			while (0 == result)
 			{
-				element = celt[0];
+				element = elements[0];
 				// Elements that are neither stream nor storage are skipped.
 				if ((uint)StorageType.STGTY_STREAM == element.type)
 				{
@@ -94,7 +94,7 @@ namespace NORLETEC.Framework.PInvoke
 					}
 				}
 
-				result = enumerator.Next(1, celt, out celtFetched);
+				result = enumerator.Next(1, elements, out celtFetched);
 			}
 
 			return children;

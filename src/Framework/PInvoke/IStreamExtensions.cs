@@ -15,8 +15,8 @@ namespace NORLETEC.Framework.PInvoke
 			long size = stream.GetSize();
 
 			uint bytesRead = 0;
-			byte[] array = new byte[size];
-			stream.Read(array, (uint)size, out bytesRead);
+			byte[] bytes = new byte[size];
+			stream.Read(bytes, (uint)size, out bytesRead);
 
 			// fail if unable to read all bytes in stream
 			if (size != bytesRead)
@@ -24,7 +24,7 @@ namespace NORLETEC.Framework.PInvoke
 				throw new System.InvalidOperationException("Unable to read all bytes.");
 			}
 
-			return array;
+			return bytes;
 		}
 	}
 }
