@@ -83,8 +83,7 @@ namespace NORLETEC.Framework.SOA
                     }
                     throw;
                 }
-                var paths = raw.DeserialFromJSON<IList<FormInfoDto>>();
-                return paths;
+                return raw.DeserialFromJSON<IList<FormInfoDto>>();
             }
             catch (Exception e)
             {

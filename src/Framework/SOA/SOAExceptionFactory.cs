@@ -8,15 +8,14 @@ namespace NORLETEC.Framework.SOA
         {
             if (ex == null)
                 return null;
-            var text = BuildMessage(ex);
-            return new SOAException(text);
+            return new SOAException(BuildMessage(ex));
         }
 
         private static string BuildMessage(Exception ex)
         {
             if (ex == null)
                 return "(null)";
-            return string.Format("Exception: {0}\nMessage: {1}\nStack Trace:{2}\n\nInner: {3}", new object[] { ex.GetType(), ex.Message, ex.StackTrace, BuildMessage(ex.InnerException) });
+            return string.Format("Exception: {0}\nMessage: {1}\nStack Trace:{2}\n\nInner: {3}", ex.GetType(), ex.Message, ex.StackTrace, BuildMessage(ex.InnerException));
         }
     }
 }
