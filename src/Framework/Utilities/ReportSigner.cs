@@ -53,7 +53,7 @@ namespace NORLETEC.Framework.Utilities
             Report.WriteStream(signaturePakEntry);
 
             // Set the date signed values.
-            ReportSigner.SignatureTagInfo signatureTagInfo = _signatureTagInfos[signatureType];
+            SignatureTagInfo signatureTagInfo = _signatureTagInfos[signatureType];
             DateTime signedDateTime = DateTime.Now;
             String signedDate = signedDateTime.ToShortDateString();
             foreach (String formId in Report.DefaultConfigIniFile.PakEntryList.FormIds)
@@ -69,7 +69,7 @@ namespace NORLETEC.Framework.Utilities
                     // Set the signature tags.
                     foreach (String redirectorTag in signatureTagInfo.RedirectorTags)
                     {
-                        foreach (FieldEle fieldEle in formDefinition.AllFields.Where(f => !(-1 == f.TagName.IndexOf(redirectorTag, StringComparison.OrdinalIgnoreCase))))
+                        foreach (FieldEle fieldEle in formDefinition.AllFields.Where(f => -1 != f.TagName.IndexOf(redirectorTag, StringComparison.OrdinalIgnoreCase)))
                         {
                             Report.WriteTagData(fieldEle.TagName, signatureType.GetDescription(), fieldEle.Flags, fieldEle.Format);
                         }
@@ -78,7 +78,7 @@ namespace NORLETEC.Framework.Utilities
                     // Set the date signed.
                     foreach (String dateSignedTag in signatureTagInfo.DateSignedTags)
                     {
-                        foreach (FieldEle fieldEle in formDefinition.AllFields.Where(f => !(-1 == f.TagName.IndexOf(dateSignedTag, StringComparison.OrdinalIgnoreCase))))
+                        foreach (FieldEle fieldEle in formDefinition.AllFields.Where(f => -1 != f.TagName.IndexOf(dateSignedTag, StringComparison.OrdinalIgnoreCase)))
                         {
                             Report.WriteTagData(fieldEle.TagName, signedDate, fieldEle.Flags, fieldEle.Format);
                         }

@@ -99,23 +99,23 @@ namespace NORLETEC.Framework.Utilities
 
         public void Load(System.IO.Stream stream)
         {
-            Byte[] fileId = new Byte[32];
-            stream.Read(fileId, 0, 4);
-            FileId = System.Text.Encoding.Default.GetString(fileId);
+            Byte[] buffer = new Byte[32];
+            stream.Read(buffer, 0, 4);
+            FileId = System.Text.Encoding.Default.GetString(buffer);
 
             Version = (Byte)stream.ReadByte();
 
-            stream.Read(fileId, 0, 7);
-            CompanyId = System.Text.Encoding.Default.GetString(fileId);
+            stream.Read(buffer, 0, 7);
+            CompanyId = System.Text.Encoding.Default.GetString(buffer);
 
-            stream.Read(fileId, 0, 32);
-            Name = SignatureEncrypter.Decrypt(fileId, 32);
+            stream.Read(buffer, 0, 32);
+            Name = SignatureEncrypter.Decrypt(buffer, 32);
 
-            ReadPassword(stream, fileId);
-            ReadPassword(stream, fileId);
-            ReadPassword(stream, fileId);
-            ReadPassword(stream, fileId);
-            ReadPassword(stream, fileId);
+            ReadPassword(stream, buffer);
+            ReadPassword(stream, buffer);
+            ReadPassword(stream, buffer);
+            ReadPassword(stream, buffer);
+            ReadPassword(stream, buffer);
         }
 
         public void Save(System.IO.Stream stream)

@@ -109,7 +109,6 @@ namespace NORLETEC.Framework.Utilities
 		/// <param name="stream">the signature's data stream.</param>
 		public void Load( Stream stream )
 		{
-			byte[] _bytes = new byte[32];
 			this.Record = new SecurityRecord();
 			Record.Load( stream );
 
@@ -118,12 +117,12 @@ namespace NORLETEC.Framework.Utilities
 			// gives 10,000 image bytes. A stream shorter than 204 bytes gives a negative size, and the
 			// array allocation throws. The stream must support Length.
 			int capacity = (int)(stream.Length - 204);
-			_bytes = new byte[capacity];
+			byte[] imageBytes = new byte[capacity];
 
-			stream.Read(_bytes, 0, capacity);
+			stream.Read(imageBytes, 0, capacity);
 			try
 			{
-				using( System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(_bytes))
+				using( System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(imageBytes))
 				using( System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap( memoryStream ))
 				{
 					// A Bitmap built from a stream needs that stream for its whole lifetime.
@@ -135,7 +134,7 @@ namespace NORLETEC.Framework.Utilities
 			{
 				// Any failure of the common-format decoder, not only an unknown format, falls back
 				// to PCX.
-				PcxConverter converter = new PcxConverter(_bytes);
+				PcxConverter converter = new PcxConverter(imageBytes);
 				Image = converter.PcxImage;
 			}
 		}

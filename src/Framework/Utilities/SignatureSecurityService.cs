@@ -3,7 +3,6 @@ using System.Security.Cryptography;
 using System.Text;
 
 using NORLETEC.Framework.FileSystem;
-using NORLETEC.Framework.Utilities;
 
 namespace NORLETEC.Framework.Utilities
 {
@@ -33,9 +32,7 @@ namespace NORLETEC.Framework.Utilities
             HashAlgorithm sha = new SHA256Managed();
             byte[] hashedBytes = sha.ComputeHash(plainBytes);
 
-            string hash = Convert.ToBase64String(hashedBytes);
-
-            return hash;
+            return Convert.ToBase64String(hashedBytes);
         }
 
         public static bool VerifyHash(string mongoHash, string salt, string plainTextPassword)
