@@ -210,15 +210,15 @@ namespace NORLETEC.Framework.Utilities
         /// <summary>
         /// The hash slot of a pair; an empty slot is claimed for it.
         /// </summary>
-        private int Lookup(int a, int b)
+        private int Lookup(int left, int right)
         {
-            int index = (a ^ (b << 5)) & (HashSize - 1);
-            while ((_left[index] != a || _right[index] != b) && _count[index] != 0)
+            int index = (left ^ (right << 5)) & (HashSize - 1);
+            while ((_left[index] != left || _right[index] != right) && _count[index] != 0)
             {
                 index = (index + 1) & (HashSize - 1);
             }
-            _left[index] = (byte)a;
-            _right[index] = (byte)b;
+            _left[index] = (byte)left;
+            _right[index] = (byte)right;
             return index;
         }
 

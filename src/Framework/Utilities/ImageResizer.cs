@@ -47,12 +47,12 @@ namespace NORLETEC.Framework.Utilities
             // The image is fitted inside DesiredSize with its aspect kept. The bitmap takes only
             // the fitted size, so the centring offset is dropped.
             var drawingRect = AspectRectangle( new Rectangle( 0, 0, DesiredSize.Width, DesiredSize.Height ), original.Size );
-            Image d = new Bitmap( drawingRect.Width, drawingRect.Height );
-            using ( Graphics g = Graphics.FromImage( d ) )
+            Image resized = new Bitmap( drawingRect.Width, drawingRect.Height );
+            using ( Graphics g = Graphics.FromImage( resized ) )
             {
                 g.DrawImage( original, new Rectangle( 0, 0, drawingRect.Width, drawingRect.Height ) );
             }
-            return d;
+            return resized;
         }
 
         private static Rectangle AspectRectangle(Rectangle drawingArea, Size imageSize)
@@ -67,22 +67,22 @@ namespace NORLETEC.Framework.Utilities
                 sourceRect.Inflate(-2, -2);
 
                 // Scale the sketchSize to the client drawable aspect ratio
-                int yaw = (int)((float)sourceRect.Width / (float)imageSize.Width * imageSize.Height);
-                int xaw = sourceRect.Width;
+                int fittedHeight = (int)((float)sourceRect.Width / (float)imageSize.Width * imageSize.Height);
+                int fittedWidth = sourceRect.Width;
 
                 // Width-fit first. A 1600x800 image in 800x600 becomes 796x398 at Y=101. A
-                // 600x1200 image gives yaw=1592, over 596, so it is height-fit to 298x596.
-                if (yaw > sourceRect.Height)
+                // 600x1200 image gives fittedHeight=1592, over 596, so it is height-fit to 298x596.
+                if (fittedHeight > sourceRect.Height)
                 {
-                    xaw = (int)((float)sourceRect.Height / (float)imageSize.Height * imageSize.Width);
-                    yaw = sourceRect.Height;
+                    fittedWidth = (int)((float)sourceRect.Height / (float)imageSize.Height * imageSize.Width);
+                    fittedHeight = sourceRect.Height;
                 }
 
-                rect.X = (sourceRect.Width - xaw) / 2 + sourceRect.Left;
-                rect.Y = (sourceRect.Height - yaw) / 2 + sourceRect.Top;
+                rect.X = (sourceRect.Width - fittedWidth) / 2 + sourceRect.Left;
+                rect.Y = (sourceRect.Height - fittedHeight) / 2 + sourceRect.Top;
 
-                rect.Width = xaw;
-                rect.Height = yaw;
+                rect.Width = fittedWidth;
+                rect.Height = fittedHeight;
             }
             else
             {

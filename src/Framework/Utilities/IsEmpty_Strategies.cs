@@ -164,8 +164,7 @@ namespace NORLETEC.Framework.Utilities
 		  {//does our form id match
 		    // Form ids are compared ordinally and case-insensitively, so "lot" on the page
 		    // definition still selects the LOT strategy.
-		    bool retVal = 0 == string.Compare(ctx.PageDef.Parent.Info.FormId, FormId, System.StringComparison.OrdinalIgnoreCase);
-		    return retVal;
+		    return 0 == string.Compare(ctx.PageDef.Parent.Info.FormId, FormId, System.StringComparison.OrdinalIgnoreCase);
 		  }
 		  /// <summary>
 		  /// Determines if a page is empty

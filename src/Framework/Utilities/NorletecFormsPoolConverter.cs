@@ -55,7 +55,7 @@ namespace NORLETEC.Framework.Utilities
                 {
                     var norletecForm = new Models.Form();
                     norletecForm.Id = form.Attribute("name").Value; //hmm leave this as is, returning a string right now?
-                    norletecForm.Classification = MapGlennsClassificationToFormClarifcationEnum(form.Attribute("type").Value);
+                    norletecForm.Classification = MapGlennsClassificationToFormClassificationEnum(form.Attribute("type").Value);
                     norletecForm.ShortName = form.Element("shortName").Value;
                     norletecForm.LongName = form.Element("longName").Value;
                     norletecForm.Description = form.Element("description").Value;
@@ -89,7 +89,7 @@ namespace NORLETEC.Framework.Utilities
         /// <summary>
         /// Matching is exact and case-sensitive. Any other value, null included, gives None.
         /// </summary>
-        private FormClassifications MapGlennsClassificationToFormClarifcationEnum(string value)
+        private FormClassifications MapGlennsClassificationToFormClassificationEnum(string value)
         {
             //Main|Supplemental|Replicated
             switch (value)

@@ -11,27 +11,27 @@ namespace NORLETEC.Framework.Utilities.Factories
         /// <summary>
         /// Creates a CSV reader.
         /// </summary>
-        public CSV.ICSVReader Create(Stream stream)
+        public ICSVReader Create(Stream stream)
         {
             return new CSVReader(stream);
         }
 
-        public ICSVReader Create(Stream stream, bool readIt)
+        public ICSVReader Create(Stream stream, bool skipHeader)
         {
-            return new CSVReader(stream, readIt);
+            return new CSVReader(stream, skipHeader);
         }
 
         /// <summary>
         /// Creates a CSV reader.
         /// </summary>
-        public CSV.ICSVReader Create(string fileName)
+        public ICSVReader Create(string fileName)
         {
             return new CSVReader(fileName);
         }
 
-        public ICSVReader Create(string fileName, bool readIt)
+        public ICSVReader Create(string fileName, bool skipHeader)
         {
-            return new CSVReader(fileName, readIt);
+            return new CSVReader(fileName, skipHeader);
         }
     }
 }
