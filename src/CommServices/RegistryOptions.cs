@@ -39,7 +39,7 @@ namespace NORLETEC.CommServices
 				string folder = Convert.ToString(Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\NORLETEC\NORLETEC Collection For Windows 32", "System", null));
 				if (string.IsNullOrEmpty(folder))
 				{
-					return Path.Combine(FilePathDefaults.ProgrmFilesX86, "NORLETEC32");
+					return Path.Combine(FilePathDefaults.ProgramFilesX86, "NORLETEC32");
 				}
 				return folder;
 			}

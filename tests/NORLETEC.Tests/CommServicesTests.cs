@@ -68,7 +68,7 @@ namespace NORLETEC.Tests
             Assert.Equal(string.Empty, _options.Get("Plain", true));
             Assert.StartsWith("An unknown exception occurred", _options.ExceptionMessage);
 
-            Assert.Equal(Path.Combine(FilePathDefaults.ProgrmFilesX86, "NORLETEC32"), _options.BaseFolder);
+            Assert.Equal(Path.Combine(FilePathDefaults.ProgramFilesX86, "NORLETEC32"), _options.BaseFolder);
             SetBaseFolder(_dir);
             Assert.Equal(_dir, _options.BaseFolder);
             Assert.Equal(Path.Combine(_dir, "Rules"), _options.RulesFolder);

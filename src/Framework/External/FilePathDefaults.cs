@@ -19,7 +19,7 @@ namespace NORLETEC.Framework.External
 		/// <summary>
 		/// The 32-bit program files folder.
 		/// </summary>
-		public static string ProgrmFilesX86
+		public static string ProgramFilesX86
 		{
 			get { return Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86); }
 		}
