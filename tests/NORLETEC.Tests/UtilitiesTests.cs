@@ -405,7 +405,7 @@ while True:
                 @"LOT\LOT_DATE.1", @"INVOICE\INV_TOTAL.1", @"1004MC_2009\SUBJECT\NBHD_REO_EFFECT_CMNTS.1");
             using (var doc = new NorletecDocumentFactory(null).Create(empty))
             {
-                var ctx = new PageNotEmptyStrategy.Context { Document = new NorletecDocumentPageNotEmptytrategyReportDocument(doc) };
+                var ctx = new PageNotEmptyStrategy.Context { Document = new NorletecDocumentPageNotEmptyStrategyReportDocument(doc) };
                 Assert.Equal(new bool[pages.Length], pages.Select(p => service.IsPageNotEmpty(ctx, p.Item1.Pages[p.Item2], p.Item2)));
                 // The first page of a dimension list, comparable 1 and pages no strategy claims are kept.
                 Assert.True(service.IsPageNotEmpty(ctx, dim.Pages[0], 0) && service.IsPageNotEmpty(ctx, sales.Pages[0], 0) && service.IsPageNotEmpty(ctx, other.Pages[0], 0));
@@ -414,7 +414,7 @@ while True:
             }
             using (var doc = new NorletecDocumentFactory(null).Create(full))
             {
-                var ctx = new PageNotEmptyStrategy.Context { Document = new NorletecDocumentPageNotEmptytrategyReportDocument(doc) };
+                var ctx = new PageNotEmptyStrategy.Context { Document = new NorletecDocumentPageNotEmptyStrategyReportDocument(doc) };
                 Assert.Equal(pages.Select(p => true), pages.Select(p => service.IsPageNotEmpty(ctx, p.Item1.Pages[p.Item2], p.Item2)));
                 Assert.True(service.IsNotFormEmpty(ctx, lot));
             }

@@ -70,10 +70,10 @@ namespace NORLETEC.Framework.Utilities
     /// Supports redirected-image lookups but not by-position ones. Callers check
     /// SupportsHasRedirectedImageData first, so HasImageByPosition is not reached.
     /// </summary>
-    class NorletecDocumentPageNotEmptytrategyReportDocument : PageNotEmptyStrategy.IReportDocument
+    class NorletecDocumentPageNotEmptyStrategyReportDocument : PageNotEmptyStrategy.IReportDocument
     {
         public INorletecDocument NorletecDocument { get; private set; }
-        public NorletecDocumentPageNotEmptytrategyReportDocument(INorletecDocument norletecDocument)
+        public NorletecDocumentPageNotEmptyStrategyReportDocument(INorletecDocument norletecDocument)
         {
             NorletecDocument = norletecDocument;
         }
