@@ -57,7 +57,7 @@ namespace NORLETEC.Framework.NorletecXml
 
         #region CONSTRUCTORS
 
-        #region PRIVATE STATIC CNSTRUCTOR
+        #region PRIVATE STATIC CONSTRUCTOR
 
         /// <summary>
         /// Lookups scan these rows in order and stop at the first prefix match, so a shorter base
@@ -404,13 +404,13 @@ namespace NORLETEC.Framework.NorletecXml
                         int segmentIndex = tagName.IndexOf(segment, StringComparison.InvariantCultureIgnoreCase);
                         if (-1 < segmentIndex)
                         {
-                            int tagIninstance = 0;
+                            int tagInstance = 0;
                             // The line number is the first digit run after the segment.
-                            if (int.TryParse(Regex.Match(tagName.Substring(segmentIndex + segment.Length), @"\d+").Value, out tagIninstance) == false)
+                            if (int.TryParse(Regex.Match(tagName.Substring(segmentIndex + segment.Length), @"\d+").Value, out tagInstance) == false)
                                 return tagName;
 
                             // Folds the number into 1..3, e.g. 5 becomes 2.
-                            int tagByteLine = ((tagIninstance - 1) % 3) + 1;
+                            int tagByteLine = ((tagInstance - 1) % 3) + 1;
 
                             int tagNewInstance = tagByteLine;
                             // Instances 2 and 3 move the line into bands 4..6 and 7..9. Example:
@@ -422,12 +422,12 @@ namespace NORLETEC.Framework.NorletecXml
                             if (string.Equals(segment, "PAGE_TITLE.", StringComparison.InvariantCultureIgnoreCase))
                                 tagNewInstance = 3 < newInstance ? 1 : newInstance;
 
-                            if (tagNewInstance == tagIninstance)
+                            if (tagNewInstance == tagInstance)
                                 return tagName;
 
                             // Case-sensitive replace, so the segment has to appear in the tag with
                             // the same casing as in the table.
-                            string tagWithNewInstance = tagName.Replace(string.Format("{0}{1}", segment, tagIninstance), string.Format("{0}{1}", segment, tagNewInstance));
+                            string tagWithNewInstance = tagName.Replace(string.Format("{0}{1}", segment, tagInstance), string.Format("{0}{1}", segment, tagNewInstance));
 
                             return tagWithNewInstance;
                         }

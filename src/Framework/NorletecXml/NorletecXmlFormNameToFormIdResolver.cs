@@ -84,9 +84,9 @@ namespace NORLETEC.Framework.NorletecXml
         /// </summary>
         public string GetFormIdFromMatchingFormDef(string possibleFormName)
         {
-            var matchingFormFormDefs = (from info in _formDefInfos where Matches(possibleFormName, info) select info.FormId);
-            var orderedFormFormDefs = matchingFormFormDefs.OrderBy(s => s.Length);
-            return orderedFormFormDefs.FirstOrDefault();
+            var matchingFormIds = (from info in _formDefInfos where Matches(possibleFormName, info) select info.FormId);
+            var orderedFormIds = matchingFormIds.OrderBy(s => s.Length);
+            return orderedFormIds.FirstOrDefault();
         }
 
         private bool Matches(string xmlFormName, FormDefinitionInfo info)

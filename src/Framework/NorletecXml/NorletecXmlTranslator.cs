@@ -615,23 +615,23 @@ namespace NORLETEC.Framework.NorletecXml
 
                             tagValue = (tagElt.Value ?? "").Trim();
 
-                            var headerXAML = string.Empty;
+                            var headerRtf = string.Empty;
                             if (tagElt.XmlElement.Descendants("heading").Any())
                             {
                                 box.Text = tagElt.XmlElement.Descendants("heading").First().Value.Trim();
-                                headerXAML = box.Rtf;
+                                headerRtf = box.Rtf;
                             }
 
-                            var bodyXAML = string.Empty;
+                            var bodyRtf = string.Empty;
                             if (tagElt.XmlElement.Descendants("body").Any())
                             {
                                 box.Text = tagElt.XmlElement.Descendants("body").First().Value.Trim();
-                                bodyXAML = box.Rtf;
+                                bodyRtf = box.Rtf;
                             }
 
                             _reportFile.WriteTagInfo(tag, new TagInfo
                                                           {
-                                                              AddendumData = new AddendumData(headerXAML, bodyXAML)
+                                                              AddendumData = new AddendumData(headerRtf, bodyRtf)
                                                           }, TagOptions.AddendumData);
                             // Stops after the first match in a section. Later sections and forms
                             // with the same name are still searched.
@@ -668,9 +668,7 @@ namespace NORLETEC.Framework.NorletecXml
                 // kept for import.
                 _document = NorletecXmlDocumentFactory.CreateNorletecXmlFile();
 
-                var mode = LegacyOpenFlags.OpenReadWrite;
-
-                using ( _reportFile = new ReportFile(norletecFilename, mode))
+                using ( _reportFile = new ReportFile(norletecFilename, LegacyOpenFlags.OpenReadWrite))
                 {
                     _document.Appraisal.Configuration.PrimaryForm = _reportFile.DefaultConfigIniFile.MainForm;
 
@@ -779,8 +777,7 @@ namespace NORLETEC.Framework.NorletecXml
                 // to the attachment, keyed by a new GUID.
                 if (isAttach && tagData.Length > 0)
                 {
-                    var key = Guid.NewGuid();
-                    var keyStr = key.ToString();
+                    var keyStr = Guid.NewGuid().ToString();
 
                     var attachType = GetAttachType(flags);
                     var label = string.Empty;

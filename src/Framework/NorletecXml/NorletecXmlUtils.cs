@@ -95,11 +95,11 @@ namespace NORLETEC.Framework.NorletecXml
                     XAttribute nameAttribute = formElement.Attribute("name");
                     if (!formElement.HasElements && nameAttribute != null)
                     {
-                        var info = _formDefFactory.GetFormDefinition(nameAttribute.Value);
-                        if (info != null)
+                        var formDef = _formDefFactory.GetFormDefinition(nameAttribute.Value);
+                        if (formDef != null)
                         {
                             // The design name, the command line's first argument, is not part of a pack entry.
-                            string commandLine = info.Info.DesignCommandLine;
+                            string commandLine = formDef.Info.DesignCommandLine;
                             IPakEntry entry = new PakEntry(nameAttribute.Value, commandLine.Substring(commandLine.IndexOf(',') + 1));
                             configIni.PakEntryList.Add(entry);
                         }
