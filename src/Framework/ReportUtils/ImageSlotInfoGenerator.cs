@@ -58,7 +58,7 @@ namespace NORLETEC.Framework.ReportUtils
         /// </summary>
         List<ImageSlotInfo> BuildImageSlotsEx(FormDefinition form)
         {
-            List<ImageSlotInfo> sSlotsInfo = new List<ImageSlotInfo>();
+            List<ImageSlotInfo> slots = new List<ImageSlotInfo>();
             int imageCount = 1;
             ICommandLine commandLine = new CommandLine();
             commandLine.Parse(form.Info.DesignCommandLine);
@@ -66,7 +66,7 @@ namespace NORLETEC.Framework.ReportUtils
 
             // Fields under the first non-option base path are treated as belonging to the form
             // itself, so neither neighbour scan may claim that path.
-            var firstTagBasePath = GetFirstTagBasPath(form.AllFields);
+            var firstTagBasePath = GetFirstTagBasePath(form.AllFields);
 
             var allFields = form.AllFields.ToList();
             // Keys compare case-insensitively, so paths differing only in case count as the same
@@ -84,7 +84,7 @@ namespace NORLETEC.Framework.ReportUtils
 
                     // The backward neighbour wins over the forward one; swapping the order changes
                     // which image gets a group of fields lying between two images.
-                    var gotMetaBak = ShouldScanForMetaBackword(allFields, usedMetaPaths, i, firstTagBasePath, out candidatePath);
+                    var gotMetaBak = ShouldScanForMetaBackward(allFields, usedMetaPaths, i, firstTagBasePath, out candidatePath);
                     if (gotMetaBak)
                     {
                         metaBasePath = candidatePath;
@@ -92,7 +92,7 @@ namespace NORLETEC.Framework.ReportUtils
                     }
                     else
                     {
-                        var gotMetaFore = ShouldScanForMetaForeword(allFields, usedMetaPaths, i, firstTagBasePath, out candidatePath);
+                        var gotMetaFore = ShouldScanForMetaForward(allFields, usedMetaPaths, i, firstTagBasePath, out candidatePath);
                         if (gotMetaFore)
                         {
                             metaBasePath = candidatePath;
@@ -113,7 +113,7 @@ namespace NORLETEC.Framework.ReportUtils
 
                     // Must run before this slot is added, because the label count comes from the
                     // slots already in the list.
-                    GetInfoLabel(sSlotsInfo, field, info, commandLine, imageCount);
+                    GetInfoLabel(slots, field, info, commandLine, imageCount);
 
                     if (!string.IsNullOrEmpty(metaBasePath))
                     {
@@ -126,17 +126,17 @@ namespace NORLETEC.Framework.ReportUtils
                         }
                     }
 
-                    sSlotsInfo.Add(info);
+                    slots.Add(info);
                     imageCount++;
 
                 }
             }
 
 
-            return sSlotsInfo;
+            return slots;
         }
 
-        string GetFirstTagBasPath(IEnumerable<FieldEle> allFields)
+        string GetFirstTagBasePath(IEnumerable<FieldEle> allFields)
         {
             var firstNonOptionField = allFields.FirstOrDefault(f => !f.TagName.ToUpper().Contains("\\OPTIONS\\") && f.GetTabBasePath() != "@1");
             if (firstNonOptionField != null)
@@ -155,7 +155,7 @@ namespace NORLETEC.Framework.ReportUtils
         /// "\SECURITY\COMPANYINFO", is not already claimed, and differs from the form's own base
         /// path. metaBasePath can be set even when the result is false.
         /// </summary>
-        private bool ShouldScanForMetaBackword(IList<FieldEle> allFields, IDictionary<string, object> usedMetaPaths, int currentIndex, string firstTagBasePath, out string metaBasePath)
+        private bool ShouldScanForMetaBackward(IList<FieldEle> allFields, IDictionary<string, object> usedMetaPaths, int currentIndex, string firstTagBasePath, out string metaBasePath)
         {
             metaBasePath = string.Empty;
             if (currentIndex == 0)
@@ -181,8 +181,7 @@ namespace NORLETEC.Framework.ReportUtils
                 return false;
             }
 
-            var gotMeta = 0 != string.Compare(firstTagBasePath, metaBasePath, StringComparison.OrdinalIgnoreCase);
-            return gotMeta;
+            return 0 != string.Compare(firstTagBasePath, metaBasePath, StringComparison.OrdinalIgnoreCase);
 
 
         }
@@ -191,7 +190,7 @@ namespace NORLETEC.Framework.ReportUtils
         /// Mirror of the backward scan using the next field. It returns false for the last index so
         /// that currentIndex + 1 stays in range.
         /// </summary>
-        private bool ShouldScanForMetaForeword(IList<FieldEle> allFields,IDictionary<string,object> usedMetaPaths, int currentIndex, string firstTagBasePath, out string metaBasePath)
+        private bool ShouldScanForMetaForward(IList<FieldEle> allFields,IDictionary<string,object> usedMetaPaths, int currentIndex, string firstTagBasePath, out string metaBasePath)
         {
             metaBasePath = string.Empty;
             if (currentIndex == allFields.Count-1)
@@ -217,8 +216,7 @@ namespace NORLETEC.Framework.ReportUtils
                 return false;
             }
 
-            var gotMeta = 0 != string.Compare(firstTagBasePath, metaBasePath, StringComparison.OrdinalIgnoreCase);
-            return gotMeta;
+            return 0 != string.Compare(firstTagBasePath, metaBasePath, StringComparison.OrdinalIgnoreCase);
 
 
         }
@@ -230,7 +228,7 @@ namespace NORLETEC.Framework.ReportUtils
         /// </summary>
         List<ImageSlotInfo> BuildImageSlots(FormDefinition form)
         {
-            List<ImageSlotInfo> sSlotsInfo = new List<ImageSlotInfo>();
+            List<ImageSlotInfo> slots = new List<ImageSlotInfo>();
             int imageCount = 1;
             ICommandLine commandLine = new CommandLine();
             commandLine.Parse(form.Info.DesignCommandLine);
@@ -261,7 +259,7 @@ namespace NORLETEC.Framework.ReportUtils
                                     if (info != null)
                                     {
                                         if(!string.IsNullOrEmpty(info.RedirectorPath.TagName))
-                                        sSlotsInfo.Add(info);
+                                        slots.Add(info);
                                     }
 
 
@@ -269,9 +267,9 @@ namespace NORLETEC.Framework.ReportUtils
                                     info.Label = string.Empty;
                                     info.MetaDataTags = new List<MappedTagInfo>();
                                     info.RedirectorPath.TagName = field.TagName;
-                                    info.RedirectorPath.Flags = (uint)(int)field.Flags;
-                                    info.RedirectorPath.Format = (uint)(int)field.Format;
-                                    GetInfoLabel(sSlotsInfo, field, info, commandLine, imageCount);
+                                    info.RedirectorPath.Flags = (uint)field.Flags;
+                                    info.RedirectorPath.Format = (uint)field.Format;
+                                    GetInfoLabel(slots, field, info, commandLine, imageCount);
                                     imageCount++;
                                 }
                                 if (field.Type.IsAnyText && info != null)
@@ -279,22 +277,22 @@ namespace NORLETEC.Framework.ReportUtils
                                     info.MetaDataTags.Add( new MappedTagInfo
                                     {
                                         TagName = field.TagName,
-                                        Flags = (uint)(int)field.Flags,
-                                        Format = (uint)(int)field.Format
+                                        Flags = (uint)field.Flags,
+                                        Format = (uint)field.Format
                                     });
                                 }
                             }
 
 
                             if(info != null && !string.IsNullOrEmpty(info.RedirectorPath.TagName))
-                            sSlotsInfo.Add(info);
+                            slots.Add(info);
 
                         }
                     }
                 }
             }
 
-            return sSlotsInfo;
+            return slots;
         }
 
 
@@ -305,20 +303,20 @@ namespace NORLETEC.Framework.ReportUtils
         /// Otherwise the next unused command-line argument is chosen by counting the distinct
         /// earlier tags.
         /// </summary>
-        void GetInfoLabel(List<ImageSlotInfo> sSlotsInfo, FieldEle field, ImageSlotInfo info, ICommandLine commandLine, int imageCount)
+        void GetInfoLabel(List<ImageSlotInfo> slots, FieldEle field, ImageSlotInfo info, ICommandLine commandLine, int imageCount)
         {
             
             if (field.Type.IsImage || field.Type.IsMap)
             {
                 info.PageIndex = field.PageIndex;
-                var sLabel = new List<string>();
+                var earlierTags = new List<string>();
                 
                 if (field.TagName.ToUpper() == @"\SECURITY\COMPANYINFO\COMPANY_LOGO.1")
                 {
                     info.Label = info.RedirectorValue = "COMPANY_LOGO_1"; return;
                 }
 
-                foreach (var t in sSlotsInfo)
+                foreach (var t in slots)
                 {
                     if (t.RedirectorPath.TagName == field.TagName)
                     {
@@ -328,16 +326,16 @@ namespace NORLETEC.Framework.ReportUtils
                     }
                     else
                     {
-                        if (-1 == sLabel.IndexOf(t.RedirectorPath.TagName))
-                            sLabel.Add(t.RedirectorPath.TagName);
+                        if (-1 == earlierTags.IndexOf(t.RedirectorPath.TagName))
+                            earlierTags.Add(t.RedirectorPath.TagName);
                     }
                 }
 
-                // jj moves past one argument for each earlier distinct tag plus this one. It also
+                // argIndex moves past one argument for each earlier distinct tag plus this one. It also
                 // skips "%PRIMARY%" and "COMPANY_LOGO_1" entries. Only on the first pass does it
                 // skip leading form-level arguments.
-                int jj = 0;
-                for (int i = 0; i < sLabel.Count + 1; i++)
+                int argIndex = 0;
+                for (int i = 0; i < earlierTags.Count + 1; i++)
                 {
                     if (i == 0 && commandLine.Count >= 2 && commandLine[1].ToUpper() != "%PRIMARY%")//警示:如果模板内变量为%PRIMARY%
                     {
@@ -345,15 +343,15 @@ namespace NORLETEC.Framework.ReportUtils
                         {
                             if (commandLine[0] == commandLine[1])
                             {
-                                jj++;
+                                argIndex++;
                             }
                             else if (commandLine[1].ToUpper().EndsWith("%NUM%"))
                             {
-                                jj++;
+                                argIndex++;
                             }
                             else if (commandLine[1].ToUpper().Contains("PAGE"))
                             {
-                                jj++;
+                                argIndex++;
                             }
                         }
                         else if (commandLine.Count >= 4)
@@ -361,33 +359,33 @@ namespace NORLETEC.Framework.ReportUtils
                             {
                                 // A logo in argument 3 pushes the first photo argument to index 4,
                                 // otherwise it is index 3. Example: with 5 arguments and a logo at
-                                // index 3, jj becomes 3 here, then 4 after the increment below.
-                                int nFlag = commandLine[3].ToUpper() == "COMPANY_LOGO_1" || commandLine[3].ToUpper() == "ATIV_LOGO" ? 4 : 3;
-                                if (nFlag < commandLine.Count)
-                                    jj = nFlag - 1;
+                                // index 3, argIndex becomes 3 here, then 4 after the increment below.
+                                int firstPhotoArg = commandLine[3].ToUpper() == "COMPANY_LOGO_1" || commandLine[3].ToUpper() == "ATIV_LOGO" ? 4 : 3;
+                                if (firstPhotoArg < commandLine.Count)
+                                    argIndex = firstPhotoArg - 1;
                             }
                         }
                     }
 
-                    jj++;
-                    if (jj + 1 <= commandLine.Count && commandLine[jj].ToUpper() == "%PRIMARY%")
+                    argIndex++;
+                    if (argIndex + 1 <= commandLine.Count && commandLine[argIndex].ToUpper() == "%PRIMARY%")
                     {
-                        jj++;
+                        argIndex++;
                     }
 
-                    if (jj + 1 <= commandLine.Count && commandLine[jj].ToUpper() == "COMPANY_LOGO_1")
+                    if (argIndex + 1 <= commandLine.Count && commandLine[argIndex].ToUpper() == "COMPANY_LOGO_1")
                     {
-                        jj++;
+                        argIndex++;
                     }
                 }
-                string sLabelValue;
+                string label;
                 // When the arguments run out, the label is synthesized. Example: argument 0 "X"
                 // with 2 earlier tags gives "X%NUM%_PHOTO_3".
-                if (jj >= commandLine.Count)
-                    sLabelValue = commandLine[0] + string.Format("%NUM%_PHOTO_{0}", sLabel.Count + 1);
+                if (argIndex >= commandLine.Count)
+                    label = commandLine[0] + string.Format("%NUM%_PHOTO_{0}", earlierTags.Count + 1);
                 else
-                    sLabelValue = commandLine[jj];
-                info.Label = info.RedirectorValue = sLabelValue;
+                    label = commandLine[argIndex];
+                info.Label = info.RedirectorValue = label;
             }
         }
 
