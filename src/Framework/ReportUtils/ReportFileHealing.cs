@@ -196,9 +196,9 @@ namespace NORLETEC.Framework.ReportUtils
                 .Skip(16).Take(info.DataStream.RawData.Length - 16);
             // The same rule as the redirect check: after a 16-byte header, any byte outside
             // 32..127 counts as corruption.
-            var test = bytesCorruptData.Any(b => b < 32 || b > 127);
+            var isCorrupt = bytesCorruptData.Any(b => b < 32 || b > 127);
 
-            if (test)
+            if (isCorrupt)
             {
                 Report.WriteTagData(@"FLOORPLANPAGE1\DRAW_FILE.1",
                      Redirector1Value, FieldFlags.Drawing, FieldFormat.Center);

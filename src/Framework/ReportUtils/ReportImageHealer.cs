@@ -115,21 +115,21 @@ namespace NORLETEC.Framework.ReportUtils
         
         private IEnumerable<string> GetImageTags()
         {
-            var enumerable = new List<string>();
+            var imageTags = new List<string>();
             // With no DATA folder, an empty list comes back and the current directory is not
             // changed.
             if ( !Report.ChDir( "\\DATA" ) )
-                return enumerable;
+                return imageTags;
             // Walks every file under DATA, subfolders included. A null or empty tag ends the walk.
             for ( string tag = Report.FindFirst( "*", FindFirstFlags.File | FindFirstFlags.IncludeSubFolders ); !string.IsNullOrEmpty( tag ); tag = Report.FindNext() )
             {
                 ITagInfo info = Report.ReadTagInfo( tag, TagOptions.TagStream );
                     // Both the WMF and the EMF path are queued because either may hold the
                     // drawing. A path with no data reads back null and is skipped in Heal.
-                    if ( 16384 == info.DataStream.Flags && !string.IsNullOrEmpty(info.DataStream.TagData) )
+                    if ( (ushort)FieldFlags.Drawing == info.DataStream.Flags && !string.IsNullOrEmpty(info.DataStream.TagData) )
                     {
-                        enumerable.Add( string.Format( "\\DRAWINGS\\WMF\\{0}", info.DataStream.TagData ) );
-                        enumerable.Add( string.Format( "\\DRAWINGS\\EMF\\{0}", info.DataStream.TagData ) );
+                        imageTags.Add( string.Format( "\\DRAWINGS\\WMF\\{0}", info.DataStream.TagData ) );
+                        imageTags.Add( string.Format( "\\DRAWINGS\\EMF\\{0}", info.DataStream.TagData ) );
                     }
                     // Image and map redirectors name an entry whose picture sits at
                     // IMAGES\<name>\IMAGE.
@@ -137,13 +137,13 @@ namespace NORLETEC.Framework.ReportUtils
                     {
                         if ( !string.IsNullOrEmpty( info.DataStream.TagData ) )
                         {
-                            enumerable.Add( string.Format( "\\IMAGES\\{0}\\IMAGE", info.DataStream.TagData ) );
+                            imageTags.Add( string.Format( "\\IMAGES\\{0}\\IMAGE", info.DataStream.TagData ) );
                         }
                     }
             }
             // Returns to the root so later path lookups on Report do not resolve relative to DATA.
             Report.ChDir( "\\" );
-            return enumerable;
+            return imageTags;
         }
 
         #endregion //Implementation ( IEnumerable<string> GetImageTags() )

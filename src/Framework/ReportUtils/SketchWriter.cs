@@ -32,8 +32,8 @@ namespace NORLETEC.Framework.ReportUtils
         public bool MatchesRedirectorValue(string redirectorValue)
         {
             if (redirectorValue.Length < SketchTagNameBase.Length) return false;
-            var trimmedRv = redirectorValue.Substring(0, SketchTagNameBase.Length);
-            if (string.Compare(trimmedRv, SketchTagNameBase, StringComparison.OrdinalIgnoreCase) == 0) return true;
+            var prefix = redirectorValue.Substring(0, SketchTagNameBase.Length);
+            if (string.Compare(prefix, SketchTagNameBase, StringComparison.OrdinalIgnoreCase) == 0) return true;
             return false;
         }
 
@@ -53,14 +53,14 @@ namespace NORLETEC.Framework.ReportUtils
 
             for (var i = 0; i < images.Count; i++)
             {
-                if (images.Count > 6)
+                if (images.Count > MaxSketches)
                 {
                     _errors.Add(new Error { Description = "To many images sent to sketch writer" });
                     break;
                 }
                 try
                 {
-                    WriteSketckPreview(images[i], i);
+                    WriteSketchPreview(images[i], i);
                 }
                 catch (Exception e)
                 {
@@ -81,7 +81,7 @@ namespace NORLETEC.Framework.ReportUtils
             _report.WriteStream(sketchStreamData);
         }
 
-        private void WriteSketckPreview(byte[] image, int i)
+        private void WriteSketchPreview(byte[] image, int i)
         {
             var redirectorTag = string.Format(RedirectorTagNameTempl, i + 1);
             var sketchDataTag = string.Format(SketchTagNameTmpl, i + 1);
@@ -89,8 +89,8 @@ namespace NORLETEC.Framework.ReportUtils
             {
                 Name = redirectorTag,
                 TagData = sketchDataTag,
-                Flags = 16384,
-                Format = 4096
+                Flags = (ushort)FieldFlags.Drawing,
+                Format = (ushort)FieldFormat.Left
             };
 
             var tagInfo = new TagInfo { DataStream = redirectorStream };
