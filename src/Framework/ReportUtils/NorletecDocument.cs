@@ -288,7 +288,6 @@ namespace NORLETEC.Framework.ReportUtils
         /// </summary>
         public long GetFieldLocationId(string tagname)
         {
-            long ret = 0;
             var docItems = _items.OfType<IFormDocumentItem>().ToArray();
             for (long i = 0; i < docItems.Count(); i++)
             {
@@ -304,9 +303,7 @@ namespace NORLETEC.Framework.ReportUtils
                     long page = fieldEle.PageIndex<<24;
                     long sec = fieldEle.SectionIndex<<16;
                     long subsec = fieldEle.SubSectionIndex<<8;
-                    long fldindex = (long)fieldEle.FieldIndex;
-                    ret = entry + page + sec + subsec + fldindex;
-                    return ret;
+                    return entry + page + sec + subsec + fieldEle.FieldIndex;
                 }                
             }
             return 0;
@@ -316,38 +313,33 @@ namespace NORLETEC.Framework.ReportUtils
 
         private void ProcessConfigIni()
         {
-            IDictionary<string, object> PakEntryVisited = new Dictionary<string, object>(StringComparer.InvariantCultureIgnoreCase);
+            IDictionary<string, object> pakEntryVisited = new Dictionary<string, object>(StringComparer.InvariantCultureIgnoreCase);
             IDictionary<string, int> formEntryVisited = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
-
-            foreach (var x in ConfigIni.PakEntryList)
-            {
-                var z = (IPakEntry)x;
-            }
 
             foreach (IPakEntry pakEntry in ConfigIni.PakEntryList)
             {
                 // Entries whose complete entry is empty, or repeats an earlier one, are skipped.
                 // They then advance neither the instance index nor the moniker counter.
-                if (!PakEntryVisited.ContainsKey(pakEntry.CompleteEntry) && !string.IsNullOrEmpty(pakEntry.CompleteEntry))
+                if (!pakEntryVisited.ContainsKey(pakEntry.CompleteEntry) && !string.IsNullOrEmpty(pakEntry.CompleteEntry))
                 {
-                    PakEntryVisited.Add(pakEntry.CompleteEntry, null);
+                    pakEntryVisited.Add(pakEntry.CompleteEntry, null);
                     int instIndex = GetEntryIndex(pakEntry);
                     // The moniker counter is 0-based, unlike the 1-based instance index. Three
                     // entries of one moniker get 0, 1 and 2 here but 1, 2 and 3 as instIndex.
                     // Attachments advance both counters too.
-                    int moniker = 0;
+                    int monikerIndex = 0;
                     if (formEntryVisited.ContainsKey(pakEntry.Moniker))
                     {
-                        moniker = formEntryVisited[pakEntry.Moniker] = formEntryVisited[pakEntry.Moniker] + 1;
+                        monikerIndex = formEntryVisited[pakEntry.Moniker] = formEntryVisited[pakEntry.Moniker] + 1;
                     }
                     else
                     {
-                        moniker = formEntryVisited[pakEntry.Moniker] = 0;
+                        monikerIndex = formEntryVisited[pakEntry.Moniker] = 0;
                     }
 
                     if (pakEntry.IsForm)
                     {
-                        FormDefinition formDef = _formDefFactory.GetFormDefinition(pakEntry.Moniker, moniker);
+                        FormDefinition formDef = _formDefFactory.GetFormDefinition(pakEntry.Moniker, monikerIndex);
                         if (null == formDef)
                         {
                             _items.Add(new MissingFormDocumentItem(this, pakEntry, instIndex, "Unable to get Form Definition."));
