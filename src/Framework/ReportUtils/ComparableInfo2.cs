@@ -55,11 +55,11 @@ namespace NORLETEC.Framework.ReportUtils
 
 				if (formDef != null)
 				{
-					foreach (string compTagsList in formDef.TagDataPaths)
+					foreach (string tagDataPath in formDef.TagDataPaths)
 					{
 						// process list by splitting on "\"
 
-						string[] parts = compTagsList.Split(new[] { '\\' }, StringSplitOptions.RemoveEmptyEntries);
+						string[] parts = tagDataPath.Split(new[] { '\\' }, StringSplitOptions.RemoveEmptyEntries);
 						// Splitting with RemoveEmptyEntries means a path of only separators is
 						// skipped.
 						if (parts.Length > 0)
@@ -74,7 +74,7 @@ namespace NORLETEC.Framework.ReportUtils
 								int compIndex = ctx.GroupIteration;
 								Int64 compEntryKey = BuildCompKey(ctx.Group, compIndex);
 
-								ProcessCompPath(compEntryKey, compTagsList);
+								ProcessCompPath(compEntryKey, tagDataPath);
 								ProcessCompCount(compIndex, ctx.Group);
 							}
 						}
@@ -121,10 +121,10 @@ namespace NORLETEC.Framework.ReportUtils
 		{
 			// The group goes in the upper 32 bits and the index in the lower, for example group 2
 			// with index 3 gives 0x200000003.
-			Int64 t = ((Int64)group) << 32;
+			Int64 groupBits = ((Int64)group) << 32;
 
 			// A negative index would borrow from the group bits and could clash with another key.
-			Int64 key = compIndex + t;
+			Int64 key = compIndex + groupBits;
 			return key;
 		}
 

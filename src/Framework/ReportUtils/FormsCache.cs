@@ -7,7 +7,6 @@ namespace NORLETEC.Framework.ReportUtils
     internal class FormsCache
     {
         private readonly IFormFileManager _formFileManager;
-        private Dictionary<string, IForm> _formsDict = new Dictionary<string, IForm>();
 
         public FormsCache(IFormFileManager formFileManager)
         {
@@ -30,12 +29,12 @@ namespace NORLETEC.Framework.ReportUtils
             if (entry.TheForm != null)
                 return entry;
 
-            foreach (string str in _formFileManager.FormFilenames)
+            foreach (string formFilename in _formFileManager.FormFilenames)
             {
                 #region [ Check Common Root ]
                 // Every form file is loaded on each call, so a storage that matches nothing costs
                 // one load per form file.
-                entry.TheForm = new Form(str);
+                entry.TheForm = new Form(formFilename);
                 // This comparison is case sensitive, unlike the iteration checks below.
                 if (0 == String.Compare(entry.TheForm.CommonRoot, dataStorage))
                     return entry;
@@ -47,27 +46,27 @@ namespace NORLETEC.Framework.ReportUtils
                 if (-1 != entry.TheForm.CommonRoot.IndexOf('@')
                     && 1 < entry.TheForm.CommandLine.Count)
                 {
-                    int iter = 0;
-                    if (int.TryParse(entry.TheForm.CommonRoot.Replace("@", String.Empty), out iter) && iter < entry.TheForm.CommandLine.Count)
+                    int argIndex = 0;
+                    if (int.TryParse(entry.TheForm.CommonRoot.Replace("@", String.Empty), out argIndex) && argIndex < entry.TheForm.CommandLine.Count)
                     {
                         // The number after "@" is used directly as the command line index, so "@2"
                         // reads CommandLine[2].
-                        string ds = entry.TheForm.CommandLine[iter];
-                        if (-1 != ds.IndexOf("%NUM%"))
+                        string storageName = entry.TheForm.CommandLine[argIndex];
+                        if (-1 != storageName.IndexOf("%NUM%"))
                         {
                             // Tries 1 to 98 only. For example, "PHOTO%NUM%" matches "photo3" with
                             // Iteration 3, because the comparison ignores case.
                             for (int i = 1; 99 > i; ++i)
                             {
-                                string tmpstr = ds.Replace("%NUM%", i.ToString());
-                                if (0 == String.Compare(tmpstr, dataStorage, true))
+                                string candidate = storageName.Replace("%NUM%", i.ToString());
+                                if (0 == String.Compare(candidate, dataStorage, true))
                                 {
                                     entry.Iteration = i;
                                     return entry;
                                 }
                             }
                         }
-                        else if (0 == String.Compare(ds, dataStorage, true))
+                        else if (0 == String.Compare(storageName, dataStorage, true))
                         {
                             // A fixed name matches without an iteration, so Iteration stays -1.
                             return entry;

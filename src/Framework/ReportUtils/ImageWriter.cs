@@ -173,24 +173,20 @@ namespace NORLETEC.Framework.ReportUtils
 
         private string BuildReplicatedPath(Context ctx, string redirectorPath)
         {
-            string path = redirectorPath;
-
             // Same entry selection as WriteRedirector, but here an out-of-range position throws
             // out to Write.
             var entries = ReportFile.DefaultConfigIniFile.PakEntryList.Where(p => 0 == String.Compare(p.Moniker, ctx.LayoutInfo.FormId, StringComparison.CurrentCultureIgnoreCase));
 			var entry = entries.ToArray()[ctx.LayoutRecord.Position];
 
 
-            return SpecialCaseReplicatedFormTags(ctx, BuildPathCommon(ctx, entry, path));
+            return SpecialCaseReplicatedFormTags(ctx, BuildPathCommon(ctx, entry, redirectorPath));
         }
 
         private string BuildPath(Context ctx, string redirectorPath)
 		{
-			string path = redirectorPath;
-			
 			var entry = ReportFile.DefaultConfigIniFile.PakEntryList.FirstOrDefault(p => 0 == String.Compare(p.Moniker, ctx.LayoutInfo.FormId, StringComparison.CurrentCultureIgnoreCase));
 
-			return BuildPathCommon(ctx, entry, path);
+			return BuildPathCommon(ctx, entry, redirectorPath);
 		}
 
 	    /// <summary>
@@ -210,9 +206,9 @@ namespace NORLETEC.Framework.ReportUtils
             var match = rx.Match(path);
             while (match.Success)
             {
-                int typeId;
-                int.TryParse(match.Value.Substring(1), out typeId);
-                path = path.Replace(match.Value, entry.CommandLineText.Split(',')[typeId - 1]);
+                int argNumber;
+                int.TryParse(match.Value.Substring(1), out argNumber);
+                path = path.Replace(match.Value, entry.CommandLineText.Split(',')[argNumber - 1]);
                 // Matching again after each replacement also expands any "@n" brought in by the
                 // substituted text.
                 match = rx.Match(path); // Don't forget to match again

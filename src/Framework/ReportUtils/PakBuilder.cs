@@ -161,20 +161,20 @@ namespace NORLETEC.Framework.ReportUtils
 
         private void FindDataStorages()
         {
-            List<string> list = new List<string>(_reportFile.GetStorageNames(@"\DATA"));
+            List<string> storageNames = new List<string>(_reportFile.GetStorageNames(@"\DATA"));
             if (_reportFile.ChDir(@"\ORDER"))
             {
                 // ORDER is a separate storage, so it is added by hand when that directory exists.
-                list.Add("ORDER");
+                storageNames.Add("ORDER");
             }
-            foreach (string aStr in list)
+            foreach (string dataStorage in storageNames)
             {
-                PakBuilderEntry entry = _formsCache.GetPakBuilderEntry(aStr);
+                PakBuilderEntry entry = _formsCache.GetPakBuilderEntry(dataStorage);
                 // GetPakBuilderEntry never returns null, so unresolved storages are added as
                 // entries with a null form and are sorted last.
                 if (null == entry)
                 {
-                    _orphanedDataStorages.Add(aStr);
+                    _orphanedDataStorages.Add(dataStorage);
                 }
                 else
                 {
