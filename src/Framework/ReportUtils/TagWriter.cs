@@ -29,18 +29,18 @@ namespace NORLETEC.Framework.ReportUtils
         {
             try
             {
-                var tagInfo = new TagNameDescriptor(tagPath);
+                var tagNameDescr = new TagNameDescriptor(tagPath);
 
                 if (TagContainsReplaceables(tagPath))
                 {
                     throw new InvalidOperationException(string.Format("Unable to write tag '{0}', tag contains replaceables.", tagPath));
                 }
 
-                var formDef = FormDefinitionFactory.GetFormDefinition(tagInfo.FormName, tagInfo.FormIteration);
+                var formDef = FormDefinitionFactory.GetFormDefinition(tagNameDescr.FormName, tagNameDescr.FormIteration);
 
                 if (formDef == null)
                 {
-                    if (tagMustExist && !tagInfo.IsNonConformingTag)
+                    if (tagMustExist && !tagNameDescr.IsNonConformingTag)
                     {
                         throw new InvalidOperationException(string.Format("Unable to write tag '{0}', form file not found.", tagPath));
                     }
