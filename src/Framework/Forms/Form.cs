@@ -704,23 +704,23 @@ namespace NORLETEC.Framework.Forms
 		/// <param name="sCmdLine">Command Line Text</param>
 		private void LoadFields(FileStream stream, string sCmdLine)
 		{
-			int nCnt = 0;
-			int nPathCnt = 0;
+			int pathCount = 0;
+			int fieldCount = 0;
 
 			_tagDataPaths.Clear();
 			_Fields.Clear();
 
 			// The path count is a single unsigned byte, so at most 255 paths can be stored;
 			// SaveFields writes it as a byte too.
-			nCnt = (byte)ReadByte(stream);
-			for (int i = 0; i < nCnt; i++)
+			pathCount = (byte)ReadByte(stream);
+			for (int i = 0; i < pathCount; i++)
 			{
 				string str = ReadString(stream);
 				_tagDataPaths.Add(str);
 			}
 
-			nPathCnt = ReadInt32(stream);
-			for (int i = 0; i < nPathCnt; i++)
+			fieldCount = ReadInt32(stream);
+			for (int i = 0; i < fieldCount; i++)
 			{
 				int nIndex = 0;
 				Field field = new Field();
@@ -734,10 +734,6 @@ namespace NORLETEC.Framework.Forms
 						throw new FormException("Invalid data path index.");
 					}
 					field.TagName = ProcessReplaceable(_tagDataPaths[nIndex] + "\\" + field.TagName, sCmdLine);
-				}
-				else
-				{
-					field.TagName = field.TagName;
 				}
 
 				field.ParentForm = this;
@@ -815,9 +811,9 @@ namespace NORLETEC.Framework.Forms
 		/// </summary>
 		/// <param name="tagPath">Path to get the index from.</param>
 		/// <param name="tagNameOut">Name from the given path string.</param>
-		/// <param name="Paths">The list of Paths that we are using.</param>
+		/// <param name="paths">The list of Paths that we are using.</param>
 		/// <returns>The index in the path list of the given path, or -1 if not found.</returns>
-		private int GetPathIndex(ArrayList Paths, string tagPath, ref string tagNameOut)
+		private int GetPathIndex(ArrayList paths, string tagPath, ref string tagNameOut)
 		{
 			// With no backslash, -1 is returned and tagNameOut is left as passed in. Otherwise,
 			// e.g. "A\B\C" sets tagNameOut to "C" and looks up "A\B".
@@ -829,7 +825,7 @@ namespace NORLETEC.Framework.Forms
 
 			string sPath = tagPath.Substring(0, lastSlash);
 			tagNameOut = tagPath.Substring(lastSlash + 1);
-			return Paths.IndexOf(sPath);
+			return paths.IndexOf(sPath);
 		}
 
 		/// <summary>
