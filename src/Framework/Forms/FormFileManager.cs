@@ -181,13 +181,13 @@ namespace NORLETEC.Framework.Forms
                 // searching subfolders.
                 filename = (new FileInfo(filename)).Name;
 
-                string[] fods = Directory.GetFiles(_FormsFolder, filename, SearchOption.AllDirectories);
+                string[] formFiles = Directory.GetFiles(_FormsFolder, filename, SearchOption.AllDirectories);
 
                 // Only a unique match is accepted; no match or the same name in several subfolders
                 // both give null.
-                if (1 == fods.Length)
+                if (1 == formFiles.Length)
                 {
-                    form = new Form(fods[0]);
+                    form = new Form(formFiles[0]);
                 }
             }
 
@@ -228,11 +228,11 @@ namespace NORLETEC.Framework.Forms
             }
 
             SearchOption searchOptions = this.GetSearchOptions();
-            string[] fods = Directory.GetFiles(_FormsFolder, FormFileSearchPattern, searchOptions);
+            string[] formFiles = Directory.GetFiles(_FormsFolder, FormFileSearchPattern, searchOptions);
 
             // Without prescan, each lookup opens every .form file until one matches, and a hit is
             // cached so the next lookup for that id goes through the index.
-            foreach (string formFilePath in fods)
+            foreach (string formFilePath in formFiles)
             {
                 try
                 {
@@ -316,9 +316,9 @@ namespace NORLETEC.Framework.Forms
             }
 
             SearchOption searchOptions = this.GetSearchOptions();
-            string[] fods = Directory.GetFiles(_FormsFolder, FormFileSearchPattern, searchOptions);
+            string[] formFiles = Directory.GetFiles(_FormsFolder, FormFileSearchPattern, searchOptions);
 
-            foreach (string filepath in fods)
+            foreach (string filepath in formFiles)
             {
                 // to take care of .form files that cannot be opened
                 // because they belong to other users.
