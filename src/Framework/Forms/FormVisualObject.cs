@@ -212,7 +212,7 @@ namespace NORLETEC.Framework.Forms
         {
             // Walks FunctionGroup values from DrawBanner up to 8 as array indices. LoadFunctions
             // uses the same range, so the groups are read back in the order they were written.
-            for (FunctionGroup type = FunctionGroup.DrawBanner; (int)type <= 8; type++)
+            for (FunctionGroup type = FunctionGroup.DrawBanner; type <= FunctionGroup.DrawFields; type++)
             {
                 SaveFuncVector(_formFunctions[(int)type], writer);
             }
@@ -300,7 +300,7 @@ namespace NORLETEC.Framework.Forms
 
         public void LoadFunctions(Stream stream)
         {
-            for (FunctionGroup type = FunctionGroup.DrawBanner; (int)type <= 8; type++)
+            for (FunctionGroup type = FunctionGroup.DrawBanner; type <= FunctionGroup.DrawFields; type++)
             {
                 LoadFuncVector(ref _formFunctions[(int)type], stream);
             }
@@ -322,68 +322,61 @@ namespace NORLETEC.Framework.Forms
                 codeVector.Clear();
             }
 
-            try
-            {
-                int nFuncCount = ReadInt32(stream);
+            int nFuncCount = ReadInt32(stream);
 
-                for (int nFunction = 0; nFunction < nFuncCount; nFunction++)
+            for (int nFunction = 0; nFunction < nFuncCount; nFunction++)
+            {
+                int type = ReadInt32(stream);
+                FormFunctionId funcType = (FormFunctionId)type;
+
+                FormFunction function = new FormFunction(funcType);
+
+                // The parameter count and types come from the function table for this token,
+                // not from the stream. An unknown token fails when the table is looked up.
+                int nParamCount = function.ParamCount;
+
+                for (int nParam = 0; nParam < nParamCount; nParam++)
                 {
-                    int type = ReadInt32(stream);
-                    FormFunctionId funcType = (FormFunctionId)type;
+                    ParameterId paramType = function.GetParamType(nParam);
 
-                    FormFunction function = new FormFunction(funcType);
-
-                    // The parameter count and types come from the function table for this token,
-                    // not from the stream. An unknown token fails when the table is looked up.
-                    int nParamCount = function.ParamCount;
-
-                    for (int nParam = 0; nParam < nParamCount; nParam++)
+                    switch (paramType)
                     {
-                        ParameterId paramType = function.GetParamType(nParam);
+                        case ParameterId.Int:
+                        case ParameterId.LineType:
+                        case ParameterId.Orientation:
+                        case ParameterId.InversionType:
+                        case ParameterId.JustifyType:
+                        case ParameterId.BoxType:
+                        case ParameterId.BannerType:
+                        case ParameterId.FontType:
+                        case ParameterId.FontStyle:
+                        case ParameterId.FontWarp:
+                        case ParameterId.IntVMI:
+                        case ParameterId.IntHMI:
+                        case ParameterId.IntLMargin:
+                            function.Params[nParam] = new FunctionParam(paramType, ReadInt32(stream));
+                            break;
 
-                        switch (paramType)
-                        {
-                            case ParameterId.Int:
-                            case ParameterId.LineType:
-                            case ParameterId.Orientation:
-                            case ParameterId.InversionType:
-                            case ParameterId.JustifyType:
-                            case ParameterId.BoxType:
-                            case ParameterId.BannerType:
-                            case ParameterId.FontType:
-                            case ParameterId.FontStyle:
-                            case ParameterId.FontWarp:
-                            case ParameterId.IntVMI:
-                            case ParameterId.IntHMI:
-                            case ParameterId.IntLMargin:
-                                function.Params[nParam] = new FunctionParam(paramType, ReadInt32(stream));
-                                break;
+                        case ParameterId.String:
+                            function.Params[nParam] = new FunctionParam(paramType, ReadString(stream));
+                            break;
 
-                            case ParameterId.String:
-                                function.Params[nParam] = new FunctionParam(paramType, ReadString(stream));
-                                break;
+                        case ParameterId.LogFont:
+                            function.Params[nParam] = new FunctionParam(paramType, ReadLogFont(stream));
+                            break;
 
-                            case ParameterId.LogFont:
-                                function.Params[nParam] = new FunctionParam(paramType, ReadLogFont(stream));
-                                break;
+                        case ParameterId.Bitmap:
+                            function.Params[nParam] = new FunctionParam(paramType, ReadBitmap(stream));
+                            break;
 
-                            case ParameterId.Bitmap:
-                                function.Params[nParam] = new FunctionParam(paramType, ReadBitmap(stream));
-                                break;
-
-                            // A function is added only after all its parameters have been read. On
-                            // failure the collection keeps only the functions that were complete.
-                            default:
-                                throw new FormException("Invalid parameter type in LoadFuncVector");
-                        }
+                        // A function is added only after all its parameters have been read. On
+                        // failure the collection keeps only the functions that were complete.
+                        default:
+                            throw new FormException("Invalid parameter type in LoadFuncVector");
                     }
-
-                    codeVector.Add(function);
                 }
-            }
-            catch (Exception)
-            {
-                throw;
+
+                codeVector.Add(function);
             }
         }
         #endregion

@@ -164,7 +164,7 @@ namespace NORLETEC.Framework.Forms
             WriteString(_name, writer);
             SaveHeader(writer);
 
-            writer.Write((Int16)this.PageType);
+            writer.Write(this.PageType);
             writer.Write(VMI);
             writer.Write(HMI);
             writer.Write(DPI);
@@ -189,14 +189,12 @@ namespace NORLETEC.Framework.Forms
         /// <summary>
         /// Appends to the list it is given and does not clear it first.
         /// </summary>
-        public void BuildFieldsArray(ref System.Collections.ArrayList Fields)
+        public void BuildFieldsArray(ref System.Collections.ArrayList fields)
         {
             foreach (Section section in _sections)
             {
-                section.BuildFieldsArray(ref Fields);
+                section.BuildFieldsArray(ref fields);
             }
-
-            return;
         }
         #endregion
 

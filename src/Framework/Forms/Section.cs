@@ -158,10 +158,10 @@ namespace NORLETEC.Framework.Forms
 
         #region IFormObject Implementation
 
-        public void BuildFieldsArray(ref System.Collections.ArrayList Fields)
+        public void BuildFieldsArray(ref System.Collections.ArrayList fields)
         {
             foreach (SubSection subsection in _subSections)
-                subsection.BuildFieldsArray(ref Fields);
+                subsection.BuildFieldsArray(ref fields);
         }
 
         [System.Obsolete("Evaluate before removing attribute", true)]

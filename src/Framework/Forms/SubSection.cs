@@ -170,10 +170,10 @@ namespace NORLETEC.Framework.Forms
         /// <summary>
         /// Appends this subsection's fields to the list in their order.
         /// </summary>
-        public void BuildFieldsArray(ref System.Collections.ArrayList Fields)
+        public void BuildFieldsArray(ref System.Collections.ArrayList fields)
         {
             foreach (IField field in this.Fields)
-                Fields.Add(field);
+                fields.Add(field);
         }
         #endregion
     }
