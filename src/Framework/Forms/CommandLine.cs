@@ -10,7 +10,7 @@ namespace NORLETEC.Framework.Forms
 	[ComVisible(false)]
 	internal class CommandLine : ICommandLine
 	{
-		private const string Seperator = ",";
+		private const string Separator = ",";
 		private string _Original = string.Empty;
 		private List<string> _Params = new List<string>();
 
@@ -65,7 +65,7 @@ namespace NORLETEC.Framework.Forms
 			_Params.Clear();
 			// Empty items are kept: "a,,b" gives "a", "", "b". A trailing comma adds no empty last
 			// item, so "a,b," gives just "a" and "b".
-			int nIndex = cmdLine.IndexOf(Seperator);
+			int nIndex = cmdLine.IndexOf(Separator);
 			while (cmdLine.Length > 0)
 			{
 				if (-1 == nIndex)
@@ -76,13 +76,12 @@ namespace NORLETEC.Framework.Forms
 				else
 				{
 					// extract the item
-					string controlName = cmdLine.Substring(0, nIndex);
 					_Params.Add(cmdLine.Substring(0, nIndex));
 					// remove the item from the original string
 					cmdLine = cmdLine.Substring(nIndex + 1);
 				}
 				// update the index for the next loop
-				nIndex = cmdLine.IndexOf(Seperator);
+				nIndex = cmdLine.IndexOf(Separator);
 			}
 		}
 

@@ -90,8 +90,8 @@ namespace NORLETEC.Framework.Forms
 			// reads from the current position.
 			stream.Seek(0, SeekOrigin.Begin);
 			var outputStream = new MemoryStream();
-			IBytePairEncoder Encoder = new BytePairEncoder();
-			Encoder.Compress(stream, outputStream);
+			IBytePairEncoder encoder = new BytePairEncoder();
+			encoder.Compress(stream, outputStream);
 			outputStream.Seek(0, SeekOrigin.Begin);
 			return outputStream;
 		}

@@ -13,10 +13,10 @@ namespace NORLETEC.Framework.Forms
 		/// <summary>
 		/// Form Function Constructor
 		/// </summary>
-		/// <param name="t">Function Id</param>
-		public FormFunction(FormFunctionId t)
+		/// <param name="type">Function Id</param>
+		public FormFunction(FormFunctionId type)
 		{
-			 Type = t;
+			 Type = type;
 			 // The parameter array is sized from the function table for this type, with every slot
 			 // null until filled.
 			 _parameters = new IFunctionParam[FunctionTable.Instance().ParamCount(Type)];
@@ -25,11 +25,11 @@ namespace NORLETEC.Framework.Forms
 		/// <summary>
 		/// constructor of the function
 		/// </summary>
-		/// <param name="t">Type of the Function</param>
+		/// <param name="type">Type of the Function</param>
 		/// <param name="parameters">Parameters for the Function</param>
-		public FormFunction(FormFunctionId t, IFunctionParam[] parameters)
+		public FormFunction(FormFunctionId type, IFunctionParam[] parameters)
 		{
-			Type = t;
+			Type = type;
 			_parameters = parameters;
 		}
 

@@ -72,18 +72,18 @@ namespace NORLETEC.Framework.Forms
 
             for (int i = 0; i < nFields; i++)
             {
-                int path = 0;
+                int pathIndex = 0;
 
                 Field field = new Field();
                 
-                field.Read(stream, out path);
+                field.Read(stream, out pathIndex);
 
                 // The field's path index selects its tag path, which becomes a prefix. For
                 // example, path "Invoice" and name "Total" give "Invoice\Total". An index of -1
                 // means the stored name is already the full tag, as in Form.LoadFields; an index
                 // past the list throws ArgumentOutOfRangeException.
-                if (-1 != path)
-                    field.TagName = tagPaths[path] + "\\" + field.TagName;
+                if (-1 != pathIndex)
+                    field.TagName = tagPaths[pathIndex] + "\\" + field.TagName;
 
                 fields.Add(field);
             }
@@ -135,12 +135,12 @@ namespace NORLETEC.Framework.Forms
 
             stream.Read(bytes, 0, FormHeader.FormHeaderText.Length); //Read Text Header
 
-            string strTest = System.Text.Encoding.Default.GetString(bytes);
+            string headerText = System.Text.Encoding.Default.GetString(bytes);
 
             // A mismatch means the stream is not a form file, and nothing past the text header is
             // read.
-            if (string.Compare(strTest, FormHeader.FormHeaderText) != 0)
-                throw new FormException(string.Format("Form is not a valid form file."));
+            if (string.Compare(headerText, FormHeader.FormHeaderText) != 0)
+                throw new FormException("Form is not a valid form file.");
 
             // One filler byte follows the text header. The header buffer is reused to skip it.
             stream.Read(bytes, 0, 1); // Respective filler 00

@@ -17,28 +17,28 @@ namespace NORLETEC.Framework.Forms
 
         public Object Value { get; set; }
 
-		public FunctionParam(ParameterId t, int val)
+		public FunctionParam(ParameterId type, int value)
 		{
-			this.Type = t;
-			this.Value = val;
+			this.Type = type;
+			this.Value = value;
         }
 
-		public FunctionParam(ParameterId t, string val)
+		public FunctionParam(ParameterId type, string value)
 		{
-			this.Type = t;
-            this.Value = val;
+			this.Type = type;
+            this.Value = value;
 		}
 
-		public FunctionParam(ParameterId t, Bitmap val)
+		public FunctionParam(ParameterId type, Bitmap value)
 		{
-			this.Type = t;
-            this.Value = val;
+			this.Type = type;
+            this.Value = value;
         }
 
-		public FunctionParam(ParameterId t, LOGFONT val)
+		public FunctionParam(ParameterId type, LOGFONT value)
 		{
-			this.Type = t;
-            this.Value = val;
+			this.Type = type;
+            this.Value = value;
 		}
 
         public override string ToString()

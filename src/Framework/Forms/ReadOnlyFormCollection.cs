@@ -19,10 +19,7 @@ namespace NORLETEC.Framework.Forms
 		{
 			get
 			{
-				Form thisForm = null;
-
-				thisForm = this.First(x => 0 == string.Compare(x.FormId, formId, true));
-				return thisForm;
+				return this.First(x => 0 == string.Compare(x.FormId, formId, true));
 			}
 		}
 	}
