@@ -1,6 +1,6 @@
 namespace NORLETEC.Framework.Forms.Designer
 {
-	internal static class BannerTypeExtenstions
+	internal static class BannerTypeExtensions
 	{
 		/// <summary>
 		/// True for the three horizontal placements.
