@@ -67,14 +67,14 @@ namespace NORLETEC.Framework.Picklist
 
 		public override IEnumerable<String> GetGlobalTags()
 		{
-			return global::NORLETEC.Framework.PInvoke.IStorageExtensions.GetChildStreams(this.GlobalTags);
+			return IStorageExtensions.GetChildStreams(this.GlobalTags);
 		}
 
 		public override Byte[] ReadGlobalTag(String globalTag)
 		{
 			// The stream is opened with exclusive sharing.
 			var istream = this.GlobalTags.OpenStream(globalTag);
-			return global::NORLETEC.Framework.PInvoke.IStreamExtensions.ReadAllBytes(istream);
+			return IStreamExtensions.ReadAllBytes(istream);
 		}
 	}
 }

@@ -4,20 +4,20 @@ using System;
 
 namespace NORLETEC.Framework.Picklist
 {
-	internal class PicklistConverter : global::NORLETEC.Framework.Picklist.IPicklistConverter
+	internal class PicklistConverter : IPicklistConverter
 	{
-		private global::NORLETEC.Framework.Picklist.Picklist _picklist;
+		private Picklist _picklist;
 
-		private global::NORLETEC.Framework.Picklist.IPicklistSource _source;
+		private IPicklistSource _source;
 
 
 		/// <summary>
 		/// Tries the report-file format first and falls back to the compound storage format only if
 		/// that yields no lists.
 		/// </summary>
-		public global::NORLETEC.Framework.Picklist.Picklist Convert(string filename)
+		public Picklist Convert(string filename)
 		{
-			this._picklist = new global::NORLETEC.Framework.Picklist.Picklist();
+			this._picklist = new Picklist();
 			IPicklistSource rapidPicklistSource = new RapidPicklistSource(filename);
 			this._source = rapidPicklistSource;
 			// Each source is disposed before the next is opened.
@@ -42,18 +42,18 @@ namespace NORLETEC.Framework.Picklist
 		private void ReadGlobalItems()
 		{
 			var globalTags = this._source.GetGlobalTags();
-			foreach (string current in globalTags)
+			foreach (string globalTag in globalTags)
 			{
 				// The GLOBAL entry is never read as a picklist.
-				if (!current.IsEqualTo("GLOBAL"))
+				if (!globalTag.IsEqualTo("GLOBAL"))
 				{
 					PicklistItemList picklistItemList = new PicklistItemList();
-					picklistItemList.TagName = current;
+					picklistItemList.TagName = globalTag;
 					// Any failure in one tag drops that whole tag, including a duplicate label,
 					// and reading goes on with the next.
 					try
 					{
-						byte[] tagBytes = this._source.ReadGlobalTag(current);
+						byte[] tagBytes = this._source.ReadGlobalTag(globalTag);
 						if (tagBytes == null)
 						{
 							continue;
@@ -123,11 +123,10 @@ namespace NORLETEC.Framework.Picklist
 						{
 							try
 							{
-								var linkedItems = picklistItem.LinkedItems;
 								LinkedItem linkedItem = new LinkedItem();
 								linkedItem.TagName = token;
 								linkedItem.Data = linkedData;
-								linkedItems.Add(linkedItem);
+								picklistItem.LinkedItems.Add(linkedItem);
 							}
 							catch (Exception)
 							{

@@ -22,14 +22,7 @@ namespace NORLETEC.Framework.Picklist
 		/// </summary>
 		public void Add(PicklistItem item)
 		{
-			try
-			{
-				Items.Add(item.Label, item);
-			}
-			catch (Exception)
-			{
-				throw;
-			}
+			Items.Add(item.Label, item);
 		}
 	}
 }
