@@ -207,15 +207,11 @@ namespace NORLETEC.Framework.Forms
         /// </summary>
         public IForm GetFormByFormId(string formId, bool downloadIfNeeded)
         {
-            Form form;
-
             if (_formByIdDict.ContainsKey(formId))
             {
                 // A new Form is built from the indexed path on every call; only the path is
                 // cached.
-                form = new Form(_formByIdDict[formId]);
-
-                return form;
+                return new Form(_formByIdDict[formId]);
             }
 
             // With prescan on, the index is the only source: a miss returns null without touching

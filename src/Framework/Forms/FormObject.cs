@@ -89,7 +89,7 @@ namespace NORLETEC.Framework.Forms
 		/// </summary>
 		/// <param name="bitmap">The bitmap.</param>
 		/// <param name="writer">The writer.</param>
-		public void WriteBitmap(System.Drawing.Bitmap bitmap, BinaryWriter writer)
+		public void WriteBitmap(Bitmap bitmap, BinaryWriter writer)
 		{
 			MemoryStream temp = new MemoryStream();
 			bitmap.Save(temp, bitmap.RawFormat);
@@ -231,7 +231,7 @@ namespace NORLETEC.Framework.Forms
 			LOGFONT logfont = new LOGFONT();
 			// Reads as many bytes as the marshalled LOGFONT occupies; the field offsets below
 			// follow that layout.
-			int nSize = System.Runtime.InteropServices.Marshal.SizeOf(logfont);
+			int nSize = Marshal.SizeOf(logfont);
 
 			byte[] data = new byte[nSize];
 
@@ -266,7 +266,7 @@ namespace NORLETEC.Framework.Forms
 			stream.Read(data, 0, data.Length);
 			try
 			{
-				System.IO.MemoryStream localStream = new System.IO.MemoryStream(data);
+				MemoryStream localStream = new MemoryStream(data);
 				bmp = new Bitmap(localStream);
 			}
 			catch (Exception e)
