@@ -322,61 +322,68 @@ namespace NORLETEC.Framework.Forms
                 codeVector.Clear();
             }
 
-            int nFuncCount = ReadInt32(stream);
-
-            for (int nFunction = 0; nFunction < nFuncCount; nFunction++)
+            try
             {
-                int type = ReadInt32(stream);
-                FormFunctionId funcType = (FormFunctionId)type;
+                int nFuncCount = ReadInt32(stream);
 
-                FormFunction function = new FormFunction(funcType);
-
-                // The parameter count and types come from the function table for this token,
-                // not from the stream. An unknown token fails when the table is looked up.
-                int nParamCount = function.ParamCount;
-
-                for (int nParam = 0; nParam < nParamCount; nParam++)
+                for (int nFunction = 0; nFunction < nFuncCount; nFunction++)
                 {
-                    ParameterId paramType = function.GetParamType(nParam);
+                    int type = ReadInt32(stream);
+                    FormFunctionId funcType = (FormFunctionId)type;
 
-                    switch (paramType)
+                    FormFunction function = new FormFunction(funcType);
+
+                    // The parameter count and types come from the function table for this token,
+                    // not from the stream. An unknown token fails when the table is looked up.
+                    int nParamCount = function.ParamCount;
+
+                    for (int nParam = 0; nParam < nParamCount; nParam++)
                     {
-                        case ParameterId.Int:
-                        case ParameterId.LineType:
-                        case ParameterId.Orientation:
-                        case ParameterId.InversionType:
-                        case ParameterId.JustifyType:
-                        case ParameterId.BoxType:
-                        case ParameterId.BannerType:
-                        case ParameterId.FontType:
-                        case ParameterId.FontStyle:
-                        case ParameterId.FontWarp:
-                        case ParameterId.IntVMI:
-                        case ParameterId.IntHMI:
-                        case ParameterId.IntLMargin:
-                            function.Params[nParam] = new FunctionParam(paramType, ReadInt32(stream));
-                            break;
+                        ParameterId paramType = function.GetParamType(nParam);
 
-                        case ParameterId.String:
-                            function.Params[nParam] = new FunctionParam(paramType, ReadString(stream));
-                            break;
+                        switch (paramType)
+                        {
+                            case ParameterId.Int:
+                            case ParameterId.LineType:
+                            case ParameterId.Orientation:
+                            case ParameterId.InversionType:
+                            case ParameterId.JustifyType:
+                            case ParameterId.BoxType:
+                            case ParameterId.BannerType:
+                            case ParameterId.FontType:
+                            case ParameterId.FontStyle:
+                            case ParameterId.FontWarp:
+                            case ParameterId.IntVMI:
+                            case ParameterId.IntHMI:
+                            case ParameterId.IntLMargin:
+                                function.Params[nParam] = new FunctionParam(paramType, ReadInt32(stream));
+                                break;
 
-                        case ParameterId.LogFont:
-                            function.Params[nParam] = new FunctionParam(paramType, ReadLogFont(stream));
-                            break;
+                            case ParameterId.String:
+                                function.Params[nParam] = new FunctionParam(paramType, ReadString(stream));
+                                break;
 
-                        case ParameterId.Bitmap:
-                            function.Params[nParam] = new FunctionParam(paramType, ReadBitmap(stream));
-                            break;
+                            case ParameterId.LogFont:
+                                function.Params[nParam] = new FunctionParam(paramType, ReadLogFont(stream));
+                                break;
 
-                        // A function is added only after all its parameters have been read. On
-                        // failure the collection keeps only the functions that were complete.
-                        default:
-                            throw new FormException("Invalid parameter type in LoadFuncVector");
+                            case ParameterId.Bitmap:
+                                function.Params[nParam] = new FunctionParam(paramType, ReadBitmap(stream));
+                                break;
+
+                            // A function is added only after all its parameters have been read. On
+                            // failure the collection keeps only the functions that were complete.
+                            default:
+                                throw new FormException("Invalid parameter type in LoadFuncVector");
+                        }
                     }
-                }
 
-                codeVector.Add(function);
+                    codeVector.Add(function);
+                }
+            }
+            catch (Exception)
+            {
+                throw;
             }
         }
         #endregion

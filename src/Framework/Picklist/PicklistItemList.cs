@@ -22,7 +22,14 @@ namespace NORLETEC.Framework.Picklist
 		/// </summary>
 		public void Add(PicklistItem item)
 		{
-			Items.Add(item.Label, item);
+			try
+			{
+				Items.Add(item.Label, item);
+			}
+			catch (Exception)
+			{
+				throw;
+			}
 		}
 	}
 }
